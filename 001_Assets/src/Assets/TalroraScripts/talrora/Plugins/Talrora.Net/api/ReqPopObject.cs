@@ -1,0 +1,101 @@
+namespace Talrora.Net
+{
+    using System;
+    using System.Collections.Generic;
+    using System.Text;
+
+    public class ReqPopObject : ReqApiBase
+    {
+        public ReqPopObject()
+        {
+        }
+
+        public override string ApiName
+        {
+            get
+            {
+                return "pop_object";
+            }
+        }
+
+        public override bool IsSync
+        {
+            get
+            {
+                return false;
+            }
+        }
+
+        public int item_index_x_y { get; set; }
+
+        public uint item_template_id { get; set; }
+
+        public uint time { get; set; }
+
+        public short way { get; set; }
+
+        public override bool IsValid()
+        {
+            if (!base.IsValid())
+            {
+                return false;
+            }
+            if (!base.IsValid_uint(this.item_template_id, true, 0, uint.MaxValue))
+            {
+                return false;
+            }
+            if (!base.IsValid_int(this.item_index_x_y, true, -2147483648, 0x7fffffff))
+            {
+                return false;
+            }
+            if (!base.IsValid_short(this.way, true, -32768, 0x7fff))
+            {
+                return false;
+            }
+            if (!base.IsValid_uint(this.time, true, 0, uint.MaxValue))
+            {
+                return false;
+            }
+            return true;
+        }
+
+        public override object[] Pack()
+        {
+            List<object> list = new List<object>();
+            list.AddRange(base.Pack());
+            list.Add(this.item_template_id);
+            list.Add(this.item_index_x_y);
+            list.Add(this.way);
+            list.Add(this.time);
+            return list.ToArray();
+        }
+
+        public override string ToPostData()
+        {
+            StringBuilder builder = new StringBuilder();
+            builder.Append(base.ToPostData());
+            if (builder.Length > 0)
+            {
+                builder.Append("&");
+            }
+            builder.Append("item_template_id=" + this.item_template_id);
+            builder.Append("&item_index_x_y=" + this.item_index_x_y);
+            builder.Append("&way=" + this.way);
+            builder.Append("&time=" + this.time);
+            return builder.ToString();
+        }
+
+        public override void Unpack(object[] obj, ref int __count)
+        {
+            base.Unpack(obj, ref __count);
+            int index = __count++;
+            this.item_template_id = Convert.ToUInt32(obj[index]);
+            int index2 = __count++;
+            this.item_index_x_y = Convert.ToInt32(obj[index2]);
+            int index3 = __count++;
+            this.way = Convert.ToInt16(obj[index3]);
+            int index4 = __count++;
+            this.time = Convert.ToUInt32(obj[index4]);
+        }
+    }
+}

@@ -1,0 +1,102 @@
+namespace Talrora.Net
+{
+	/// <summary>
+	/// update_facebook　API Request
+	/// </summary>
+	public class ReqUpdateFacebook : global::ReqApiBase
+	{
+		/// <summary>
+		/// コンストラクタ.
+		/// </summary>
+		public ReqUpdateFacebook() {}
+		
+		/// <summary>
+		/// API名を取得する.
+		/// </summary>
+		public override string ApiName
+		{
+			get
+			{
+				return "update_facebook";
+			}
+		}
+		
+		public override bool IsSync
+		{
+			get
+			{
+				return true;
+			}
+		}
+	    /// <summary>FacebookID</summary> 
+		public string facebook_id{ get; set;}
+
+		public override bool IsValid ()
+		{
+			if ( ! base.IsValid() )
+			{
+				return false;
+			}
+			if ( ! IsValid_string( facebook_id, true ) )
+			{
+				return false;
+			}
+			return true;			
+		}
+		
+		/// <summary>
+		/// POSTするデータに変換する.
+		/// </summary>
+		/// <returns>
+		/// POSTするデータ.
+		/// </returns>
+		public override string ToPostData()
+		{
+			System.Text.StringBuilder sb = new System.Text.StringBuilder();
+			sb.Append( base.ToPostData() );
+			if ( sb.Length > 0 )
+			{
+				sb.Append( "&" );
+			}
+			sb.Append( "facebook_id=" + EscapeURL( this.facebook_id ) );
+			return sb.ToString();
+		}
+		
+		/// <summary>
+		/// パックする.
+		/// </summary>
+		/// <returns>
+		/// The pack.
+		/// </returns>
+		public override object[] Pack ()
+		{
+			System.Collections.Generic.List<object> li = new System.Collections.Generic.List<object>();
+			li.AddRange( (object[])base.Pack() );
+			li.Add( this.facebook_id );
+			return li.ToArray();
+		}
+
+		/// <summary>
+		/// パックを解除する.
+		/// </summary>
+		/// <param name='obj'>
+		/// obj.
+		/// </param>
+		/// <param name='__count'>
+		/// __count.
+		/// </param>
+		public override void Unpack( object[] obj, ref int __count )
+		{
+			base.Unpack( obj, ref __count );
+			if ( obj[__count] is byte[] )
+			{
+				this.facebook_id = System.Text.Encoding.UTF8.GetString( obj[__count++] as byte[] );
+			}
+			else
+			{
+				this.facebook_id = string.Empty;
+				__count += 1;
+			}
+		}		
+	}//end class
+}

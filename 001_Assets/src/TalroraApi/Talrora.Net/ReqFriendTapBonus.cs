@@ -1,0 +1,90 @@
+using System;
+using System.Collections.Generic;
+using System.Text;
+
+namespace Talrora.Net
+{
+	public class ReqFriendTapBonus : ReqApiBase
+	{
+		public override string ApiName { get { return "friend_tap_bonus"; } }
+		public override bool IsSync { get { return true; } }
+
+		public uint target_player_id { get; set; }
+		public uint item_template_id { get; set; }
+
+		public override bool IsValid()
+		{
+			if (!base.IsValid()) {
+				return false;
+			}
+
+			if (!IsValid_uint(this.target_player_id, true, 0, uint.MaxValue)) { return false; }
+			if (!IsValid_uint(this.item_template_id, true, 0, uint.MaxValue)) { return false; }
+
+			return true;
+		}
+
+		public override string ToPostData()
+		{
+			StringBuilder value = new StringBuilder();
+			value.Append(base.ToPostData());
+
+			if (value.Length > 0) {
+				value.Append("&");
+			}
+
+			value.Append("target_player_id=" + this.target_player_id);
+			value.Append("&item_template_id=" + this.item_template_id);
+			return value.ToString();
+		}
+
+		public override object[] Pack()
+		{
+			List<object> list = new List<object>();
+			list.AddRange(base.Pack());
+
+			list.Add(this.target_player_id);
+			list.Add(this.item_template_id);
+			return list.ToArray();
+		}
+
+		public override void Unpack(object[] obj, ref int __count)
+		{
+			base.Unpack(obj, ref __count);
+
+{
+int __tmp_count = __count;
+	this.target_player_id = Convert.ToUInt32(obj[__tmp_count]);
+}
+__count++;
+{
+int __tmp_count = __count;
+	this.item_template_id = Convert.ToUInt32(obj[__tmp_count]);
+}
+__count++;
+		}
+
+		protected override void ConnectPreprocess()
+		{
+			if (GameDataManager.TotalInfo == null) {
+				return;
+			}
+
+			GameDataManager.TotalInfo.AddFriendTapCount(1);
+
+			tm_friend_tap_bonus_info td = TalroraApp.SharedInstance.ItemTemplateManager.Get<tm_friend_tap_bonus_info>();
+			if (td == null) {
+				return;
+			}
+
+			tm_friend_tap_bonus_info_list p = td.GetFromId((int)this.item_template_id);
+			if (p == null) {
+				return;
+			}
+
+			if (p.get_money > 0) {
+				GameDataManager.TotalInfo.AddFriendTapMoney(p.get_money);
+			}
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class CharaClickDelegate : MonoBehaviour {
+	public System.Action OnClickDelegate;
+
+	void OnClick()
+	{
+		if (OnClickDelegate != null) {
+			OnClickDelegate();
+		}
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class MapBgParam : ScriptableObject 
+{
+	public MapBgParamData[] datas;
+	
+}

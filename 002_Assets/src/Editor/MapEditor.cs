@@ -1,0 +1,10 @@
+using System.IO.Compression;
+using UnityEngine;
+using Talrora;
+using Ionic.Zlib;
+using KKSequencer = Talrora.TALRORASequencer;
+
+public class MapEditor : MonoBehaviour
+{
+	static public bool isPlaying { get { return false; } }
+}
