@@ -295,7 +295,7 @@ public class BannerManager : MonoBehaviour
     private void OnClickBannerReward()
     {
         UICamera.allowInput = false;
-        Talrora.Net.TalroraNetCommand.Serial130.ToRequest().Connect((IsError, res) =>
+        Talrora.Net.TalroraNetCommand.REQ_ADD_REWARD_CHECK_COUNT.ToRequest().Connect((IsError, res) =>
         {
             StartCoroutine(TapRewardReturn());
             if (IsError)

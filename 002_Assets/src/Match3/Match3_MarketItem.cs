@@ -290,7 +290,7 @@ public class Match3_MarketItem : MonoBehaviour
         if (info.payment > 0)
 		{
             //課金チケットで買う時の通信
-            Talrora.Net.ReqPaymentMinigameItem req2 = TalroraNetCommand.PaymentMinigameItem.ToRequest() as Talrora.Net.ReqPaymentMinigameItem;
+            Talrora.Net.ReqPaymentMinigameItem req2 = TalroraNetCommand.REQ_PAYMENT_MINIGAME_ITEM.ToRequest() as Talrora.Net.ReqPaymentMinigameItem;
             req2.item_template_id = (uint)info.item_template_id;
             req2.use_count = (uint)myNum;
             req2.add_count = (uint)info.count;
@@ -298,7 +298,7 @@ public class Match3_MarketItem : MonoBehaviour
         }
         else
         {
-            Talrora.Net.ReqBuyMinigameItem req2 = TalroraNetCommand.BuyMinigameItem.ToRequest() as Talrora.Net.ReqBuyMinigameItem;
+            Talrora.Net.ReqBuyMinigameItem req2 = TalroraNetCommand.REQ_BUY_MINIGAME_ITEM.ToRequest() as Talrora.Net.ReqBuyMinigameItem;
             req2.item_template_id = (uint)info.item_template_id;
             req2.use_count = (uint)myNum;
             req2.add_count = (uint)info.count;

@@ -218,7 +218,7 @@ public class Match3_Result : MonoBehaviour
                 addGrowCount = (uint)(Match3.GameData.VanishedSpDropNum * Match3.GameData.MinigameInfo.add_grow_count);
             }
 
-            ReqMinigameEnd reqMinigameEnd = TalroraNetCommand.MinigameEnd.ToRequest() as ReqMinigameEnd;
+            ReqMinigameEnd reqMinigameEnd = TalroraNetCommand.REQ_MINIGAME_END.ToRequest() as ReqMinigameEnd;
             reqMinigameEnd.minigame_id = Match3.GameData.MinigameId;
             reqMinigameEnd.rank = rankInfo != null ? rankInfo.rank : 0;
             reqMinigameEnd.score = Match3.GameData.Score;
@@ -251,7 +251,7 @@ public class Match3_Result : MonoBehaviour
             // プランターリストを取得
             if (Match3.GameData.MinigameEnd != null && Match3.GameData.MinigameEnd.grow_count > 0)
             {
-                ReqGetPlanterList reqPlanter = TalroraNetCommand.GetPlanterList.ToRequest() as ReqGetPlanterList;
+                ReqGetPlanterList reqPlanter = TalroraNetCommand.REQ_GET_PLANTER_LIST.ToRequest() as ReqGetPlanterList;
                 reqPlanter.master_flag = 1;
                 reqPlanter.Connect(null, 1000);
 
@@ -392,7 +392,7 @@ public class Match3_Result : MonoBehaviour
             {
                 yield return null;
             }
-            ReqLvupTown reqLvup = TalroraNetCommand.LvupTown.ToRequest() as ReqLvupTown;
+            ReqLvupTown reqLvup = TalroraNetCommand.REQ_LVUP_TOWN.ToRequest() as ReqLvupTown;
             // 取得している時間は秒単位
             reqLvup.time = (uint)MCSystem.GetUnixTimeServerTime();
             reqLvup.Connect(null, 1000);
@@ -481,7 +481,7 @@ public class Match3_Result : MonoBehaviour
             Match3.GameData.UseTimeAddNum = 0;
         }
 
-        Talrora.Net.ReqUseMinigameItem req = TalroraNetCommand.UseMinigameItem.ToRequest() as ReqUseMinigameItem;
+        Talrora.Net.ReqUseMinigameItem req = TalroraNetCommand.REQ_USE_MINIGAME_ITEM.ToRequest() as ReqUseMinigameItem;
 
         req.item_template_id = item_template_id;
 

@@ -75,7 +75,7 @@ public class StoreKitEventListener : MonoBehaviour
     IEnumerator SendReceiptToServer( StoreKitTransaction transaction )
     {
         MCDebug.Log( "============================== Send Receipt GAME_SERVER !!! ==============================" );
-        ReqIosPaymentEnd req    = TalroraNetCommand.PAYMENT_IOS_END.ToRequest() as ReqIosPaymentEnd;
+        ReqIosPaymentEnd req    = TalroraNetCommand.REQ_IOS_PAYMENT_END.ToRequest() as ReqIosPaymentEnd;
         req.apple_receipt_id    = transaction.base64EncodedTransactionReceipt;
         yield return StartCoroutine( GetLastReceiptID( transaction.productIdentifier ) );
         req.talrora_receipt_id      = lastReceiptID;
@@ -175,7 +175,7 @@ public class StoreKitEventListener : MonoBehaviour
         {
             MCDebug.Log( "============================== Cache NULL ==============================\nRequest Payment Start" );
             WillConnectCommonProc();
-            ReqIosPaymentStart req  = TalroraNetCommand.PAYMENT_IOS_START.ToRequest() as ReqIosPaymentStart;
+            ReqIosPaymentStart req  = TalroraNetCommand.REQ_IOS_PAYMENT_START.ToRequest() as ReqIosPaymentStart;
 
             // その他のリクエストと形式を合わせるためまずproductIDを16進数へ
             string itemID       = "0x" + productID.Substring( productID.Length - 8 );

@@ -470,7 +470,7 @@ public class PutMenuController : MonoBehaviour
 		if (PutMenuController.editMode == PutMenuController.Mode.MoveObject)
 		{
 			SoundPlayer.PlaySE(SoundPlayer.SE.SE_OK);
-			ReqMoveObject moveReq = TalroraNetCommandExtension.ToRequest(TalroraNetCommand.move_object) as ReqMoveObject;
+			ReqMoveObject moveReq = TalroraNetCommandExtension.ToRequest(TalroraNetCommand.REQ_MOVE_OBJECT) as ReqMoveObject;
 			moveReq.item_template_id = (uint)PutMenuController.itemID;
 			moveReq.old_item_index_x_y = PutMenuController.itemList.itemIndex;
 			moveReq.new_item_index_x_y = PutMenuController.ItemIndex();
@@ -568,7 +568,7 @@ public class PutMenuController : MonoBehaviour
 			Map.PrettyValueAdd(mapObject);
 			if (this.itemInfo.PayPrice != 0)
 			{
-				ReqPaymentObject paymentReq = TalroraNetCommandExtension.ToRequest(TalroraNetCommand.payment_object) as ReqPaymentObject;
+				ReqPaymentObject paymentReq = TalroraNetCommandExtension.ToRequest(TalroraNetCommand.REQ_PAYMENT_OBJECT) as ReqPaymentObject;
 				paymentReq.item_template_id = (uint)PutMenuController.itemID;
 				paymentReq.item_index_x_y = PutMenuController.ItemIndex();
 				paymentReq.way = (short)PutMenuController.bRotateFlag;
@@ -579,7 +579,7 @@ public class PutMenuController : MonoBehaviour
 			}
 			else
 			{
-				ReqBuyObject buyReq = TalroraNetCommandExtension.ToRequest(TalroraNetCommand.buy_object) as ReqBuyObject;
+				ReqBuyObject buyReq = TalroraNetCommandExtension.ToRequest(TalroraNetCommand.REQ_BUY_OBJECT) as ReqBuyObject;
 				buyReq.item_template_id = (uint)PutMenuController.itemID;
 				buyReq.item_index_x_y = PutMenuController.ItemIndex();
 				buyReq.way = (short)PutMenuController.bRotateFlag;
@@ -634,7 +634,7 @@ public class PutMenuController : MonoBehaviour
 			Map.ReloadWay(PutMenuController.itemID, PutMenuController.itemGrid.x, PutMenuController.itemGrid.y);
 		}
 		Map.PrettyValueAdd(mapObject);
-		ReqReceivePresentObject req = TalroraNetCommandExtension.ToRequest(TalroraNetCommand.receive_present_object) as ReqReceivePresentObject;
+		ReqReceivePresentObject req = TalroraNetCommandExtension.ToRequest(TalroraNetCommand.REQ_RECEIVE_PRESENT_OBJECT) as ReqReceivePresentObject;
 		req.item_index = PutMenuController.presentInfo.item_index;
 		req.item_template_id = (uint)PutMenuController.itemID;
 		req.item_index_x_y = PutMenuController.ItemIndex();
@@ -650,7 +650,7 @@ public class PutMenuController : MonoBehaviour
 	private void PutWarehouse()
 	{
 		SoundPlayer.PlaySE(SoundPlayer.SE.SE_OK);
-		ReqPopObject req = TalroraNetCommandExtension.ToRequest(TalroraNetCommand.pop_object) as ReqPopObject;
+		ReqPopObject req = TalroraNetCommandExtension.ToRequest(TalroraNetCommand.REQ_POP_OBJECT) as ReqPopObject;
 		req.item_template_id = (uint)PutMenuController.itemID;
 		req.item_index_x_y = PutMenuController.ItemIndex();
 		req.way = (short)PutMenuController.bRotateFlag;
@@ -747,7 +747,7 @@ public class PutMenuController : MonoBehaviour
 
 	private void RemoveYes()
 	{
-		ReqDeleteObject req = TalroraNetCommandExtension.ToRequest(TalroraNetCommand.delete_object) as ReqDeleteObject;
+		ReqDeleteObject req = TalroraNetCommandExtension.ToRequest(TalroraNetCommand.REQ_DELETE_OBJECT) as ReqDeleteObject;
 		req.item_template_id = (uint)PutMenuController.itemID;
 		req.item_index_x_y = PutMenuController.mapObject.itemIndex;
 		req.time = (uint)MCSystem.GetUnixTimeServerTime();

@@ -29,7 +29,7 @@ public class BuildingScene : MonoBehaviour {
 			obj.AddBuildXP();
 			SoundPlayer.PlaySE(SoundPlayer.SE.BUILD);
 
-			var req = (ReqEndSetObject)TalroraNetCommand.EndSetObject.ToRequest();
+			var req = (ReqEndSetObject)TalroraNetCommand.REQ_END_SET_OBJECT.ToRequest();
 			req.item_template_id = (uint)obj.id;
 			req.item_index_x_y = obj.itemIndex;
 			req.time = (uint)MeldavelMC.Unity.MCSystem.GetUnixTimeServerTime();

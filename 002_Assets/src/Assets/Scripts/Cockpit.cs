@@ -59,7 +59,7 @@ public class Cockpit : MonoBehaviour
 		{
 			UrlScheme.Remove("kittykawaii");
 			//ここにギフトのリクエストを記入
-			ReqStartUpPresent req = TalroraNetCommand.StartUpPresent.ToRequest() as ReqStartUpPresent;
+			ReqStartUpPresent req = TalroraNetCommand.REQ_START_UP_PRESENT.ToRequest() as ReqStartUpPresent;
 			req.present_code = UrlSchemaPresentCode;
 			req.Connect();
 		}
@@ -371,7 +371,7 @@ public class Cockpit : MonoBehaviour
 	
 	private void ReqUpdateFlag()
 	{
-		ReqGetUpdateFlagInfo req = TalroraNetCommand.GetUpdateFlagInfo.ToRequest() as ReqGetUpdateFlagInfo;
+		ReqGetUpdateFlagInfo req = TalroraNetCommand.REQ_GET_UPDATE_FLAG_INFO.ToRequest() as ReqGetUpdateFlagInfo;
 		req.Connect((bool IsError, TalroraNetResponse response) =>
 			{
 				if(IsError || response == null) return;

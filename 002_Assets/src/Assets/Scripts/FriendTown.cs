@@ -222,7 +222,7 @@ public class FriendTown : MonoBehaviour
 	{
 		UICamera.allowInput = false;
 		SystematicLoading.Create();
-		ReqGetRandomPlayerId req = TalroraNetCommand.GetRandomPlayerId.ToRequest() as ReqGetRandomPlayerId;
+		ReqGetRandomPlayerId req = TalroraNetCommand.REQ_GET_RANDOM_PLAYER_ID.ToRequest() as ReqGetRandomPlayerId;
 		req.count = 1;
 		req.Connect();
 		while(req.IsConnecting)

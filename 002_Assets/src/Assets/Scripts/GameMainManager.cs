@@ -128,7 +128,7 @@ public class GameMainManager : MonoBehaviour
 	IEnumerator LvupWait()
 	{
 		yield return new WaitForSeconds(1f);
-		var req = TalroraNetCommand.Lvup_Town.ToRequest() as ReqLvupTown;
+		var req = TalroraNetCommand.REQ_LVUP_TOWN.ToRequest() as ReqLvupTown;
 		req.time = (uint)MCSystem.GetUnixTimeServerTime();
 		req.Connect(null, 1000);
 

@@ -142,7 +142,7 @@ public class Loading_FriendGameData : MonoBehaviour
 
   IEnumerator GetFriendPlayerInfo()
   {
-    ReqGetFriendPlayerInfo req = TalroraNetCommand.GET_FRIEND_PLAYER_INFO.ToRequest() as ReqGetFriendPlayerInfo;
+    ReqGetFriendPlayerInfo req = TalroraNetCommand.REQ_GET_FRIEND_PLAYER_INFO.ToRequest() as ReqGetFriendPlayerInfo;
     req.target_player_id = target_player_id;
     req.Connect(null, 1000);
     while (req.IsConnecting) yield return null;
@@ -156,7 +156,7 @@ public class Loading_FriendGameData : MonoBehaviour
 
   IEnumerator GetFriendTownInfo()
   {
-    ReqGetFriendTownInfo req = TalroraNetCommand.GET_FRIEND_TOWN_INFO.ToRequest() as ReqGetFriendTownInfo;
+    ReqGetFriendTownInfo req = TalroraNetCommand.REQ_GET_FRIEND_TOWN_INFO.ToRequest() as ReqGetFriendTownInfo;
     req.target_player_id = target_player_id;
     req.Connect(null, 1000);
     while (req.IsConnecting) yield return null;
@@ -170,7 +170,7 @@ public class Loading_FriendGameData : MonoBehaviour
 
   IEnumerator GetFriendHouseList()
   {
-    ReqGetFriendHouseList req = TalroraNetCommand.GET_FRIEND_HOUSE_LIST.ToRequest() as ReqGetFriendHouseList;
+    ReqGetFriendHouseList req = TalroraNetCommand.REQ_GET_FRIEND_HOUSE_LIST.ToRequest() as ReqGetFriendHouseList;
     req.target_player_id = target_player_id;
     req.Connect(null, 1000);
     while (req.IsConnecting) yield return null;
@@ -184,7 +184,7 @@ public class Loading_FriendGameData : MonoBehaviour
 
   IEnumerator GetFriendShopList()
   {
-    ReqGetFriendShopList req = TalroraNetCommand.GET_FRIEND_SHOP_LIST.ToRequest() as ReqGetFriendShopList;
+    ReqGetFriendShopList req = TalroraNetCommand.REQ_GET_FRIEND_SHOP_LIST.ToRequest() as ReqGetFriendShopList;
     req.target_player_id = target_player_id;
     req.Connect(null, 1000);
     while (req.IsConnecting) yield return null;
@@ -198,7 +198,7 @@ public class Loading_FriendGameData : MonoBehaviour
 
   IEnumerator GetFriendObjectList()
   {
-    ReqGetFriendObjectList req = TalroraNetCommand.GET_FRIEND_OBJECT_LIST.ToRequest() as ReqGetFriendObjectList;
+    ReqGetFriendObjectList req = TalroraNetCommand.REQ_GET_FRIEND_OBJECT_LIST.ToRequest() as ReqGetFriendObjectList;
     req.target_player_id = target_player_id;
     req.Connect(null, 1000);
     while (req.IsConnecting) yield return null;
@@ -212,7 +212,7 @@ public class Loading_FriendGameData : MonoBehaviour
 
   IEnumerator GetFriendPuzzleList()
   {
-    ReqGetFriendPuzzleList req = TalroraNetCommand.GET_FRIEND_PUZZLE_LIST.ToRequest() as ReqGetFriendPuzzleList;
+    ReqGetFriendPuzzleList req = TalroraNetCommand.REQ_GET_FRIEND_PUZZLE_LIST.ToRequest() as ReqGetFriendPuzzleList;
     req.target_player_id = target_player_id;
     req.Connect(null, 1000);
     while (req.IsConnecting) yield return null;
@@ -226,7 +226,7 @@ public class Loading_FriendGameData : MonoBehaviour
 
   IEnumerator GetFriendPlanterList()
   {
-    ReqGetFriendPlanterList req = TalroraNetCommand.GET_FRIEND_PLANTER_LIST.ToRequest() as ReqGetFriendPlanterList;
+    ReqGetFriendPlanterList req = TalroraNetCommand.REQ_GET_FRIEND_PLANTER_LIST.ToRequest() as ReqGetFriendPlanterList;
     req.target_player_id = target_player_id;
     req.Connect(null, 1000);
     while (req.IsConnecting) yield return null;

@@ -194,7 +194,7 @@ public class Loading_GameData : MonoBehaviour
     // デバイストークンを登録する。
     MCDebug.Log("deviceToken="+ (NotificationServices.deviceToken != null ? System.BitConverter.ToString(NotificationServices.deviceToken).Replace("-", string.Empty) : "null"));
     MCDebug.Log("registrationError="+ NotificationServices.registrationError);
-    ReqUpdateDeviceTokenIos req = TalroraNetCommand.UPDATE_DEVICE_TOKEN_IOS.ToRequest() as ReqUpdateDeviceTokenIos;
+    ReqUpdateDeviceTokenIos req = TalroraNetCommand.REQ_UPDATE_DEVICE_TOKEN_IOS.ToRequest() as ReqUpdateDeviceTokenIos;
     req.device_token = NotificationServices.deviceToken != null ? System.BitConverter.ToString(NotificationServices.deviceToken).Replace("-", string.Empty) : string.Empty;
     req.language_id = (int)NCLanguageHelper.GetCurrentLanguage();
     req.is_push_notification = (uint)(PlayerPrefs.GetInt("PushNotifDisable") != 1 ? 1 : 0);

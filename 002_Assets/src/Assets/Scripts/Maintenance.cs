@@ -30,7 +30,7 @@ public class Maintenance : MonoBehaviour {
 	}
 
 	IEnumerator Req() {
-		ReqGetMaintenance req = (ReqGetMaintenance)TalroraNetCommand.ReqGetMaintenance.ToRequest();
+		ReqGetMaintenance req = (ReqGetMaintenance)TalroraNetCommand.REQ_GET_MAINTENANCE.ToRequest();
 		req.language_id = 0u;
 
 		yield return StartCoroutine(Req(req));

@@ -776,7 +776,7 @@ public class Market : MonoBehaviour
 		UICamera.allowInput = false;
 		SystematicLoading.Create();
 		yield return base.StartCoroutine(this.ReleaseResources());
-		Talrora.Net.ReqGetAppleShopList req = (Talrora.Net.TalroraNetCommand.req_get_apple_shop_list.ToRequest() as Talrora.Net.ReqGetAppleShopList);
+		Talrora.Net.ReqGetAppleShopList req = (Talrora.Net.TalroraNetCommand.REQ_GET_APPLE_SHOP_LIST.ToRequest() as Talrora.Net.ReqGetAppleShopList);
 		req.Connect(null, 1000);
 		while (req.IsConnecting)
 		{

@@ -93,7 +93,7 @@ public class FriendSendPresent : MonoBehaviour
 
 		if (item.payment > 0)
 		{
-			var req = TalroraNetCommand.PaymentFriendPresentRequest.ToRequest() as ReqPaymentFriendPresent;
+			var req = TalroraNetCommand.REQ_PAYMENT_FRIEND_PRESENT.ToRequest() as ReqPaymentFriendPresent;
 			req.target_player_id = friendPlayerInfo.player_id;
 			req.item_template_id = (uint) item.item_template_id;
 			req.Connect((bool IsError, TalroraNetResponse res) =>
@@ -112,7 +112,7 @@ public class FriendSendPresent : MonoBehaviour
 		}
 		else
 		{
-			var req = TalroraNetCommand.BuyFriendPresentRequest.ToRequest() as ReqBuyFriendPresent;
+			var req = TalroraNetCommand.REQ_BUY_FRIEND_PRESENT.ToRequest() as ReqBuyFriendPresent;
 			req.target_player_id = friendPlayerInfo.player_id;
 			req.item_template_id = (uint) item.item_template_id;
 			req.Connect((bool IsError, TalroraNetResponse res) =>

@@ -82,7 +82,7 @@ public class FriendMagicWateringCan : MonoBehaviour
 		// リクエストする
 		if (FriendWatering.SharedInstance.CurrentFriendPlayerInfo != null)
 		{
-			var req = TalroraNetCommand.FriendTapBonusRequest.ToRequest() as ReqFriendTapBonus;
+			var req = TalroraNetCommand.REQ_FRIEND_TAP_BONUS.ToRequest() as ReqFriendTapBonus;
 			req.target_player_id = FriendWatering.SharedInstance.CurrentFriendPlayerInfo.player_id;
 			req.item_template_id = (uint) bonus.bonus_id;
 			req.Connect();

@@ -16,7 +16,7 @@ public static class FriendReqHelper
 	public static void Application(uint target_player_id, string player_name, System.Action callback)
 	{
 		bool bDisableDialog = false;
-		var req = TalroraNetCommand.FriendApplicationRequest.ToRequest() as ReqFriendApplication;
+		var req = TalroraNetCommand.REQ_FRIEND_APPLICATION.ToRequest() as ReqFriendApplication;
 		req.target_player_id = target_player_id;
 		req.Connect((IsError, response) =>
 		{
@@ -52,7 +52,7 @@ public static class FriendReqHelper
 	public static void Cancel(uint target_player_id, string player_name, System.Action callback)
 	{
 		bool bDisableDialog = false;
-		var req = TalroraNetCommand.FriendCancelRequest.ToRequest() as ReqFriendCancel;
+		var req = TalroraNetCommand.REQ_FRIEND_CANCEL.ToRequest() as ReqFriendCancel;
 		req.target_player_id = target_player_id;
 		req.Connect((IsError, response) =>
 		{
@@ -86,7 +86,7 @@ public static class FriendReqHelper
 	public static void Ok(uint target_player_id, string player_name, System.Action callback)
 	{
 		bool bDisableDialog = false;
-		var req = TalroraNetCommand.FriendOkRequest.ToRequest() as ReqFriendOk;
+		var req = TalroraNetCommand.REQ_FRIEND_OK.ToRequest() as ReqFriendOk;
 		req.target_player_id = target_player_id;
 		req.Connect((IsError, response) =>
 		{
@@ -120,7 +120,7 @@ public static class FriendReqHelper
 	public static void Ng(uint target_player_id, string player_name, System.Action callback)
 	{
 		bool bDisableDialog = false;
-		var req = TalroraNetCommand.FriendNgRequest.ToRequest() as ReqFriendNg;
+		var req = TalroraNetCommand.REQ_FRIEND_NG.ToRequest() as ReqFriendNg;
 		req.target_player_id = target_player_id;
 		req.Connect((IsError, response) =>
 		{
@@ -152,7 +152,7 @@ public static class FriendReqHelper
 	public static void Kill(uint target_player_id, string player_name, System.Action callback)
 	{
 		bool bDisableDialog = false;
-		var req = TalroraNetCommand.FriendKillRequest.ToRequest() as ReqFriendKill;
+		var req = TalroraNetCommand.REQ_FRIEND_KILL.ToRequest() as ReqFriendKill;
 		req.target_player_id = target_player_id;
 		req.Connect((IsError, response) =>
 		{
@@ -188,7 +188,7 @@ public static class FriendReqHelper
 	/// <param name="callback">bool: エラーフラグ</param>
 	public static void UpdateFriendList(System.Action<bool> callback)
 	{
-		ReqGetFriendList req = TalroraNetCommand.FriendListRequest.ToRequest() as ReqGetFriendList;
+		ReqGetFriendList req = TalroraNetCommand.REQ_GET_FRIEND_LIST.ToRequest() as ReqGetFriendList;
 		req.Connect((IsError, response) =>
 		{
 			if (!IsError)

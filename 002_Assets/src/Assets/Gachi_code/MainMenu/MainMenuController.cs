@@ -1023,7 +1023,7 @@ public class MainMenuController : MonoBehaviour
 	{
 		UICamera.allowInput = false;
 
-		TalroraNetCommand.RewardAdsCheck.ToRequest().Connect((bool IsError, TalroraNetResponse res) =>
+		TalroraNetCommand.REQ_ADD_REWARD_CHECK_COUNT.ToRequest().Connect((bool IsError, TalroraNetResponse res) =>
 		                                           {
 			StartCoroutine(TapRewardReturn());
 			if (IsError)

@@ -39,7 +39,7 @@ public class Warehouse : MonoBehaviour
 			MapObject mo = Map.GetMapObjectFromDistance(new Vector3(UICamera.lastTouchPosition.x, UICamera.lastTouchPosition.y, 0));
 			if (mo)
 			{
-				ReqPushObject req = (ReqPushObject)TalroraNetCommand.Push_Object.ToRequest();
+				ReqPushObject req = (ReqPushObject)TalroraNetCommand.REQ_PUSH_OBJECT.ToRequest();
 				req.item_template_id = (uint)mo.id;
 				req.item_index_x_y = mo.itemIndex;
 				req.time = (uint)MCSystem.GetUnixTimeServerTime();

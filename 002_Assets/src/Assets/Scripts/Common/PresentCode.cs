@@ -55,7 +55,7 @@ public class PresentCode : MonoBehaviour {
 			}
 		}
 
-		ReqCheckPlayerGidUuid req = TalroraNetCommand.CheckPlayerGidUuid.ToRequest() as ReqCheckPlayerGidUuid;
+		ReqCheckPlayerGidUuid req = TalroraNetCommand.REQ_CHECK_PLAYER_GID_UUID.ToRequest() as ReqCheckPlayerGidUuid;
 		req.gid = GameCenter.GameCenterId;
 		req.uuid = uuid;
 
@@ -138,7 +138,7 @@ public class PresentCode : MonoBehaviour {
         bool bWrongCode = false;
 
 		SystematicLoading.Create();
-		ReqCheckPresentCode req = TalroraNetCommand.CheckPresentCode.ToRequest() as ReqCheckPresentCode;
+		ReqCheckPresentCode req = TalroraNetCommand.REQ_CHECK_PRESENT_CODE.ToRequest() as ReqCheckPresentCode;
 		req.present_code = labelPresentCode.Text;
 		req.Connect((IsError, response) => {
 			SystematicLoading.Destroy();

@@ -89,7 +89,7 @@ public class MarketItemCoin : MonoBehaviour
 				string.Format( Localization.instance.Get( "GARDENING_003" ) )
 				, () =>
 				{
-					ReqPaymentChange api = (ReqPaymentChange)TalroraNetCommand.Change.ToRequest();
+					ReqPaymentChange api = (ReqPaymentChange)TalroraNetCommand.REQ_PAYMENT_CHANGE.ToRequest();
 					api.item_template_id = (uint)itemID;
 					api.time = (uint)MeldavelMC.Unity.MCSystem.GetUnixTimeServerTime();
 					api.Connect();

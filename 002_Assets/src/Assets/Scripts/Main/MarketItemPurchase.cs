@@ -53,7 +53,7 @@ public class MarketItemPurchase : MonoBehaviour
 		UICamera.allowInput = false;
 
 		// 報酬アイテム Tap
-		TalroraNetCommandExtension.ToRequest( TalroraNetCommand.Market_IFrameReward ).Connect( ( bool IsError, TalroraNetResponse res ) =>
+		TalroraNetCommandExtension.ToRequest( TalroraNetCommand.REQ_ADD_REWARD_CHECK_COUNT ).Connect( ( bool IsError, TalroraNetResponse res ) =>
 		{
 			StartCoroutine( TapRewardReturn() );
 			if( IsError ) return ;
@@ -187,7 +187,7 @@ public class MarketItemPurchase : MonoBehaviour
 	{
         MCDebug.Log("============================== PaymentStart ========================================");
 
-		ReqIosPaymentStart req = TalroraNetCommand.PaymentStart.ToRequest() as ReqIosPaymentStart;
+		ReqIosPaymentStart req = TalroraNetCommand.REQ_IOS_PAYMENT_START.ToRequest() as ReqIosPaymentStart;
 		req.item_template_id = (int)purchaseInfo.item_template_id;
 		req.Connect();
 		while( req.IsConnecting )

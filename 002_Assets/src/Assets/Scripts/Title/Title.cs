@@ -257,7 +257,7 @@ public class Title : MonoBehaviour {
 
 	IEnumerator DataMismatch()
 	{	
-		ReqGetPlayerInfoGidUuid reqPlayerInfoGidUuid = (ReqGetPlayerInfoGidUuid)TalroraNetCommand.PlayerInfoGidUuid.ToRequest();
+		ReqGetPlayerInfoGidUuid reqPlayerInfoGidUuid = (ReqGetPlayerInfoGidUuid)TalroraNetCommand.REQ_GET_PLAYER_INFO_GID_UUID.ToRequest();
 		reqPlayerInfoGidUuid.gid = string.Empty;
 		reqPlayerInfoGidUuid.uuid = string.Empty;
 		reqPlayerInfoGidUuid.gid = GameCenter.GameCenterId;
@@ -318,12 +318,12 @@ public class Title : MonoBehaviour {
 
 		ReqApiBase reqUse = null;
 		if (selectPlayer == 0) {
-			ReqUseGid reqGid = (ReqUseGid)TalroraNetCommand.UseGid.ToRequest ();
+			ReqUseGid reqGid = (ReqUseGid)TalroraNetCommand.REQ_USE_GID.ToRequest ();
 			reqGid.gid = reqPlayerInfoGidUuid.gid;
 			reqGid.uuid = reqPlayerInfoGidUuid.uuid;
 			reqUse = reqGid;
 		} else {
-			ReqUseUuid reqUuid = (ReqUseUuid)TalroraNetCommand.UseUuid.ToRequest ();
+			ReqUseUuid reqUuid = (ReqUseUuid)TalroraNetCommand.REQ_USE_UUID.ToRequest ();
 			reqUuid.gid = reqPlayerInfoGidUuid.gid;
 			reqUuid.uuid = reqPlayerInfoGidUuid.uuid;
 			reqUse = reqUuid;

@@ -181,7 +181,7 @@ public class Loading : MonoBehaviour
         }
 
         if (!string.IsNullOrEmpty (MCNetConnection.LastError)) {
-            var sendDebug_req = Talrora.Net.TalroraNetCommand.ReqDebugData.ToRequest () as Talrora.Net.ReqSetDebugData;
+            var sendDebug_req = Talrora.Net.TalroraNetCommand.REQ_SET_DEBUG_DATA.ToRequest () as Talrora.Net.ReqSetDebugData;
 			sendDebug_req.text_0 = MCNetConnection.LastError;
             sendDebug_req.text_1 = KeyChainBinding.GetItem(Talrora.ClientDefine.UuidKey);
             sendDebug_req.text_2 = UnityEngine.iPhoneSettings.generation.ToString();
@@ -271,7 +271,7 @@ public class Loading : MonoBehaviour
             }
         }
 
-        var tmp = Talrora.Net.TalroraNetCommand.ReqGetMaintenanceGidUuid.ToRequest() as Talrora.Net.ReqGetMaintenanceGidUuid;
+        var tmp = Talrora.Net.TalroraNetCommand.REQ_GET_MAINTENANCE_GID_UUID.ToRequest() as Talrora.Net.ReqGetMaintenanceGidUuid;
         tmp.gid = gid;
         tmp.uuid = uuid;
         req = tmp;

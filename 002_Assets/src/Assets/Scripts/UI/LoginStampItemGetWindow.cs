@@ -225,7 +225,7 @@ public class LoginStampItemGetWindow : MonoBehaviour
 
 			UICamera.allowInput = false;
 
-			ReqLineLoginBonusBonus req = Talrora.Net.TalroraNetCommand.ReqLineLoginBonusBonus.ToRequest() as ReqLineLoginBonusBonus;
+			ReqLineLoginBonusBonus req = Talrora.Net.TalroraNetCommand.REQ_LINE_LOGIN_BONUS_BONUS.ToRequest() as ReqLineLoginBonusBonus;
 			req.bonus_id = item.BonusId;
 			req.login_count = (short)item.login_count;
 
@@ -276,7 +276,7 @@ public class LoginStampItemGetWindow : MonoBehaviour
 					{
 					case SnsContributionDialog.SnsType.Twitter:
 						{
-							ReqTweetLoginBonusBonus req = TalroraNetCommand.ReqTweetLoginBonusBonus.ToRequest() as ReqTweetLoginBonusBonus;
+							ReqTweetLoginBonusBonus req = TalroraNetCommand.REQ_TWEET_LOGIN_BONUS_BONUS.ToRequest() as ReqTweetLoginBonusBonus;
 							req.bonus_id = this.item.BonusId;
 							req.login_count = (short)this.item.login_count;
 
@@ -299,7 +299,7 @@ public class LoginStampItemGetWindow : MonoBehaviour
 
 					case SnsContributionDialog.SnsType.Facebook:
 						{
-							ReqFeedLoginBonusBonus req = TalroraNetCommand.ReqFeedLoginBonusBonus.ToRequest() as ReqFeedLoginBonusBonus;
+							ReqFeedLoginBonusBonus req = TalroraNetCommand.REQ_FEED_LOGIN_BONUS_BONUS.ToRequest() as ReqFeedLoginBonusBonus;
 							req.bonus_id = this.item.BonusId;
 							req.login_count = (short)this.item.login_count;
 

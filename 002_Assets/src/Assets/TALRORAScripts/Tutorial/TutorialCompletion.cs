@@ -130,7 +130,7 @@ public class TutorialCompletion : MonoBehaviour {
 	
 	private IEnumerator CheckLoginBonus()
 	{
-		ReqCheckLoginBonus	req	= TalroraNetCommandExtension.ToRequest (TalroraNetCommand.CheckLoginBonus) as ReqCheckLoginBonus;
+		ReqCheckLoginBonus	req	= TalroraNetCommandExtension.ToRequest (TalroraNetCommand.REQ_CHECK_LOGIN_BONUS) as ReqCheckLoginBonus;
 		req.Connect (null, 1000);
 		while (req.IsConnecting)
 		{
@@ -302,7 +302,7 @@ public class TutorialCompletion : MonoBehaviour {
 		++tutorialCount;
 		GameDataManager.LoginPlayer.tutorial_count = tutorialCount;
 
-		ReqAddTutorialCount	request	= TalroraNetCommandExtension.ToRequest (TalroraNetCommand.AddTutorialCount) as ReqAddTutorialCount;
+		ReqAddTutorialCount	request	= TalroraNetCommandExtension.ToRequest (TalroraNetCommand.REQ_ADD_TUTORIAL_COUNT) as ReqAddTutorialCount;
 		request.Connect (null, 1000);
 		while (request.IsConnecting)
 		{
@@ -333,7 +333,7 @@ public class TutorialCompletion : MonoBehaviour {
 		++tutorialCount;
 		GameDataManager.LoginPlayer.tutorial_count = tutorialCount;
 
-		ReqAddTutorialCount	request	= TalroraNetCommandExtension.ToRequest (TalroraNetCommand.AddTutorialCount) as ReqAddTutorialCount;
+		ReqAddTutorialCount	request	= TalroraNetCommandExtension.ToRequest (TalroraNetCommand.REQ_ADD_TUTORIAL_COUNT) as ReqAddTutorialCount;
 		request.Connect (null, 1000);
 
 		yield return null;

@@ -128,7 +128,7 @@ public class SubWindowHouse : SubWindow
         // 既購入なら即決.
         if (MapObjectPutList.GetDecoration(roofID))
         {
-            ReqChangeDecoration req = (ReqChangeDecoration)TalroraNetCommand.ChangeDecoration.ToRequest();
+            ReqChangeDecoration req = (ReqChangeDecoration)TalroraNetCommand.REQ_CHANGE_DECORATION.ToRequest();
             req.item_template_id = (uint)mapObject.id;
             req.decoration_id = (uint)roofID;
             req.old_decoration_id = mapObject.putData.decorationId;
@@ -148,7 +148,7 @@ public class SubWindowHouse : SubWindow
                 PopUpWindowFactory.CreateYesNo(
                     string.Format(Localization.instance.Get("GARDENING_003"))
                     , delegate() {
-                        ReqPaymentDecoration req = (ReqPaymentDecoration)TalroraNetCommand.PaymentDecoration.ToRequest();
+                        ReqPaymentDecoration req = (ReqPaymentDecoration)TalroraNetCommand.REQ_PAYMENT_DECORATION.ToRequest();
                         req.item_template_id = (uint)mapObject.id;
                         req.decoration_id = (uint)roofID;
                         req.old_decoration_id = mapObject.putData.decorationId;
@@ -166,7 +166,7 @@ public class SubWindowHouse : SubWindow
                 PopUpWindowFactory.CreateYesNoLocalize(
                     "ROOFDECO_004"
                     , delegate() {
-                        ReqBuyDecoration req = (ReqBuyDecoration)TalroraNetCommand.BuyDecoration.ToRequest();
+                        ReqBuyDecoration req = (ReqBuyDecoration)TalroraNetCommand.REQ_BUY_DECORATION.ToRequest();
                         req.item_template_id = (uint)mapObject.id;
                         req.decoration_id = (uint)roofID;
                         req.old_decoration_id = mapObject.putData.decorationId;
@@ -181,7 +181,7 @@ public class SubWindowHouse : SubWindow
             // 無料購入.
             else
             {
-                ReqBuyDecoration req = (ReqBuyDecoration)TalroraNetCommand.BuyDecoration.ToRequest();
+                ReqBuyDecoration req = (ReqBuyDecoration)TalroraNetCommand.REQ_BUY_DECORATION.ToRequest();
                 req.item_template_id = (uint)mapObject.id;
                 req.decoration_id = (uint)roofID;
                 req.old_decoration_id = mapObject.putData.decorationId;

@@ -403,7 +403,7 @@ public class CharacterObject : MonoBehaviour
         var bonus = bonusTM.GetBonusNormal();
         if( bonus != null )
         {
-            var req = (ReqCharacterTapBonus)TalroraNetCommandExtension.ToRequest( TalroraNetCommand.req_character_tap_bonus );
+            var req = (ReqCharacterTapBonus)TalroraNetCommandExtension.ToRequest( TalroraNetCommand.REQ_CHARACTER_TAP_BONUS );
             req.bonus_id = (uint)bonus.bonus_id;
             req.time = (uint)MeldavelMC.Unity.MCSystem.GetUnixTimeServerTime();
             req.Connect( null, 1000 );

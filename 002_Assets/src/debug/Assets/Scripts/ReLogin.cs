@@ -193,7 +193,7 @@ public class ReLogin : MonoBehaviour
 		MCDebug.Log("deviceToken=" + (UnityEngine.NotificationServices.deviceToken != null ? System.BitConverter.ToString(UnityEngine.NotificationServices.deviceToken).Replace("-", string.Empty) : "null"));
 		MCDebug.Log("registrationError=" + UnityEngine.NotificationServices.registrationError);
 
-		ReqUpdateDeviceTokenIos req = TalroraNetCommand.ReqUpdateDeviceTokenIos.ToRequest() as ReqUpdateDeviceTokenIos;
+		ReqUpdateDeviceTokenIos req = TalroraNetCommand.REQ_UPDATE_DEVICE_TOKEN_IOS.ToRequest() as ReqUpdateDeviceTokenIos;
 		req.device_token = UnityEngine.NotificationServices.deviceToken != null ? System.BitConverter.ToString(UnityEngine.NotificationServices.deviceToken).Replace("-", string.Empty) : string.Empty;
 		req.language_id = (int)NCLanguageHelper.GetCurrentLanguage();
 		req.is_push_notification = (uint)((PlayerPrefs.GetInt("PushNotifDisable") != 1) ? 1 : 0);

@@ -54,7 +54,7 @@ public class NickNameController : MonoBehaviour
 			yield break;
 		}
 		
-		ReqCreatePlayerInfo req = (ReqCreatePlayerInfo)TalroraNetCommand.CreatePlayerInfo.ToRequest();
+		ReqCreatePlayerInfo req = (ReqCreatePlayerInfo)TalroraNetCommand.REQ_CREATE_PLAYER_INFO.ToRequest();
 		req.player_name = inputName.text;
 		req.invite_code = (inputInviteCode != null && !string.IsNullOrEmpty(inputInviteCode.text))? inputInviteCode.text : string.Empty;
 		req.Connect(null, 1000);

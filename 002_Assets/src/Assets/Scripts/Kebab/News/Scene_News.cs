@@ -164,7 +164,7 @@ public class Scene_News : MonoBehaviour
 			//100829ダイアログにテキストを出すために、事前にレスポンスを受けておく。
 			if(GameDataManager.PlayerInfo.is_tweet_today == 0 || GameDataManager.PlayerInfo.is_feed_today == 0 || GameDataManager.PlayerInfo.is_line_today == 0)
 			{
-				reqGetTweetTimeText = TalroraNetCommand.GetTweetTimeText.ToRequest() as ReqGetTweetTimeText;
+				reqGetTweetTimeText = TalroraNetCommand.REQ_GET_TWEET_TIME_TEXT.ToRequest() as ReqGetTweetTimeText;
 				reqGetTweetTimeText.language_id = (int)(NCLanguageHelper.GetCurrentLanguage());
 				reqGetTweetTimeText.Connect(null, 1000);
 			}
@@ -299,7 +299,7 @@ public class Scene_News : MonoBehaviour
 				switch (type) {
 				case SnsContributionDialog.SnsType.Twitter:
 					{
-						TalroraNetCommand.SnsAccressRecordTweet.ToRequest().Connect((bool IsError, TalroraNetResponse res) => {
+						TalroraNetCommand.REQ_TWEET_TIME_BONUS.ToRequest().Connect((bool IsError, TalroraNetResponse res) => {
 							UICamera.allowInput = true;
 							if (!IsError) {
 								// twitter連携成功
@@ -320,7 +320,7 @@ public class Scene_News : MonoBehaviour
 
 				case SnsContributionDialog.SnsType.Facebook:
 					{
-						TalroraNetCommand.SnsAccressRecordFeed.ToRequest().Connect((bool IsError, TalroraNetResponse res) => {
+						TalroraNetCommand.REQ_FEED_TIME_BONUS.ToRequest().Connect((bool IsError, TalroraNetResponse res) => {
 							UICamera.allowInput = true;
 							if (!IsError) {
 								// facebook連携成功
@@ -408,7 +408,7 @@ public class Scene_News : MonoBehaviour
 			yield break;
 		}
 		
-		TalroraNetCommand.SnsAccressRecordLine.ToRequest().Connect((bool IsError, TalroraNetResponse res) => {
+		TalroraNetCommand.REQ_LINE_TIME_BONUS.ToRequest().Connect((bool IsError, TalroraNetResponse res) => {
 			if (!IsError) {
 				GameDataManager.PlayerInfo.is_line_today = 1;
 				// LINEメッセージ送信

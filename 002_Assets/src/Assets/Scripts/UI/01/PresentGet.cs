@@ -30,7 +30,7 @@ public class PresentGet : MonoBehaviour
 
     public static void ReqPresentList()
     {
-		var req = TalroraNetCommand.GET_PRESENT_LIST.ToRequest() as ReqGetPresentList;
+		var req = TalroraNetCommand.REQ_GET_PRESENT_LIST.ToRequest() as ReqGetPresentList;
 		req.Connect(( IsError, res ) => {
 			if(IsError){
 				return;
@@ -294,7 +294,7 @@ public class PresentGet : MonoBehaviour
     {
         UICamera.allowInput = false;
 
-        var req = TalroraNetCommand.TAPJOY_PRESENT_START.ToRequest();
+        var req = TalroraNetCommand.REQ_ADD_REWARD_CHECK_COUNT.ToRequest();
         req.Connect(( IsError, res ) => {
 	            StartCoroutine(TapRewardReturn());
 	            if (IsError)
@@ -352,7 +352,7 @@ public class PresentGet : MonoBehaviour
         UICamera.allowInput = false;
 
         //レビュー処理		
-		var req = TalroraNetCommand.REVIEW_IOS.ToRequest() as ReqReviewIos;
+		var req = TalroraNetCommand.REQ_REVIEW_IOS.ToRequest() as ReqReviewIos;
 		req.Connect(( IsError, res ) => {
 			if(IsError){
 				return;
@@ -369,7 +369,7 @@ public class PresentGet : MonoBehaviour
     /// </summary>
     private void ReqAndMakeList(System.Action callback = null)
     {
-		var req = TalroraNetCommand.GET_PRESENT_LIST.ToRequest() as ReqGetPresentList;
+		var req = TalroraNetCommand.REQ_GET_PRESENT_LIST.ToRequest() as ReqGetPresentList;
 		req.Connect(( IsError, res ) => {
 			UICamera.allowInput = true;
 			if( callback != null ){

@@ -239,7 +239,7 @@ public class WorldSelectItem : MonoBehaviour
                     //支払いデータ確定
                     if(this.itemInfo.payment > 0)
                     {
-                        ReqPaymentSizeupTown _req = TalroraNetCommand.ClientPaymentSizeupTown.ToRequest() as ReqPaymentSizeupTown;
+                        ReqPaymentSizeupTown _req = TalroraNetCommand.REQ_PAYMENT_SIZEUP_TOWN.ToRequest() as ReqPaymentSizeupTown;
                         _req.size_flag = (uint)this.world;
                         _req.time = (uint)this.worldSelect.TownInfo.sizeup_start_time;
                         req = _req;
@@ -248,7 +248,7 @@ public class WorldSelectItem : MonoBehaviour
                     }
                     else
                     {
-                        ReqBuySizeupTown _req = TalroraNetCommand.ClientBuySizeupTown.ToRequest() as ReqBuySizeupTown;
+                        ReqBuySizeupTown _req = TalroraNetCommand.REQ_BUY_SIZEUP_TOWN.ToRequest() as ReqBuySizeupTown;
                         _req.size_flag = (uint)this.world;
                         _req.time = (uint)this.worldSelect.TownInfo.sizeup_start_time;
                         req = _req;
@@ -342,7 +342,7 @@ public class WorldSelectItem : MonoBehaviour
 
     void Completion(System.Action<bool, TalroraNetResponse> callback)
     {
-        ReqEndSizeupTown req = TalroraNetCommand.ClientEndSizeupTown.ToRequest() as ReqEndSizeupTown;
+        ReqEndSizeupTown req = TalroraNetCommand.REQ_END_SIZEUP_TOWN.ToRequest() as ReqEndSizeupTown;
         req.size_flag = (uint)this.world;
         req.time = (uint)MeldavelMC.Unity.MCSystem.GetUnixTimeServerTime();
         req.Connect(callback, 1000);

@@ -403,11 +403,11 @@ public class Gacha : MonoBehaviour
 		// ガチャ実行(リクエスト)
 		ReqApiBase req;
 		if (item.TemplateData.payment > 0) {
-			req = Talrora.Net.TalroraNetCommandExtension.ToRequest(TalroraNetCommand.PAYMENTGACHA) as ReqPaymentGacha;
+			req = Talrora.Net.TalroraNetCommandExtension.ToRequest(TalroraNetCommand.REQ_PAYMENT_GACHA) as ReqPaymentGacha;
 			(req as ReqPaymentGacha).gacha_id = item.TemplateData.Id;
 			(req as ReqPaymentGacha).first_payment_flag = ((gachaInfo != null) ? 0u : 1u);
 		} else {
-			req = Talrora.Net.TalroraNetCommandExtension.ToRequest(TalroraNetCommand.BUYGACHA) as ReqBuyGacha;
+			req = Talrora.Net.TalroraNetCommandExtension.ToRequest(TalroraNetCommand.REQ_BUY_GACHA) as ReqBuyGacha;
 			(req as ReqBuyGacha).gacha_id = item.TemplateData.Id;
 		}
 		req.Connect(null, 1000);
@@ -658,7 +658,7 @@ public class Gacha : MonoBehaviour
 		// 間に、ガチャ演出が挟まっている可能性があるので、
 		// レベルアップの処理はガチャ演出終了後に行う。
 		this.bLevelup = true;
-		var levelupRequest = Talrora.Net.TalroraNetCommandExtension.ToRequest(Talrora.Net.TalroraNetCommand.LEVELUPTOWN) as Talrora.Net.ReqLvupTown;
+		var levelupRequest = Talrora.Net.TalroraNetCommandExtension.ToRequest(Talrora.Net.TalroraNetCommand.REQ_LVUP_TOWN) as Talrora.Net.ReqLvupTown;
 		levelupRequest.time = (uint)MCSystem.GetUnixTimeServerTime();
 		levelupRequest.Connect(null, 1000);
 	}

@@ -162,7 +162,7 @@ public class FriendList : MonoBehaviour
 
 	IEnumerator _ReqGetFriendList()
 	{
-		ReqGetFriendList req = (ReqGetFriendList)TalroraNetCommand.ReqGetFriendList.ToRequest();
+		ReqGetFriendList req = (ReqGetFriendList)TalroraNetCommand.REQ_GET_FRIEND_LIST.ToRequest();
 		req.Connect();
 		while (req.IsConnecting)
 		{
@@ -179,7 +179,7 @@ public class FriendList : MonoBehaviour
 	
 	IEnumerator _ReqGetFriendActionList()
 	{
-		ReqGetFriendActionList req = (ReqGetFriendActionList)TalroraNetCommand.ReqGetFriendActionList.ToRequest();
+		ReqGetFriendActionList req = (ReqGetFriendActionList)TalroraNetCommand.REQ_GET_FRIEND_ACTION_LIST.ToRequest();
 		req.Connect();
 		
 		while (req.IsConnecting)
@@ -471,7 +471,7 @@ public class FriendList : MonoBehaviour
 		
 		rocRandomPlayerIdList = null;
 		
-		ReqGetRandomPlayerId req = (ReqGetRandomPlayerId)TalroraNetCommand.ReqGetRandomPlayerId.ToRequest();
+		ReqGetRandomPlayerId req = (ReqGetRandomPlayerId)TalroraNetCommand.REQ_GET_RANDOM_PLAYER_ID.ToRequest();
 		req.count = randomPlayerIdCount;
 		
 		yield return StartCoroutine(Req(req));
@@ -563,7 +563,7 @@ public class FriendList : MonoBehaviour
 		// 現在の招待情報情報を取得
 		SystematicLoading.Create();
 
-		ReqGetInviteInfo req = TalroraNetCommand.ReqGetInviteInfo.ToRequest() as ReqGetInviteInfo;
+		ReqGetInviteInfo req = TalroraNetCommand.REQ_GET_INVITE_INFO.ToRequest() as ReqGetInviteInfo;
 		req.Connect(delegate(bool IsError, TalroraNetResponse res) {
 			SystematicLoading.Destroy();
 			if (IsError)

@@ -27,7 +27,7 @@ public class FriendSearchInviteCode : MonoBehaviour
 		// 検索ボタン押せないように
 		UICamera.allowInput = false;
 		
-		ReqGetPlayerInviteCode req = TalroraNetCommand.ReqGetPlayerInviteCode.ToRequest() as ReqGetPlayerInviteCode;
+		ReqGetPlayerInviteCode req = TalroraNetCommand.REQ_GET_PLAYER_INVITE_CODE.ToRequest() as ReqGetPlayerInviteCode;
 		req.invite_code = labelInviteCode.Text;
 
 		// [16]User not found. (invite_codeが合致するプレイヤーがいない)

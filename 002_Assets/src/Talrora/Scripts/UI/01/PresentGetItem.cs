@@ -80,7 +80,7 @@ public class PresentGetItem : MonoBehaviour
 
             UICamera.allowInput = false;
 
- 			var req = TalroraNetCommand.GET_PRESENT.ToRequest() as ReqReceivePresent;
+ 			var req = TalroraNetCommand.REQ_RECEIVE_PRESENT.ToRequest() as ReqReceivePresent;
 			req.item_index = itemInfo.item_index;
 			req.Connect(( IsError, res ) => {
 				UICamera.allowInput = true;

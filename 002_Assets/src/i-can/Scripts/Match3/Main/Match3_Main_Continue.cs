@@ -101,7 +101,7 @@ public class Match3_Main_Continue : MonoBehaviour
     ReqApiBase req = null;
     if (ticketItemInfo.payment > 0)
     {
-      var tmp = TalroraNetCommand.ReqPaymentMinigameItem.ToRequest() as ReqPaymentMinigameItem;
+      var tmp = TalroraNetCommand.REQ_PAYMENT_MINIGAME_ITEM.ToRequest() as ReqPaymentMinigameItem;
       tmp.item_template_id = (uint)ticketItemInfo.item_template_id;
       tmp.use_count = 0;
       tmp.add_count = (uint)ticketItemInfo.count;
@@ -109,7 +109,7 @@ public class Match3_Main_Continue : MonoBehaviour
     }
     else
     {
-      var tmp = TalroraNetCommand.ReqBuyMinigameItem.ToRequest() as ReqBuyMinigameItem;
+      var tmp = TalroraNetCommand.REQ_BUY_MINIGAME_ITEM.ToRequest() as ReqBuyMinigameItem;
       tmp.item_template_id = (uint)ticketItemInfo.item_template_id;
       tmp.use_count = 0;
       tmp.add_count = (uint)ticketItemInfo.count;

@@ -501,7 +501,7 @@ public class LoginStamp : MonoBehaviour
 			// ローカルと実データを合わせる為にサーバと通信しレベルアップさせる
 			// 演出は簡易的に見せるだけで良い
 			yield return new WaitForSeconds(1.0f);
-			Talrora.Net.ReqLvupTown req = Talrora.Net.TalroraNetCommandExtension.ToRequest(Talrora.Net.TalroraNetCommand.LvupTown) as Talrora.Net.ReqLvupTown;
+			Talrora.Net.ReqLvupTown req = Talrora.Net.TalroraNetCommandExtension.ToRequest(Talrora.Net.TalroraNetCommand.REQ_LVUP_TOWN) as Talrora.Net.ReqLvupTown;
 			req.time = (uint)MeldavelMC.Unity.MCSystem.GetUnixTimeServerTime();
 			req.Connect(null, 1000);
 			yield return new WaitForSeconds(1.0f);
@@ -612,7 +612,7 @@ public class LoginStamp : MonoBehaviour
 			string.Format(Localization.instance.Get("LOGIN_021"), BonusInfo.payment),
 			() => {
 				UICamera.allowInput = false;
-				Talrora.Net.TalroraNetCommandExtension.ToRequest(Talrora.Net.TalroraNetCommand.LoginBonusPush).Connect((bool IsError, Talrora.Net.TalroraNetResponse res) => {
+				Talrora.Net.TalroraNetCommandExtension.ToRequest(Talrora.Net.TalroraNetCommand.REQ_PAYMENT_LOGIN_BONUS).Connect((bool IsError, Talrora.Net.TalroraNetResponse res) => {
 					if (IsError)
 					{
 						UICamera.allowInput = true;

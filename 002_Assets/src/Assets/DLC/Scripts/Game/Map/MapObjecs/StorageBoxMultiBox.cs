@@ -94,7 +94,7 @@ public class StorageBoxMultiBox : MonoBehaviour
 	public	static	void StoreBoxStockYes(MapObjectPutList.Item item, System.Action yesAction)
 	{
 		// サーバーに通信
-		var req	= (Talrora.Net.ReqPushObject)Talrora.Net.TalroraNetCommandExtension.ToRequest(Talrora.Net.TalroraNetCommand.PushObject);
+		var req	= (Talrora.Net.ReqPushObject)Talrora.Net.TalroraNetCommandExtension.ToRequest(Talrora.Net.TalroraNetCommand.REQ_PUSH_OBJECT);
 		req.item_template_id	= (uint)item.templateId;
 		req.item_index_x_y		= item.itemIndex;
 		req.time				= (uint)MeldavelMC.Unity.MCSystem.GetUnixTimeServerTime();
@@ -123,7 +123,7 @@ public class StorageBoxMultiBox : MonoBehaviour
 	public	static	void StoreBoxStockEX(MapObjectPutList.Item item)
 	{
 		// サーバーに通信
-		var req	= (Talrora.Net.ReqPushObject)Talrora.Net.TalroraNetCommandExtension.ToRequest(Talrora.Net.TalroraNetCommand.PushObject);
+		var req	= (Talrora.Net.ReqPushObject)Talrora.Net.TalroraNetCommandExtension.ToRequest(Talrora.Net.TalroraNetCommand.REQ_PUSH_OBJECT);
 		req.item_template_id	= (uint)item.templateId;
 		req.item_index_x_y		= item.itemIndex;
 		req.time				= (uint)MeldavelMC.Unity.MCSystem.GetUnixTimeServerTime();

@@ -117,7 +117,7 @@ public class SubWindowBuilding : SubWindow
 						//--------------------------------------
 						// サーバーに通信
 						//--------------------------------------
-						var req	= (Talrora.Net.ReqPaymentEndSetObject)Talrora.Net.TalroraNetCommandExtension.ToRequest(Talrora.Net.TalroraNetCommand.PaymentEndSetObject);
+						var req	= (Talrora.Net.ReqPaymentEndSetObject)Talrora.Net.TalroraNetCommandExtension.ToRequest(Talrora.Net.TalroraNetCommand.REQ_PAYMENT_END_SET_OBJECT);
 						req.item_template_id	= (uint)mapObject.id;
 						req.item_index_x_y		= mapObject.itemIndex;
 						req.time				= (uint)tick;

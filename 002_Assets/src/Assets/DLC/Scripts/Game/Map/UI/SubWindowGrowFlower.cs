@@ -156,7 +156,7 @@ public class SubWindowGrowFlower : SubWindow
 						//--------------------------------------
 						// サーバーに通信
 						//--------------------------------------
-						var req	= (Talrora.Net.ReqPaymentHarvestFlower)Talrora.Net.TalroraNetCommandExtension.ToRequest(Talrora.Net.TalroraNetCommand.PaymentHarvestFlower);
+						var req	= (Talrora.Net.ReqPaymentHarvestFlower)Talrora.Net.TalroraNetCommandExtension.ToRequest(Talrora.Net.TalroraNetCommand.REQ_PAYMENT_HARVEST_FLOWER);
 						req.item_template_id	= (uint)mapObject.id;
 						req.item_index_x_y		= mapObject.itemIndex;
 						req.seed_id				= (uint)mapObject.putData.flowerId;

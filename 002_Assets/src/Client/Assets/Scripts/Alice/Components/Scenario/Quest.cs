@@ -161,7 +161,7 @@ public class Quest : MonoBehaviour
 
 		yield return new WaitForSeconds (.5f);
 		
-		var req = TalroraNetCommand.ReqLvupTown.ToRequest() as ReqLvupTown;
+		var req = TalroraNetCommand.REQ_LVUP_TOWN.ToRequest() as ReqLvupTown;
 		req.time = (uint)MCSystem.GetUnixTimeServerTime ();
 		req.Connect (null);
 		
@@ -172,7 +172,7 @@ public class Quest : MonoBehaviour
 	{
 		GameDataManager.QuestList.Done((int)info.quest_id);
 		InitList ();
-		var req = TalroraNetCommand.ReqQuestClear.ToRequest() as ReqQuestClear;
+		var req = TalroraNetCommand.REQ_QUEST_CLEAR.ToRequest() as ReqQuestClear;
 		req.quest_id = info.quest_id;
 		req.time = (uint)MCSystem.GetUnixTimeServerTime ();
 		req.Connect (null);

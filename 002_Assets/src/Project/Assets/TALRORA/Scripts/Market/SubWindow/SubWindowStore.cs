@@ -229,7 +229,7 @@ public class SubWindowStore : SubWindow
 		if (this.rankupInfo.PayPrice > 0L)
 		{
 			ulong unixTimeServerTime = MCSystem.GetUnixTimeServerTime();
-			ReqPaymentLvupShop reqPaymentLvupShop = (ReqPaymentLvupShop)TalroraNetCommand.PAYMENT_LVUP_SHOP.ToRequest();
+			ReqPaymentLvupShop reqPaymentLvupShop = (ReqPaymentLvupShop)TalroraNetCommand.REQ_PAYMENT_LVUP_SHOP.ToRequest();
 			reqPaymentLvupShop.item_template_id = (uint)this.mapObject.id;
 			reqPaymentLvupShop.item_index_x_y = this.mapObject.itemIndex;
 			reqPaymentLvupShop.time = (uint)unixTimeServerTime;
@@ -240,7 +240,7 @@ public class SubWindowStore : SubWindow
 		else
 		{
 			ulong unixTimeServerTime = MCSystem.GetUnixTimeServerTime();
-			ReqLvupShop reqLvupShop = (ReqLvupShop)TalroraNetCommand.LVUP_SHOP.ToRequest();
+			ReqLvupShop reqLvupShop = (ReqLvupShop)TalroraNetCommand.REQ_LVUP_SHOP.ToRequest();
 			reqLvupShop.item_template_id = (uint)this.mapObject.id;
 			reqLvupShop.item_index_x_y = this.mapObject.itemIndex;
 			reqLvupShop.time = (uint)unixTimeServerTime;
@@ -286,7 +286,7 @@ public class SubWindowStore : SubWindow
 			{
 				GameDataManager.AddTicket(-this.localTicket);
 				ulong unixTimeServerTime = MCSystem.GetUnixTimeServerTime();
-				ReqPaymentReceiveProceeds reqPaymentReceiveProceeds = (ReqPaymentReceiveProceeds)TalroraNetCommand.PAYMENT_RECEIVE_PROCEEDS.ToRequest();
+				ReqPaymentReceiveProceeds reqPaymentReceiveProceeds = (ReqPaymentReceiveProceeds)TalroraNetCommand.REQ_PAYMENT_RECEIVE_PROCEEDS.ToRequest();
 				reqPaymentReceiveProceeds.item_template_id = (uint)this.mapObject.id;
 				reqPaymentReceiveProceeds.item_index_x_y = this.mapObject.itemIndex;
 				reqPaymentReceiveProceeds.time = (uint)unixTimeServerTime;
