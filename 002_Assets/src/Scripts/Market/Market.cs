@@ -211,7 +211,7 @@ public class Market : MonoBehaviour
 		{
 			return;
 		}
-		SoundPlayer.PlaySE(SoundPlayer.SE.DECIDE_01);
+		SoundPlayer.PlaySE(SoundPlayer.SE.DECIDE);
 		Market.selectTab = Market.Tab.House;
 		if (Application.loadedLevelName != "Scene_GameMain")
 		{
@@ -225,7 +225,7 @@ public class Market : MonoBehaviour
 		{
 			return;
 		}
-		SoundPlayer.PlaySE(SoundPlayer.SE.DECIDE_01);
+		SoundPlayer.PlaySE(SoundPlayer.SE.DECIDE);
 		Market.selectTab = Market.Tab.Decoration;
 		if (Application.loadedLevelName != "Scene_GameMain")
 		{
@@ -239,7 +239,7 @@ public class Market : MonoBehaviour
 		{
 			return;
 		}
-		SoundPlayer.PlaySE(SoundPlayer.SE.DECIDE_01);
+		SoundPlayer.PlaySE(SoundPlayer.SE.DECIDE);
 		Market.selectTab = Market.Tab.Special;
 		if (Application.loadedLevelName != "Scene_GameMain")
 		{
@@ -258,7 +258,7 @@ public class Market : MonoBehaviour
 		{
 			return;
 		}
-		SoundPlayer.PlaySE(SoundPlayer.SE.DECIDE_01);
+		SoundPlayer.PlaySE(SoundPlayer.SE.DECIDE);
 		if (Application.loadedLevelName == "Scene_GameMain")
 		{
 			UICamera.allowInput = false;
@@ -285,7 +285,7 @@ public class Market : MonoBehaviour
 		{
 			return;
 		}
-		SoundPlayer.PlaySE(SoundPlayer.SE.DECIDE_01);
+		SoundPlayer.PlaySE(SoundPlayer.SE.DECIDE);
 		Market.selectTab = Market.Tab.Coin;
 		if (Application.loadedLevelName != "Scene_GameMain" && null != Market.instance)
 		{
@@ -299,7 +299,7 @@ public class Market : MonoBehaviour
 		{
 			return;
 		}
-		SoundPlayer.PlaySE(SoundPlayer.SE.DECIDE_01);
+		SoundPlayer.PlaySE(SoundPlayer.SE.DECIDE);
 		Market.selectTab = Market.Tab.Carpet;
 		if (Application.loadedLevelName != "Scene_GameMain")
 		{
@@ -313,7 +313,7 @@ public class Market : MonoBehaviour
 		{
 			return;
 		}
-		SoundPlayer.PlaySE(SoundPlayer.SE.DECIDE_01);
+		SoundPlayer.PlaySE(SoundPlayer.SE.DECIDE);
 		Market.selectTab = Market.Tab.Planter;
 		if (Application.loadedLevelName != "Scene_GameMain")
 		{
@@ -327,7 +327,7 @@ public class Market : MonoBehaviour
 		{
 			return;
 		}
-		SoundPlayer.PlaySE(SoundPlayer.SE.DECIDE_01);
+		SoundPlayer.PlaySE(SoundPlayer.SE.DECIDE);
 		Market.selectTab = Market.Tab.Beginner;
 		if (Application.loadedLevelName != "Scene_GameMain")
 		{
@@ -409,7 +409,7 @@ public class Market : MonoBehaviour
 			{
 				if (Market.informationID != 0)
 				{
-					SoundPlayer.PlaySE(SoundPlayer.SE.DECIDE_01);
+					SoundPlayer.PlaySE(SoundPlayer.SE.DECIDE);
 				}
 				Market.informationID = itemID;
 				this.ReinformationCoin(Market.informationID);
@@ -428,7 +428,7 @@ public class Market : MonoBehaviour
 					{
 						if (Market.informationID != 0)
 						{
-							SoundPlayer.PlaySE(SoundPlayer.SE.DECIDE_01);
+							SoundPlayer.PlaySE(SoundPlayer.SE.DECIDE);
 						}
 						Market.informationID = iD;
 						this.ReinformationPurchase(component);
@@ -446,7 +446,7 @@ public class Market : MonoBehaviour
 				{
 					if (Market.informationID != 0)
 					{
-						SoundPlayer.PlaySE(SoundPlayer.SE.DECIDE_01);
+						SoundPlayer.PlaySE(SoundPlayer.SE.DECIDE);
 					}
 					Market.informationID = itemID2;
 					this.Reinformation(Market.informationID);
@@ -1059,7 +1059,7 @@ public class Market : MonoBehaviour
 		}
 		if (Application.loadedLevelName == "Scene_GameMain")
 		{
-			SoundPlayer.PlaySE(SoundPlayer.SE.CANCEL_01);
+			SoundPlayer.PlaySE(SoundPlayer.SE.CANCEL);
 			MainMenuController.ReturnMainMenu();
 			this.Destroy();
 		}
@@ -1081,7 +1081,7 @@ public class Market : MonoBehaviour
 		{
 			return;
 		}
-		SoundPlayer.PlaySE(SoundPlayer.SE.CANCEL_00);
+		SoundPlayer.PlaySE(SoundPlayer.SE.CANCEL);
 		UICamera.allowInput = false;
 		SaveDataManager.Save();
 		TalroraRequestManager.SharedInstance.StopRequest();
@@ -1121,7 +1121,7 @@ public class Market : MonoBehaviour
 		{
 			return;
 		}
-		SoundPlayer.PlaySE(SoundPlayer.SE.CANCEL_00);
+		SoundPlayer.PlaySE(SoundPlayer.SE.CANCEL);
 		MainMenuController.instance.GoPhotoMode();
 		this.Destroy();
 	}
@@ -1132,7 +1132,7 @@ public class Market : MonoBehaviour
 		{
 			return;
 		}
-		SoundPlayer.PlaySE(SoundPlayer.SE.CANCEL_00);
+		SoundPlayer.PlaySE(SoundPlayer.SE.CANCEL);
 		UICamera.allowInput = false;
 		Fade.SharedInstance.Out(0.5f, delegate
 		{

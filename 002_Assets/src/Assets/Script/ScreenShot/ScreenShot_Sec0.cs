@@ -59,7 +59,7 @@ public class ScreenShot_Sec0 : MonoBehaviour
 	
 	private void OnClickBack()
 	{
-		SoundPlayer.PlaySE(SoundPlayer.SE.Cancel0);
+		SoundPlayer.PlaySE(SoundPlayer.SE.CANCEL);
 		
 		this.ButtonEnabled(false);
 	}

@@ -56,7 +56,7 @@ public class ScreenShot_Sec2 : MonoBehaviour
 
 	private void OnClickCancel()
 	{
-		SoundPlayer.PlaySE(SoundPlayer.SE.Cancel1);
+		SoundPlayer.PlaySE(SoundPlayer.SE.CANCEL);
 		
 		this.ButtonEnabled(false);
 	}

@@ -348,7 +348,7 @@ public class PresentGet : MonoBehaviour
 
      private void OnClickReview()
     {
-        SoundPlayer.PlaySE(SoundPlayer.SE.SE_DECIDE);
+        SoundPlayer.PlaySE(SoundPlayer.SE.DECIDE);
         UICamera.allowInput = false;
 
         //レビュー処理		

@@ -295,7 +295,7 @@ public class Gacha : MonoBehaviour
 			if ( iPayment < currentSelectedGachaItem.GetPayPrice(true) )
 			{
 				UICamera.allowInput = false;
-				SoundPlayer.PlaySE(SoundPlayer.SE.Cancel);
+				SoundPlayer.PlaySE(SoundPlayer.SE.CANCEL);
 				PopUpWindowFactory.CreateYesNoLocalize("MARKET_005", delegate() {
 					lastSelectedItemId = 0;
 					Fade.SharedInstance.Out(0.5f, delegate() {
@@ -315,7 +315,7 @@ public class Gacha : MonoBehaviour
 			if ( iPayment <  currentSelectedGachaItem.GetPayPrice(true) )
 			{
 				UICamera.allowInput = false;
-				SoundPlayer.PlaySE(SoundPlayer.SE.Cancel);
+				SoundPlayer.PlaySE(SoundPlayer.SE.CANCEL);
 				PopUpWindowFactory.CreateYesNoLocalize("MARKET_016", delegate() {
 					lastSelectedItemId = 0;
 					Fade.SharedInstance.Out(0.5f, delegate() {

@@ -73,7 +73,7 @@ public class PresentHistoryItem : MonoBehaviour
 	
 	private void OnClickItem()
 	{
-		SoundPlayer.PlaySE(SoundPlayer.SE.SE_DECIDE);
+		SoundPlayer.PlaySE(SoundPlayer.SE.DECIDE);
 			
 		UICamera.allowInput = false;
 		Fade.SharedInstance.Out(0.5f, ( ) => {
