@@ -243,9 +243,9 @@ public class Match3_Result : MonoBehaviour
             }
 
             //通信結果を取る。
-            if (reqMinigameEnd.Response != null && reqMinigameEnd.Response.Result.ContainsKey(ServerClassCode.MinigameEnd))
+            if (reqMinigameEnd.Response != null && reqMinigameEnd.Response.Result.ContainsKey(ServerClassCode.roc_minigame_end))
             {
-                Match3.GameData.MinigameEnd = reqMinigameEnd.Response.Result[ServerClassCode.MinigameEnd] as Talrora.Net.roc_minigame_end;
+                Match3.GameData.MinigameEnd = reqMinigameEnd.Response.Result[ServerClassCode.roc_minigame_end] as Talrora.Net.roc_minigame_end;
             }
 
             // プランターリストを取得

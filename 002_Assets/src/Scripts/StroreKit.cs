@@ -105,7 +105,7 @@ public class StoreKitEventListener : MonoBehaviour
         }
         
         MCDebug.Log( "============================== Send Receipt REQUEST_SUCCESS !!! ==============================" );
-        getTicketNum     = (req.Response.Result[ServerClassCode.ROC_TICKET_INFO] as roc_ticket_info).add_ticket;
+        getTicketNum     = (req.Response.Result[ServerClassCode.roc_ticket_info] as roc_ticket_info).add_ticket;
 
         // 正常に届いたのでStoreKitを終了報告
         StoreKitBinding.finishPendingTransaction( transaction.transactionIdentifier );
@@ -197,7 +197,7 @@ public class StoreKitEventListener : MonoBehaviour
                 yield break;
             }
 
-            ro              = req.Response.Result[ServerClassCode.ROC_PAYMENT_IOS_START] as roc_payment_ios_start;
+            ro              = req.Response.Result[ServerClassCode.roc_payment_ios_start] as roc_payment_ios_start;
             lastReceiptID   = ro.talrora_receipt_id;
         }
     }

@@ -12,7 +12,7 @@ public class FriendInvitationRoot : MonoBehaviour
 		string invitationId = string.Empty;
 		FriendInvitation_INVITATION_TYPE type = FriendInvitation_INVITATION_TYPE.NORMAL;
 
-		var recv = Talrora.Net.Cache.TalroraNetCache.SharedInstance.Get( Talrora.Net.ServerClassCode.CLS_roc_invite_info ) as Talrora.Net.roc_invite_info;
+		var recv = Talrora.Net.Cache.TalroraNetCache.SharedInstance.Get( Talrora.Net.ServerClassCode.roc_invite_info ) as Talrora.Net.roc_invite_info;
 
 		if( recv != null ) {
 			type = ( recv.invite_flag == 1 ) ? FriendInvitation_INVITATION_TYPE.SPECIAL : FriendInvitation_INVITATION_TYPE.NORMAL;

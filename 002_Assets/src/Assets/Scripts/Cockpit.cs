@@ -378,7 +378,7 @@ public class Cockpit : MonoBehaviour
                 //@Caution 遷移する時にバッチが届くと死ぬので生存確認
 				if(bDestroy) return;
 				
-				roc_update_flag_info res = response.Result[ServerClassCode.RocUpdateFlagInfo] as roc_update_flag_info;
+				roc_update_flag_info res = response.Result[ServerClassCode.roc_update_flag_info] as roc_update_flag_info;
 				if(res != null)
 				{
 					SaveDataManager.SaveData.updateFlag.Present = (res.present_flag != 0) ? true : false;

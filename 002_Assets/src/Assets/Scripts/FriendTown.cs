@@ -35,7 +35,7 @@ public class FriendTown : MonoBehaviour
 	
 	void Init()
 	{
-		playerInfo = TalroraNetCache.SharedInstance.Get(ServerClassCode.RocFriendPlayerInfo) as roc_friend_player_info;
+		playerInfo = TalroraNetCache.SharedInstance.Get(ServerClassCode.roc_friend_player_info) as roc_friend_player_info;
 		
 		friendList = GameDataManager.FriendList;
 		
@@ -46,7 +46,7 @@ public class FriendTown : MonoBehaviour
 		labelLevel.Text = playerInfo.town_level.ToString();
 		
 		// 経験値表示
-		roc_town_info townInfo = (roc_town_info)TalroraNetCache.SharedInstance.Get(ServerClassCode.RocTownInfo);
+		roc_town_info townInfo = (roc_town_info)TalroraNetCache.SharedInstance.Get(ServerClassCode.roc_town_info);
 		float nexNeedExp = townInfo.next_exp - townInfo.base_exp;
 		float currentExp = townInfo.experience - townInfo.base_exp;
 		float per = Mathf.Clamp(currentExp / nexNeedExp, 0.0f, 0.99f);
@@ -241,7 +241,7 @@ public class FriendTown : MonoBehaviour
 		}
 		
 		// 反映されたキャッシュの参照
-		roc_player_list randomPlayerIdList = TalroraNetCache.SharedInstance.Get(ServerClassCode.RocPlayerList) as roc_player_list;
+		roc_player_list randomPlayerIdList = TalroraNetCache.SharedInstance.Get(ServerClassCode.roc_player_list) as roc_player_list;
 		if(randomPlayerIdList == null || randomPlayerIdList.roc_player_simple_info.Length <= 0)
 		{
 			SystematicLoading.Destroy();

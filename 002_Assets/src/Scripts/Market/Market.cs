@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Talrora;
+using Talrora.Net;
 using MeldavelMC.Unity;
 using UnityEngine;
 

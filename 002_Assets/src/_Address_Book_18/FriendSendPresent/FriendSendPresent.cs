@@ -35,7 +35,7 @@ public class FriendSendPresent : MonoBehaviour
 	Talrora.Net.roc_friend_player_info friendPlayerInfo;
 	void Start()
 	{
-		friendPlayerInfo = Talrora.Net.Cache.TalroraNetCache.SharedInstance.Get(ServerClassCode.FriendPlayerInfo) as roc_friend_player_info;
+		friendPlayerInfo = Talrora.Net.Cache.TalroraNetCache.SharedInstance.Get(ServerClassCode.roc_friend_player_info) as roc_friend_player_info;
 
 		// 作成する要素数によってスクロールを有効化
 		UIDraggablePanel panel = scrollView.gameObject.GetComponent<UIDraggablePanel>();

@@ -41,7 +41,7 @@ public class FriendWatering : MonoBehaviour
 	{
 		FriendWatering.SharedInstance = this;
 		this.bInitialized = false;
-		this.CurrentFriendPlayerInfo = Talrora.Net.Cache.TalroraNetCache.SharedInstance.Get(ServerClassCode.FriendPlayerInfo) as roc_friend_player_info;
+		this.CurrentFriendPlayerInfo = Talrora.Net.Cache.TalroraNetCache.SharedInstance.Get(ServerClassCode.roc_friend_player_info) as roc_friend_player_info;
 	}
 
 	void OnDestroy()

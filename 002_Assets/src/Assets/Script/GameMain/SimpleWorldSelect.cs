@@ -11,7 +11,7 @@ public class SimpleWorldSelect : MonoBehaviour
         Talrora.Net.roc_town_info info;
         if (Application.loadedLevelName == "Scene_FriendTown")
         {
-            info = Talrora.Net.Cache.TalroraNetCache.SharedInstance.Get(Talrora.Net.ServerClassCode.RoomMyFriendInfo) as Talrora.Net.roc_town_info;
+            info = Talrora.Net.Cache.TalroraNetCache.SharedInstance.Get(Talrora.Net.ServerClassCode.roc_town_info) as Talrora.Net.roc_town_info;
         }
         else
         {

@@ -10,6 +10,7 @@ using System.Collections;
 
 using MeldavelMC.Unity;
 using Talrora;
+using Talrora.Net;
 
 public class Loading : MonoBehaviour
 {
@@ -305,7 +306,7 @@ public class Loading : MonoBehaviour
             yield break;
         }
 
-        var roc_maintenance_flag = req.Response.Result[Talrora.Net.ServerClassCode.MAINTENANCE_FLAG] as Talrora.Net.roc_maintenance_flag;
+        var roc_maintenance_flag = req.Response.Result[Talrora.Net.ServerClassCode.roc_maintenance_flag] as Talrora.Net.roc_maintenance_flag;
         if (roc_maintenance_flag == null)
         {
             bError = true;

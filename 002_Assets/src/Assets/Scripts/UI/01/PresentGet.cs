@@ -41,7 +41,7 @@ public class PresentGet : MonoBehaviour
 
     public static void InitList()
     {
-		roc_present_list n = TalroraNetCache.SharedInstance.Get(ServerClassCode.RocPresentList) as roc_present_list;
+		roc_present_list n = TalroraNetCache.SharedInstance.Get(ServerClassCode.roc_present_list) as roc_present_list;
 		presentList = new List<present_info>(n.roc_present_info);
     }
 

@@ -37,7 +37,7 @@ public class WorldSelect : MonoBehaviour
     {
         //タウン情報
         TownInfo = (Application.loadedLevelName == "Scene_FriendTown")
-            ? TalroraNetCache.SharedInstance.Get(ServerClassCode.RocTownInfo) as roc_town_info
+            ? TalroraNetCache.SharedInstance.Get(ServerClassCode.roc_town_info) as roc_town_info
             : GameDataManager.TownInfo;
 
         // 透過防止用
