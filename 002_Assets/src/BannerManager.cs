@@ -119,7 +119,7 @@ public class BannerManager : MonoBehaviour
 
         webViewObject.LoadURL("https://info.banner-host.example/" +
                               Talrora.ClientVersion.CurrentVersion + "/ios/banner/" +
-                              (NCLanguageHelper.GetCurrentLanguage() == NCLanguage.ja ? "banner.html" : "banner_eng.html"));
+                              (NCLanguageHelper.GetCurrentLanguage() == NCLanguage.Japanese ? "banner.html" : "banner_eng.html"));
 
         webViewObject.SetVisibility(true);
         webViewObject.SetVisibilityButton(false);
@@ -307,7 +307,7 @@ public class BannerManager : MonoBehaviour
 				TapjoyPlugin.SetUserID(Talrora.GameDataManager.PlayerInfo.player_id.ToString());
                 TapjoyPlugin.ShowOffers();
             }
-            else if (NCLanguageHelper.GetCurrentLanguage() == NCLanguage.ja)
+            else if (NCLanguageHelper.GetCurrentLanguage() == NCLanguage.Japanese)
             {
                 UICamera.allowInput = false;
                 Fade.SharedInstance.Out(0.5f, () => {

@@ -894,7 +894,7 @@ public class Market : MonoBehaviour
 		int purchaseItemNum = this.GetPurchaseItemNum(productList);
 		GameObject gameObject = base.transform.Find("MoveList/Panel/Grid").gameObject;
 		int num = 0;
-		if (0u != Talrora.GameDataManager.PlayerInfo.reward_flag && ((TapjoyPlugin.IsEnable && Talrora.ClientDefine.IsUseTapjoy) || NCLanguageHelper.GetCurrentLanguage() == NCLanguage.jaJP))
+		if (0u != Talrora.GameDataManager.PlayerInfo.reward_flag && ((TapjoyPlugin.IsEnable && Talrora.ClientDefine.IsUseTapjoy) || NCLanguageHelper.GetCurrentLanguage() == NCLanguage.Japanese))
 		{
 			Market.itemObject = new GameObject[purchaseItemNum + 1];
 			GameObject gameObject2 = UnityEngine.Object.Instantiate(this.purchaseItemPrefab) as GameObject;

@@ -165,9 +165,9 @@ public class MainMenuController : MonoBehaviour
 
 			UICamera.allowInput = true;
 			BuildingScene.objList = Map.GetMapObjectFromState(MapObjectPutList.State.Putted);
-			Debug.Log( (cockpitNews_Flg&&!TutorialCompletion.PlayFlag()&&NCLanguageHelper.GetCurrentLanguage()!=NCLanguage.JPN)+"!!!!!!!!!!!"+BuildingScene.objList.Length );
+			Debug.Log( (cockpitNews_Flg&&!TutorialCompletion.PlayFlag()&&NCLanguageHelper.GetCurrentLanguage()!=NCLanguage.Japanese)+"!!!!!!!!!!!"+BuildingScene.objList.Length );
 			Debug.Log( news_flg.Equals("ON"));
-			if( cockpitNews_Flg&&!TutorialCompletion.PlayFlag()&&NCLanguageHelper.GetCurrentLanguage()!=NCLanguage.JPN&&news_flg.Equals("ON") )
+			if( cockpitNews_Flg&&!TutorialCompletion.PlayFlag()&&NCLanguageHelper.GetCurrentLanguage()!=NCLanguage.Japanese&&news_flg.Equals("ON") )
 			{
 				CheckLastTime( );
 				if( PlayerPrefs.GetInt( "Cockpit_News" )!= 1 && !need_display_login && !show_main_quest && !need_display_history )
@@ -1034,7 +1034,7 @@ public class MainMenuController : MonoBehaviour
 			{
 				TapjoyPlugin.SetUserID(GameDataManager.PlayerInfo.player_id.ToString());
 				TapjoyPlugin.ShowOffers();
-			}else if( NCLanguageHelper.GetCurrentLanguage()==NCLanguage.ENG )
+			}else if( NCLanguageHelper.GetCurrentLanguage()==NCLanguage.English )
 			{
 				UICamera.allowInput = false;
 				Fade.SharedInstance.Out(0.5f, () =>

@@ -69,7 +69,7 @@ public class Title : MonoBehaviour {
 		}
 
 		Debug.Log (PlayerPrefs.GetString ("Kiyaku_OK") + "!!!!!!!!!!");
-		if (NCLanguageHelper.GetCurrentLanguage () != NCLanguage.JAPANESE) {
+		if (NCLanguageHelper.GetCurrentLanguage () != NCLanguage.Japanese) {
 			if(!PlayerPrefs.HasKey("Kiyaku_OK") || PlayerPrefs.GetString ("Kiyaku_OK") != Localization.instance.Get("TITLE_007"))
 			{
 				popupKiyakuPrefab.SetActive(true);

@@ -105,7 +105,7 @@ public class Scene_News : MonoBehaviour
 			}
 		});
 
-        webViewObject.LoadURL("https://appinfo.newsportal.example/" + ClientVersion.CurrentVersion + "/ios/" + ((NCLanguageHelper.GetCurrentLanguage() == NCLanguage.JA) ? "?player_id=" : "indexeng.html?player_id=") + CompressString(GetGidUuidString() + "-" + ClientVersion.CurrentVersion));
+        webViewObject.LoadURL("https://appinfo.newsportal.example/" + ClientVersion.CurrentVersion + "/ios/" + ((NCLanguageHelper.GetCurrentLanguage() == NCLanguage.Japanese) ? "?player_id=" : "indexeng.html?player_id=") + CompressString(GetGidUuidString() + "-" + ClientVersion.CurrentVersion));
         webViewObject.SetVisibility(true);
 		webViewObject.SetVisibilityButton(false);
 		// WebViewのマージンを、UIカメラのピクセル座標を考慮して算出

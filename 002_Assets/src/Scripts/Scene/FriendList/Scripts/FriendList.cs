@@ -8,7 +8,6 @@ using Talrora;
 using MeldavelMC.Unity;
 using MeldavelMC.Twitter;
 using MeldavelMC.Facebook;
-using MeldavelMC.GameCenter;
 
 public class FriendList : MonoBehaviour
 {

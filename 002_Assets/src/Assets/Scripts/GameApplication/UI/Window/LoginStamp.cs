@@ -316,7 +316,7 @@ public class LoginStamp : MonoBehaviour
 		string f = string.Empty;
 		switch (NCLanguageHelper.GetCurrentLanguage())
 		{
-		case NCLanguage.JA:
+		case NCLanguage.Japanese:
 			f = "yyyy/MM/dd";
 			break;
 		default:
