@@ -1,0 +1,218 @@
+// Stand-in for UnityEngine.Animation (legacy animation component: plays clips on game time, draws nothing).
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	/// <summary>Legacy animation player. A clip plays for its length (no clip or a blank one: one frame).</summary>
+	public class Animation : Behaviour, IEnumerable
+	{
+		readonly List<AnimationState> states = new List<AnimationState>();
+		AnimationClip defaultClip;
+
+		public AnimationClip clip
+		{
+			get { return defaultClip; }
+			set
+			{
+				defaultClip = value;
+				if (value != null && Find(value.name) == null)
+				{
+					AddClip(value, value.name);
+				}
+			}
+		}
+
+		public WrapMode wrapMode { get; set; }
+
+		public bool playAutomatically { get; set; } = true;
+
+		public bool animatePhysics { get; set; }
+
+		/// <summary>True while any state plays.</summary>
+		public bool isPlaying
+		{
+			get
+			{
+				bool playing = false;
+				foreach (AnimationState s in states)
+				{
+					s.Finish();
+					playing |= s.IsRunning;
+				}
+				return playing;
+			}
+		}
+
+		/// <summary>The state of that name; a name not known yet gets a blank state, as the prefab would have held it.</summary>
+		public AnimationState this[string name]
+		{
+			get { return Find(name) ?? AddState(null, name); }
+		}
+
+		public int GetClipCount()
+		{
+			return states.Count;
+		}
+
+		public AnimationClip GetClip(string name)
+		{
+			AnimationState s = Find(name);
+			return s != null ? s.clip : null;
+		}
+
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			if (clip == null)
+			{
+				Debug.LogError("Animation.AddClip: the clip is null");
+				return;
+			}
+			RemoveClip(newName);
+			AddState(clip, newName);
+		}
+
+		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame)
+		{
+			AddClip(clip, newName);
+		}
+
+		public void RemoveClip(string clipName)
+		{
+			states.RemoveAll(s => s.name == clipName);
+		}
+
+		public void RemoveClip(AnimationClip clip)
+		{
+			states.RemoveAll(s => s.clip == clip);
+		}
+
+		/// <summary>Plays the default clip.</summary>
+		public bool Play()
+		{
+			return Play(defaultClip != null ? defaultClip.name : "");
+		}
+
+		/// <summary>Plays that state from its start and stops the others.</summary>
+		public bool Play(string animation)
+		{
+			AnimationState target = this[animation];
+			foreach (AnimationState s in states)
+			{
+				if (s != target)
+				{
+					s.enabled = false;
+				}
+			}
+			target.weight = 1f;
+			target.Start(target.speed < 0f ? target.length : 0f);
+			return true;
+		}
+
+		public bool CrossFade(string animation)
+		{
+			return Play(animation);
+		}
+
+		public bool CrossFade(string animation, float fadeLength)
+		{
+			return Play(animation);
+		}
+
+		/// <summary>Plays that state alongside the others, with the target weight.</summary>
+		public void Blend(string animation)
+		{
+			Blend(animation, 1f, 0.3f);
+		}
+
+		public void Blend(string animation, float targetWeight)
+		{
+			Blend(animation, targetWeight, 0.3f);
+		}
+
+		public void Blend(string animation, float targetWeight, float fadeLength)
+		{
+			AnimationState s = this[animation];
+			s.weight = targetWeight;
+			if (!s.IsRunning)
+			{
+				s.Start(s.speed < 0f ? s.length : 0f);
+			}
+		}
+
+		public bool IsPlaying(string name)
+		{
+			AnimationState s = Find(name);
+			if (s == null)
+			{
+				return false;
+			}
+			s.Finish();
+			return s.IsRunning;
+		}
+
+		public void Stop()
+		{
+			foreach (AnimationState s in states)
+			{
+				s.enabled = false;
+				s.time = 0f;
+			}
+		}
+
+		public void Stop(string name)
+		{
+			AnimationState s = Find(name);
+			if (s != null)
+			{
+				s.enabled = false;
+				s.time = 0f;
+			}
+		}
+
+		public void Rewind()
+		{
+			foreach (AnimationState s in states)
+			{
+				s.time = 0f;
+			}
+		}
+
+		public void Rewind(string name)
+		{
+			AnimationState s = Find(name);
+			if (s != null)
+			{
+				s.time = 0f;
+			}
+		}
+
+		public void Sample()
+		{
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			return new List<AnimationState>(states).GetEnumerator();
+		}
+
+		AnimationState Find(string name)
+		{
+			foreach (AnimationState s in states)
+			{
+				if (s.name == name)
+				{
+					return s;
+				}
+			}
+			return null;
+		}
+
+		AnimationState AddState(AnimationClip clip, string name)
+		{
+			AnimationState s = new AnimationState(this, clip, name ?? "");
+			states.Add(s);
+			return s;
+		}
+	}
+}

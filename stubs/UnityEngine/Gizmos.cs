@@ -1,0 +1,29 @@
+// Stand-in for UnityEngine.Gizmos (editor debug drawing: keeps the colour, draws nothing).
+namespace UnityEngine
+{
+	/// <summary>Editor debug drawing; the draws do nothing here.</summary>
+	public static class Gizmos
+	{
+		public static Color color { get; set; } = Color.white;
+
+		public static void DrawWireCube(Vector3 center, Vector3 size)
+		{
+		}
+
+		public static void DrawCube(Vector3 center, Vector3 size)
+		{
+		}
+
+		public static void DrawLine(Vector3 from, Vector3 to)
+		{
+		}
+
+		public static void DrawSphere(Vector3 center, float radius)
+		{
+		}
+
+		public static void DrawWireSphere(Vector3 center, float radius)
+		{
+		}
+	}
+}
