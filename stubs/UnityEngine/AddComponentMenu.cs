@@ -1,0 +1,16 @@
+// Stand-in for UnityEngine.AddComponentMenu (the script's place in the editor's menu).
+using System;
+
+namespace UnityEngine
+{
+	[AttributeUsage(AttributeTargets.Class)]
+	public sealed class AddComponentMenu : Attribute
+	{
+		public AddComponentMenu(string menuName)
+		{
+			componentMenu = menuName;
+		}
+
+		public string componentMenu { get; private set; }
+	}
+}
