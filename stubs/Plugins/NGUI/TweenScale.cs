@@ -1,0 +1,27 @@
+// Stand-in for NGUI 2.x TweenScale: tweens the local scale from one value to another.
+using UnityEngine;
+
+public class TweenScale : UITweener
+{
+	public Vector3 from = Vector3.one;
+	public Vector3 to = Vector3.one;
+
+	protected override void OnUpdate(float factor, bool isFinished)
+	{
+		transform.localScale = from * (1f - factor) + to * factor;
+	}
+
+	/// <summary>Tweens the object's scale from its current one to that scale over that duration.</summary>
+	public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
+	{
+		TweenScale comp = UITweener.Begin<TweenScale>(go, duration);
+		comp.from = go.transform.localScale;
+		comp.to = scale;
+		if (duration <= 0f)
+		{
+			comp.Sample(1f, true);
+			comp.enabled = false;
+		}
+		return comp;
+	}
+}
