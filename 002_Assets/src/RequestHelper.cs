@@ -11,25 +11,25 @@ public class RequestHelper : MonoBehaviour
     /// </summary>
     Talrora.Net.TalroraNetCommand[] commands = new Talrora.Net.TalroraNetCommand[]
     {
-        TalroraNetCommand.PlayerInfo,            // JP05
-        TalroraNetCommand.PlayerInfoHistory,     // JP11
-        TalroraNetCommand.UserCostumes,          // JP15
-        TalroraNetCommand.UserProtectors,        // JP14
-        TalroraNetCommand.UserCharas,            // JP09
-        TalroraNetCommand.UserItems,             // JP10
-        TalroraNetCommand.UserParts,             // JP13
-        TalroraNetCommand.UserPartsSparks,       // JP12
-        TalroraNetCommand.GachaActiveList,       // JP20
-        TalroraNetCommand.GachaNewFlagDelete,    // JP22
-        TalroraNetCommand.UserCommunities,       // JP17
-        TalroraNetCommand.CommunityWithParts,    // JP24
-        TalroraNetCommand.UserPartsSpareCabinets,//JP16
-        TalroraNetCommand.RemindersSet,          //JP41
-        TalroraNetCommand.Remind,                //JP42
-        TalroraNetCommand.LoginServerBonus,      //JP36
-        TalroraNetCommand.LoginServerBonusReceive,
-        TalroraNetCommand.Serial131,
-        TalroraNetCommand.TutorialCount,         //JP3A
+        TalroraNetCommand.REQ_GET_PLAYER_INFO,            // roc_player_info
+        TalroraNetCommand.REQ_GET_TOWN_INFO,              // roc_town_info
+        TalroraNetCommand.REQ_GET_DECORATION_LIST,        // roc_decoration_list
+        TalroraNetCommand.REQ_GET_HOUSE_LIST,             // roc_house_list
+        TalroraNetCommand.REQ_GET_OBJECT_LIST,            // roc_object_list
+        TalroraNetCommand.REQ_GET_PUZZLE_LIST,            // roc_puzzle_list
+        TalroraNetCommand.REQ_GET_SHOP_LIST,              // roc_shop_list
+        TalroraNetCommand.REQ_GET_QUEST_LIST,             // roc_quest_list
+        TalroraNetCommand.REQ_GET_TOTAL_INFO,             // roc_total_info
+        TalroraNetCommand.REQ_GET_HARVEST_LIST,           // roc_picture_book_list
+        TalroraNetCommand.REQ_GET_FRIEND_TAP_PLAYER_LIST, // roc_friend_tap_player_list
+        TalroraNetCommand.REQ_GET_BACK_OBJECT_LIST,       // roc_back_object_list
+        TalroraNetCommand.REQ_GET_GACHA_LIST,             // roc_gacha_list
+        TalroraNetCommand.REQ_GET_GACHA_PLAY_LIST,        // roc_gacha_play_list
+        TalroraNetCommand.REQ_GET_FRIEND_LIST,            // roc_friend_list
+        TalroraNetCommand.REQ_GET_FRIEND_ACTION_LIST,     // roc_friend_action_list
+        TalroraNetCommand.REQ_GET_PLANTER_LIST,           // roc_planter_list
+        TalroraNetCommand.REQ_GET_MINIGAME_INFO,          // roc_minigame_list
+        TalroraNetCommand.REQ_GET_LOGIN_BONUS_INFO,       // roc_login_bonus_info
     };
 
 
@@ -72,7 +72,7 @@ public class RequestHelper : MonoBehaviour
         foreach (var cmd in commands)
         {
             // チュートリアルが進んでいなければこのコマンドは取得しない
-            if (cmd == TalroraNetCommand.TutorialCount &&
+            if (cmd == TalroraNetCommand.REQ_GET_LOGIN_BONUS_INFO &&
                 Talrora.GameDataManager.LoginPlayer != null &&
                 Talrora.GameDataManager.LoginPlayer.tutorial_count < 7)
             {
