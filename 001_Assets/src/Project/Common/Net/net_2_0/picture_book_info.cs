@@ -3,7 +3,7 @@ using System;
 namespace Talrora.Net
 {
 	/// <summary>
-	/// 図鑑情報(花ごとの収穫記録)
+	/// 図鑑情報(花ごとの収穫数)
 	/// </summary>
 	public class picture_book_info : IMsgPack
 	{
@@ -11,24 +11,18 @@ namespace Talrora.Net
 		public uint item_template_id;
 		/// <summary>収穫した数</summary>
 		public int get_item_count;
-		/// <summary>初めて収穫した時間</summary>
-		public int first_get_time;
-		/// <summary>最後に収穫した時間</summary>
-		public int last_get_time;
 
 		public picture_book_info()
 		{
 		}
 
 		/// <summary>
-		/// データをセットアップ: obj[0] = item_template_id, obj[1] = get_item_count, obj[2] = first_get_time, obj[3] = last_get_time
+		/// データをセットアップ: obj[0] = item_template_id, obj[1] = get_item_count
 		/// </summary>
 		public void Parse(object[] obj)
 		{
 			item_template_id = Convert.ToUInt32(obj[0]);
 			get_item_count = Convert.ToInt32(obj[1]);
-			first_get_time = Convert.ToInt32(obj[2]);
-			last_get_time = Convert.ToInt32(obj[3]);
 		}
 	}
 }

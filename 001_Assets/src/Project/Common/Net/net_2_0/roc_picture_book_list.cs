@@ -53,7 +53,7 @@ namespace Talrora.Net
 		}
 
 		/// <summary>
-		/// 収穫を記録
+		/// 収穫を記録(time: 収穫した時間)
 		/// </summary>
 		public void AddHarvestNum(int item_template_id, int time)
 		{
@@ -62,11 +62,9 @@ namespace Talrora.Net
 			{
 				info = new picture_book_info();
 				info.item_template_id = (uint)item_template_id;
-				info.first_get_time = time;
 				items.Add(info);
 			}
 			info.get_item_count++;
-			info.last_get_time = time;
 		}
 	}
 }
