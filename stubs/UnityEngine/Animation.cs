@@ -7,6 +7,9 @@ namespace UnityEngine
 	/// <summary>Legacy animation player. A clip plays for its length (no clip or a blank one: one frame).</summary>
 	public class Animation : Behaviour, IEnumerable
 	{
+		/// <summary>The clips held and their names (what Instantiate copies); the states are this instance's own.</summary>
+		List<AnimationClip> heldClips = new List<AnimationClip>();
+		List<string> heldNames = new List<string>();
 		readonly List<AnimationState> states = new List<AnimationState>();
 		AnimationClip defaultClip;
 
@@ -34,6 +37,7 @@ namespace UnityEngine
 		{
 			get
 			{
+				HoldStates();
 				bool playing = false;
 				foreach (AnimationState s in states)
 				{
@@ -52,6 +56,7 @@ namespace UnityEngine
 
 		public int GetClipCount()
 		{
+			HoldStates();
 			return states.Count;
 		}
 
@@ -69,6 +74,8 @@ namespace UnityEngine
 				return;
 			}
 			RemoveClip(newName);
+			heldClips.Add(clip);
+			heldNames.Add(newName);
 			AddState(clip, newName);
 		}
 
@@ -79,11 +86,27 @@ namespace UnityEngine
 
 		public void RemoveClip(string clipName)
 		{
+			for (int i = heldNames.Count - 1; i >= 0; i--)
+			{
+				if (heldNames[i] == clipName)
+				{
+					heldNames.RemoveAt(i);
+					heldClips.RemoveAt(i);
+				}
+			}
 			states.RemoveAll(s => s.name == clipName);
 		}
 
 		public void RemoveClip(AnimationClip clip)
 		{
+			for (int i = heldClips.Count - 1; i >= 0; i--)
+			{
+				if (heldClips[i] == clip)
+				{
+					heldNames.RemoveAt(i);
+					heldClips.RemoveAt(i);
+				}
+			}
 			states.RemoveAll(s => s.clip == clip);
 		}
 
@@ -193,11 +216,13 @@ namespace UnityEngine
 
 		public IEnumerator GetEnumerator()
 		{
+			HoldStates();
 			return new List<AnimationState>(states).GetEnumerator();
 		}
 
 		AnimationState Find(string name)
 		{
+			HoldStates();
 			foreach (AnimationState s in states)
 			{
 				if (s.name == name)
@@ -206,6 +231,23 @@ namespace UnityEngine
 				}
 			}
 			return null;
+		}
+
+		/// <summary>Gives every held clip its state (a copy made by Instantiate starts with none).</summary>
+		void HoldStates()
+		{
+			for (int i = 0; i < heldClips.Count; i++)
+			{
+				bool known = false;
+				foreach (AnimationState s in states)
+				{
+					known |= s.name == heldNames[i];
+				}
+				if (!known)
+				{
+					AddState(heldClips[i], heldNames[i]);
+				}
+			}
 		}
 
 		AnimationState AddState(AnimationClip clip, string name)
