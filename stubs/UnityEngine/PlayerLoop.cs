@@ -20,6 +20,7 @@ namespace UnityEngine
 		static readonly List<string> sceneOrder = new List<string>();
 		static readonly Stopwatch realClock = Stopwatch.StartNew();
 		static bool inFrame;
+		static bool loading;
 
 		public static float time;
 		public static float deltaTime = FrameStep;
@@ -44,11 +45,6 @@ namespace UnityEngine
 		public static float RealTime
 		{
 			get { return (float)realClock.Elapsed.TotalSeconds; }
-		}
-
-		public static bool IsLoadingLevel
-		{
-			get { return pendingLoads.Count > 0; }
 		}
 
 		// ---- objects ----
@@ -443,7 +439,10 @@ namespace UnityEngine
 			catch (Exception e)
 			{
 				Debug.LogException(e, c.owner);
-				c.finished = true;
+				for (Coroutine caller = c; caller is not null; caller = caller.nestedIn)
+				{
+					caller.finished = true;
+				}
 				return;
 			}
 			if (c.finished)
@@ -723,23 +722,28 @@ namespace UnityEngine
 				Debug.LogError("Level '" + name + "' (-1) couldn't be loaded because it has not been added to the build settings.");
 				return;
 			}
-			if (inFrame)
+			pendingLoads.Add((name, additive));
+			if (!inFrame && !loading)
 			{
-				pendingLoads.Add((name, additive));
-			}
-			else
-			{
-				DoLoad(name, additive);
+				ProcessLoads();
 			}
 		}
 
 		static void ProcessLoads()
 		{
-			while (pendingLoads.Count > 0)
+			loading = true;
+			try
 			{
-				var load = pendingLoads[0];
-				pendingLoads.RemoveAt(0);
-				DoLoad(load.scene, load.additive);
+				while (pendingLoads.Count > 0)
+				{
+					var load = pendingLoads[0];
+					pendingLoads.RemoveAt(0);
+					DoLoad(load.scene, load.additive);
+				}
+			}
+			finally
+			{
+				loading = false;
 			}
 		}
 
@@ -756,6 +760,7 @@ namespace UnityEngine
 				}
 				pendingDestroys.RemoveAll(p => !p.obj);
 			}
+			bool first = loadedLevel < 0;
 			loadedLevelName = name;
 			loadedLevel = sceneOrder.IndexOf(name);
 			List<Component> made = new List<Component>();
@@ -781,7 +786,10 @@ namespace UnityEngine
 					}
 				}
 			}
-			Broadcast("OnLevelWasLoaded", loadedLevel);
+			if (!first)
+			{
+				Broadcast("OnLevelWasLoaded", loadedLevel);
+			}
 		}
 
 		/// <summary>Destroys everything and clears the clock, coroutines and pending work.</summary>
