@@ -5,13 +5,10 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 
-using P31;
 
 using MeldavelMC.Unity;
-using MyLibrary;
 
 using Talrora.Net;
-using Talrora.GameOverlay;
 
 public class TALRORAGameCenter : MonoBehaviour
 {
@@ -293,7 +290,7 @@ public class TALRORAGameCenter : MonoBehaviour
         if (true == bError)
         {
             var resultCode = req.Response.ResultCode;
-            if (ServerResultCode.ERROR_TWFB_NO_REGISTER == resultCode)
+            if (ServerResultCode.ERROR_TWFB_NOT_REGISTER == resultCode)
             {
                 MCDebug.Log("Expected server error:ResultCode=" + resultCode);
                 bError = false;

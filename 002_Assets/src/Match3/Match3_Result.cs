@@ -4,7 +4,6 @@ using Talrora;
 using Talrora.Net;
 using System.Collections.Generic;
 using MeldavelMC.Unity;
-using Talrora.MasterData;
 
 /// <summary>
 /// Match3の結果クラス

@@ -3,7 +3,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Talrora;
-using LevelMakerSystem;
 using Talrora.Net;
 using Talrora.Net.Cache;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using LevelMakerSystem;
 using Talrora;
 using Talrora.Net;
 using MeldavelMC.Unity;

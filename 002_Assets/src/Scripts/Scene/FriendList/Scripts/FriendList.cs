@@ -6,8 +6,6 @@ using Talrora.Net;
 using Talrora.Net.Cache;
 using Talrora;
 using MeldavelMC.Unity;
-using MeldavelMC.Twitter;
-using MeldavelMC.Facebook;
 
 public class FriendList : MonoBehaviour
 {

@@ -1,4 +1,3 @@
-using MeldavelMC.Twitter;
 using Talrora;
 using Talrora.Net;
 using MeldavelMC.Unity;

@@ -1,5 +1,3 @@
-using Match3.Config;
-using SimpleJSON;
 using UnityEngine;
 
 public class Match3_Main_Box : MonoBehaviour

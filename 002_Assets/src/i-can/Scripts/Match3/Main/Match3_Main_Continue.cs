@@ -3,7 +3,6 @@ using System.Collections;
 using Talrora;
 using Talrora.Net;
 using Match3;
-using Match3.Config;
 using UnityEngine;
 
 public class Match3_Main_Continue : MonoBehaviour

@@ -1,6 +1,4 @@
 using UnityEngine;
-using SimpleJSON;
-using Match3.Config;
 
 public class Match3_Main_Dialog : MonoBehaviour
 {

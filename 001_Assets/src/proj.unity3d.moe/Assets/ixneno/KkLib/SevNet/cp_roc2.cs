@@ -1,8 +1,6 @@
 using UnityEngine;
 using System;
 using Ionic.Zlib;
-using SevenZip.Compression.LZMA;
-using P31RestKit;
 
 namespace Talrora.Net
 {
