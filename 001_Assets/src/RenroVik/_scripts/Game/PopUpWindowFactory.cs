@@ -26,12 +26,12 @@ namespace Talrora
         }
 
 
-        public static PopUpWindowOk CreateOk(string message, System.Action didTapOkDelegate, bool bForceNormalFont = false)
+        public static PopUpWindowOk CreateOk(string message, System.Action didTapOkDelegate = null, bool bForceNormalFont = false)
         {
             return CreateOkEx("PopUp/Popup_Ok", message, didTapOkDelegate, bForceNormalFont);
         }
 
-        public static PopUpWindowOk CreateOkLocalize(string key, System.Action didTapOkDelegate, bool bForceNormalFont = false)
+        public static PopUpWindowOk CreateOkLocalize(string key, System.Action didTapOkDelegate = null, bool bForceNormalFont = false)
         {
             string message = Localization.instance.Get( key );
 

@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using Talrora.Net;
+using Talrora;
 using MeldavelMC.Unity;
 using UnityEngine;
 
