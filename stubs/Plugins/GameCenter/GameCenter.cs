@@ -3,7 +3,7 @@ namespace MeldavelMC.Unity
 {
 	public static class GameCenter
 	{
-		/// <summary>True while a sign-in is under way; the sign-in answers "not authenticated" at once.</summary>
+		/// <summary>True while a sign-in is under way; Authenticate answers "not authenticated" at once.</summary>
 		public static bool IsAuthenticating { get; private set; }
 
 		public static bool IsLogin
@@ -17,13 +17,9 @@ namespace MeldavelMC.Unity
 			get { return string.Empty; }
 		}
 
-		/// <summary>Why the last sign-in failed.</summary>
-		public static string LastError { get; private set; }
-
 		public static void Authenticate()
 		{
 			IsAuthenticating = false;
-			LastError = "not authenticated";
 		}
 
 		/// <summary>Not signed in: there are no friends to load.</summary>
