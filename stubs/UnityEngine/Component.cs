@@ -83,11 +83,6 @@ namespace UnityEngine
 			return owner.GetComponentInChildren(type);
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			return owner.GetComponentInParent<T>();
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return owner.GetComponents<T>();
@@ -116,11 +111,6 @@ namespace UnityEngine
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
 			return owner.GetComponentsInChildren(type, includeInactive);
-		}
-
-		public T[] GetComponentsInParent<T>()
-		{
-			return owner.GetComponentsInParent<T>();
 		}
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)

@@ -109,14 +109,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void SetActiveRecursively(bool state)
-		{
-			foreach (Transform t in transform.AllInTree())
-			{
-				t.owner.SetActive(state);
-			}
-		}
-
 		public Animation animation
 		{
 			get { return GetComponent<Animation>(); }
@@ -247,30 +239,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			return (T)(object)GetComponentInParent(typeof(T));
-		}
-
-		public Component GetComponentInParent(Type type)
-		{
-			for (Transform t = transform; t is not null; t = t.parentTransform)
-			{
-				foreach (Component c in t.owner.components)
-				{
-					if (type.IsInstanceOfType(c) && !c.destroyed)
-					{
-						return c;
-					}
-				}
-			}
-			if (placeholder && Placeholders.CanMake(type))
-			{
-				return AddComponent(type);
-			}
-			return null;
-		}
-
 		public T[] GetComponentsInChildren<T>()
 		{
 			return GetComponentsInChildren<T>(false);
@@ -300,22 +268,6 @@ namespace UnityEngine
 					if (type.IsInstanceOfType(c) && !c.destroyed)
 					{
 						list.Add(c);
-					}
-				}
-			}
-			return list.ToArray();
-		}
-
-		public T[] GetComponentsInParent<T>()
-		{
-			List<T> list = new List<T>();
-			for (Transform t = transform; t is not null; t = t.parentTransform)
-			{
-				foreach (Component c in t.owner.components)
-				{
-					if (c is T x && !c.destroyed)
-					{
-						list.Add(x);
 					}
 				}
 			}

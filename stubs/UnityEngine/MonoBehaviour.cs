@@ -5,8 +5,6 @@ namespace UnityEngine
 {
 	public class MonoBehaviour : Behaviour
 	{
-		public bool useGUILayout = true;
-
 		public void Invoke(string methodName, float time)
 		{
 			PlayerLoop.AddInvoke(this, methodName, time, -1f);

@@ -81,15 +81,6 @@ namespace UnityEngine
 			Destroy(obj, t);
 		}
 
-		public static void DestroyImmediate(Object obj)
-		{
-			if (!obj)
-			{
-				return;
-			}
-			PlayerLoop.DestroyNow(obj);
-		}
-
 		/// <summary>Keeps the object (its root GameObject) when another scene loads.</summary>
 		public static void DontDestroyOnLoad(Object target)
 		{

@@ -193,7 +193,7 @@ namespace UnityEngine
 			set { rotation = Quaternion.Euler(value); }
 		}
 
-		public Vector3 lossyScale
+		internal Vector3 lossyScale
 		{
 			get { return parentTransform is null ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl); }
 		}
