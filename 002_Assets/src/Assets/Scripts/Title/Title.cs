@@ -181,7 +181,7 @@ public class Title : MonoBehaviour {
 					yield break;
 				}
             }
-            else if (resCode == ServerResultCode.E_SERVER_STOP)
+            else if (resCode == ServerResultCode.SERVER_MAINTENANCE_ERR)
             {            
                 Maintenance.Create(new System.Action(()=>{
                     UICamera.allowInput = true;

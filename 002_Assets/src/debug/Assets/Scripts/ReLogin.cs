@@ -75,7 +75,7 @@ public class ReLogin : MonoBehaviour
 			}
 
 			var resCode = TalroraNetCache.SharedInstance.ResultBase.ResultCode.ToResult();
-			if (resCode == ServerResultCode.Site_Under_Maintenance)
+			if (resCode == ServerResultCode.SERVER_MAINTENANCE_ERR)
 			{
 				// メンテナンス
 				Maintenance.Create(() =>

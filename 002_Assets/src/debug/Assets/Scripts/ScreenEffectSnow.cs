@@ -1,4 +1,5 @@
 using UnityEngine;
+using MeldavelMC.Unity;
 using System.Collections.Generic;
 
 /// <summary>

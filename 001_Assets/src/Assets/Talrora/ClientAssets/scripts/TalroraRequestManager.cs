@@ -9,6 +9,7 @@ using MsgPack;
 using Talrora;
 using Talrora.Net;
 using MeldavelMC.Unity;
+using MeldavelMC.Unity.IO;
 
 public class TalroraRequestManager : MonoBehaviour
 {
@@ -200,7 +201,7 @@ public class TalroraRequestManager : MonoBehaviour
                     }
 
                     if( i == reqQueue.Count ){
-                        reqQueue.Dequeue();
+                        reqQueue.RemoveAt(0);
                         RestoreAsync();
                         reqQueue.Clear();
                     }
@@ -373,7 +374,7 @@ public class TalroraRequestManager : MonoBehaviour
 
     public void FixServerTime(Action callback = null)
     {
-        if( ReqLoginHelper.LastLoginType == LoginType.NoLogin ){
+        if( ReqLoginHelper.LastLoginType == ReqLoginHelper.LoginType.None ){
             if( callback != null ) callback();
             return;
         }

@@ -82,17 +82,17 @@ public class PresentGet : MonoBehaviour
     public static bool IsDisplayPlayerName(present_info info)
     {
         return
-            info.type == (uint)ServerDefine.PresentType.PV_RETURN ||
-            info.type == (uint)ServerDefine.PresentType.PV_PRESENT ||
-            info.type == (uint)ServerDefine.PresentType.SP_COIN_REWARD_ITEM;
+            info.type == (uint)PresentType.PV_RETURN ||
+            info.type == (uint)PresentType.PV_PRESENT ||
+            info.type == (uint)PresentType.SP_COIN_REWARD_ITEM;
     }
 
     public static void AddPresentLog(present_info info)
     {
         if (
-            info.type == (uint)ServerDefine.PresentType.PV_RETURN ||
-            info.type == (uint)ServerDefine.PresentType.PV_PRESENT ||
-            info.type == (uint)ServerDefine.PresentType.SP_COIN_REWARD_ITEM)
+            info.type == (uint)PresentType.PV_RETURN ||
+            info.type == (uint)PresentType.PV_PRESENT ||
+            info.type == (uint)PresentType.SP_COIN_REWARD_ITEM)
         {
             SaveDataManager.SaveData.presentLog.AddPresentLog(
                 info.target_player_id, info.get_time, info.target_name,
@@ -104,30 +104,30 @@ public class PresentGet : MonoBehaviour
 
     public static string PresentTitle(present_info info)
     {
-        switch ((ServerDefine.PresentType)info.type)
+        switch ((PresentType)info.type)
         {
-            case ServerDefine.PresentType.SP_MODE_CLEAR_REWARD:
+            case PresentType.SP_MODE_CLEAR_REWARD:
                 return string.Format(Localization.instance.Get("PRESENTGET_017"));
-            case ServerDefine.PresentType.PV_RETURN:
+            case PresentType.PV_RETURN:
                 return string.Format(Localization.instance.Get("PRESENTGET_018"), info.target_name);
-            case ServerDefine.PresentType.PV_PRESENT:
+            case PresentType.PV_PRESENT:
                 return string.Format(Localization.instance.Get("PRESENTGET_019"), info.target_name);
-            case ServerDefine.PresentType.RESERVE_COIN_REWARD_ITEM:
-            case ServerDefine.PresentType.REAL_COIN_REWARD_ITEM:
+            case PresentType.RESERVE_COIN_REWARD_ITEM:
+            case PresentType.REAL_COIN_REWARD_ITEM:
                 return string.Format(
                     Localization.instance.Get("PRESENTGET_020"),
                     Localization.instance.Get("ITEM_NAME_" + info.get_item_template_id.ToString("X8")));
-            case ServerDefine.PresentType.SP_COIN_REWARD_ITEM:
+            case PresentType.SP_COIN_REWARD_ITEM:
                 return string.Format(Localization.instance.Get("PRESENTGET_009"), info.target_name);
-            case ServerDefine.PresentType.SP_GACHA_LIMIT_REDUCE_PIECE_COIN:
-            case ServerDefine.PresentType.SP_GACHA_RESET_LIMIT_QUEST_COMPLETE:
-            case ServerDefine.PresentType.SP_GACHA_RESET_LIMIT_WEEK_TWITTER:
-            case ServerDefine.PresentType.SP_GACHA_RESET_LIMIT_WEEK_PAYMENT:
-            case ServerDefine.PresentType.SP_GACHA_RESET_LIMIT_WEEK_STORY_END:
-            case ServerDefine.PresentType.SP_GACHA_RESET_LIMIT_CREATE_SKILL:
-            case ServerDefine.PresentType.SP_GACHA_RESET_LIMIT_EQUIP_SKILL:
-            case ServerDefine.PresentType.SP_GACHA_RESET_LIMIT_FRIEND_EQUIP_SKILL:
-            case ServerDefine.PresentType.SP_GACHA_RESET_LIMIT_LINGERING_SOUL:
+            case PresentType.SP_GACHA_LIMIT_REDUCE_PIECE_COIN:
+            case PresentType.SP_GACHA_RESET_LIMIT_QUEST_COMPLETE:
+            case PresentType.SP_GACHA_RESET_LIMIT_WEEK_TWITTER:
+            case PresentType.SP_GACHA_RESET_LIMIT_WEEK_PAYMENT:
+            case PresentType.SP_GACHA_RESET_LIMIT_WEEK_STORY_END:
+            case PresentType.SP_GACHA_RESET_LIMIT_CREATE_SKILL:
+            case PresentType.SP_GACHA_RESET_LIMIT_EQUIP_SKILL:
+            case PresentType.SP_GACHA_RESET_LIMIT_FRIEND_EQUIP_SKILL:
+            case PresentType.SP_GACHA_RESET_LIMIT_LINGERING_SOUL:
                 
                 string reward = string.Empty;
                 if( info.get_ticket > 0){

@@ -7,6 +7,7 @@ using System.Globalization;
 using System.Runtime.InteropServices;
 using System.Text.RegularExpressions;
 using UnityEngine;
+using MeldavelMC.Unity;
 
 public class Twitter {
 	[DllImport ("__Internal")]

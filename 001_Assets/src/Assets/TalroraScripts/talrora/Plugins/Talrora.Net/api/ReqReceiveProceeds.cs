@@ -1,6 +1,5 @@
 namespace Talrora.Net
 {
-    using Net.Model;
     using System;
     using System.Collections.Generic;
     using System.Text;

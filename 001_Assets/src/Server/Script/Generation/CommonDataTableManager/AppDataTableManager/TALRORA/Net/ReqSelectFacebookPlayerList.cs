@@ -3,7 +3,7 @@ namespace Talrora.Net
 	/// <summary>
 	/// select_facebook_player_list　API Request
 	/// </summary>
-	public class ReqSelectFacebookPlayerList : global::ReqApiBase
+	public class ReqSelectFacebookPlayerList : ReqApiBase
 	{
 		/// <summary>
 		/// コンストラクタ.

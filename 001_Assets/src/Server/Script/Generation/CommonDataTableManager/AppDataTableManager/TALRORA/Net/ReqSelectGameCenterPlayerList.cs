@@ -3,7 +3,7 @@ namespace Talrora.Net
 	/// <summary>
 	/// select_game_center_player_list　API Request
 	/// </summary>
-	public class ReqSelectGameCenterPlayerList : global::ReqApiBase
+	public class ReqSelectGameCenterPlayerList : ReqApiBase
 	{
 		/// <summary>
 		/// コンストラクタ.

@@ -3,7 +3,7 @@ namespace Talrora.Net
 	/// <summary>
 	/// select_twitter_player_list　API Request
 	/// </summary>
-	public class ReqSelectTwitterPlayerList : global::ReqApiBase
+	public class ReqSelectTwitterPlayerList : ReqApiBase
 	{
 		/// <summary>
 		/// コンストラクタ.

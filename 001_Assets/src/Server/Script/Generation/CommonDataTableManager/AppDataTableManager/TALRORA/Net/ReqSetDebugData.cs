@@ -3,7 +3,7 @@ namespace Talrora.Net
 	/// <summary>
 	/// set_debug_data　API Request
 	/// </summary>
-	public class ReqSetDebugData : global::ReqApiBase
+	public class ReqSetDebugData : ReqApiBase
 	{
 		/// <summary>
 		/// コンストラクタ.

@@ -3,7 +3,7 @@ namespace Talrora.Net
 	/// <summary>
 	/// set_object　API Request
 	/// </summary>
-	public class ReqSetObject : global::ReqApiBase
+	public class ReqSetObject : ReqApiBase
 	{
 		/// <summary>
 		/// コンストラクタ.

@@ -3,7 +3,7 @@ namespace Talrora.Net
 	/// <summary>
 	/// start_up_present　API Request
 	/// </summary>
-	public class ReqStartUpPresent : global::ReqApiBase
+	public class ReqStartUpPresent : ReqApiBase
 	{
 		/// <summary>
 		/// コンストラクタ.

@@ -3,7 +3,7 @@ namespace Talrora.Net
 	/// <summary>
 	/// tweet_login_bonus_bonus　API Request
 	/// </summary>
-	public class ReqTweetLoginBonusBonus : global::ReqApiBase
+	public class ReqTweetLoginBonusBonus : ReqApiBase
 	{
 		/// <summary>
 		/// コンストラクタ.

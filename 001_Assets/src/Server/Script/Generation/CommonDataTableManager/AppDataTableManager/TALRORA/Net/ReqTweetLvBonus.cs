@@ -3,7 +3,7 @@ namespace Talrora.Net
 	/// <summary>
 	/// tweet_lv_bonus　API Request
 	/// </summary>
-	public class ReqTweetLvBonus : global::ReqApiBase
+	public class ReqTweetLvBonus : ReqApiBase
 	{
 		/// <summary>
 		/// コンストラクタ.

@@ -3,7 +3,7 @@ namespace Talrora.Net
 	/// <summary>
 	/// tweet_time_bonus　API Request
 	/// </summary>
-	public class ReqTweetTimeBonus : global::ReqApiBase
+	public class ReqTweetTimeBonus : ReqApiBase
 	{
 		/// <summary>
 		/// コンストラクタ.

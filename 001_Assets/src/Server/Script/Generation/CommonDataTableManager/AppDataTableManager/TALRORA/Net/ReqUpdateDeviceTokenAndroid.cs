@@ -3,7 +3,7 @@ namespace Talrora.Net
 	/// <summary>
 	/// update_device_token_android　API Request
 	/// </summary>
-	public class ReqUpdateDeviceTokenAndroid : global::ReqApiBase
+	public class ReqUpdateDeviceTokenAndroid : ReqApiBase
 	{
 		/// <summary>
 		/// コンストラクタ.

@@ -3,7 +3,7 @@ namespace Talrora.Net
 	/// <summary>
 	/// update_device_token_ios　API Request
 	/// </summary>
-	public class ReqUpdateDeviceTokenIos : global::ReqApiBase
+	public class ReqUpdateDeviceTokenIos : ReqApiBase
 	{
 		/// <summary>
 		/// コンストラクタ.

@@ -3,7 +3,7 @@ namespace Talrora.Net
 	/// <summary>
 	/// update_facebook　API Request
 	/// </summary>
-	public class ReqUpdateFacebook : global::ReqApiBase
+	public class ReqUpdateFacebook : ReqApiBase
 	{
 		/// <summary>
 		/// コンストラクタ.

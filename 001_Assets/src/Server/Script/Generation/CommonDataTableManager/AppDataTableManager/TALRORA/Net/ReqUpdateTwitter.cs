@@ -3,7 +3,7 @@ namespace Talrora.Net
 	/// <summary>
 	/// update_twitter　API Request
 	/// </summary>
-	public class ReqUpdateTwitter : global::ReqApiBase
+	public class ReqUpdateTwitter : ReqApiBase
 	{
 		/// <summary>
 		/// コンストラクタ.

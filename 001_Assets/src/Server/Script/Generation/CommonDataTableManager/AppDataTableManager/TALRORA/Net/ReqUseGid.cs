@@ -3,7 +3,7 @@ namespace Talrora.Net
 	/// <summary>
 	/// use_gid　API Request
 	/// </summary>
-	public class ReqUseGid : global::ReqApiBase
+	public class ReqUseGid : ReqApiBase
 	{
 		/// <summary>
 		/// コンストラクタ.

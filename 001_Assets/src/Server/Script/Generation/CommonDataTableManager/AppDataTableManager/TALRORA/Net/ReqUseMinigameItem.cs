@@ -3,7 +3,7 @@ namespace Talrora.Net
 	/// <summary>
 	/// use_minigame_item　API Request
 	/// </summary>
-	public class ReqUseMinigameItem : global::ReqApiBase
+	public class ReqUseMinigameItem : ReqApiBase
 	{
 		/// <summary>
 		/// コンストラクタ.

@@ -3,7 +3,7 @@ namespace Talrora.Net
 	/// <summary>
 	/// use_uuid　API Request
 	/// </summary>
-	public class ReqUseUuid : global::ReqApiBase
+	public class ReqUseUuid : ReqApiBase
 	{
 		/// <summary>
 		/// コンストラクタ.

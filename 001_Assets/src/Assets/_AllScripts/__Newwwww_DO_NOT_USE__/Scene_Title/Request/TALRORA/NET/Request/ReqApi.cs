@@ -13,11 +13,10 @@ namespace Talrora.Net
 	{
 		private readonly ServerResultCode[] dialogIgnoreResults = new ServerResultCode[]
 		{
-			ServerResultCode.ERR_ACCOUNT_MISMATCH,
-			ServerResultCode.ERROR_MAINTENANCE,
+			ServerResultCode.E_ASSOCIATE_DATAMISMATCH,
+			ServerResultCode.SERVER_MAINTENANCE_ERR,
             ServerResultCode.ERROR_TWFB_OTHER_REGISTER,
-            ServerResultCode.ERROR_TWFB_NOT_REGISTER,
-            ServerResultCode.ERROR_TWFB_NO_REGISTER
+            ServerResultCode.ERROR_TWFB_NOT_REGISTER
 		};
 
 		// kktのデバッグ用カウンタ
