@@ -2,7 +2,6 @@ using System.IO.Compression;
 using UnityEngine;
 using Talrora;
 using Ionic.Zlib;
-using KKSequencer = Talrora.TALRORASequencer;
 
 public class MapEditor : MonoBehaviour
 {

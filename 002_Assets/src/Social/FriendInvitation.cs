@@ -156,7 +156,7 @@ public class FriendInvitation : MonoBehaviour
 	{
 		invitationMessage = string.Format( Localization.instance.Get( invitationType == INVITATION_TYPE.NORMAL ? "INVITE_NO_ID_SNS" : "INVITE_SNS" ), invitationId );
 
-		TALRORAGameCenter.Create( TALRORAGameCenter.RequestType.IDEA_PORT_INVITE, invitationMessage );
+		TALRORAGameCenter.Create( TALRORAGameCenter.RequestType.Invitation, invitationMessage );
 	}
 
 	public void OnClickMail ()

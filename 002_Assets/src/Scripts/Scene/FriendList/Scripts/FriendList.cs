@@ -433,7 +433,7 @@ public class FriendList : MonoBehaviour
     public void OnClickGameCenter()
 	{
 		SystematicLoading.Create();
-		TALRORAGameCenter.Create(TALRORAGameCenter.RequestType.GET_FRIENDS, delegate(TALRORAGameCenter gameCenter)
+		TALRORAGameCenter.Create(TALRORAGameCenter.RequestType.GetFriends, delegate(TALRORAGameCenter gameCenter)
 		{
             SystematicLoading.Destroy();
 
