@@ -5,7 +5,7 @@ using System.Text;
 namespace MeldavelMC.Unity.IO
 {
 	/// <summary>
-	/// Triple DES (CBC) with a pass phrase: its MD5 is the 16-byte key. Files and byte arrays.
+	/// Triple DES (CBC) with a pass phrase: its SHA-256 gives the 24-byte key and the IV. Files and byte arrays.
 	/// </summary>
 	public static class MCEncryptHelper
 	{
@@ -50,10 +50,10 @@ namespace MeldavelMC.Unity.IO
 
 		private static TripleDES Create(byte[] key)
 		{
-			byte[] hash = MD5.HashData(key);
+			byte[] hash = SHA256.HashData(key);
 			TripleDES des = TripleDES.Create();
-			des.Key = hash;
-			des.IV = new byte[] { hash[15], hash[14], hash[13], hash[12], hash[11], hash[10], hash[9], hash[8] };
+			des.Key = hash[..24];
+			des.IV = hash[24..];
 			return des;
 		}
 	}
