@@ -1,0 +1,36 @@
+using System.Collections;
+using UnityEngine;
+
+/// <summary>
+/// Scene_Boot のルート: 常駐オブジェクトを作ってシーンをまたいで残し、Scene_Loading へ進む
+/// </summary>
+public class Boot : MonoBehaviour
+{
+	private IEnumerator Start()
+	{
+		if (TalroraApp.SharedInstance == null)
+		{
+			GameObject app = new GameObject("TalroraApp");
+			DontDestroyOnLoad(app);
+			app.AddComponent<MCNetManager>();
+			app.AddComponent<TalroraApp>();
+			app.AddComponent<TalroraRequestManager>();
+			app.AddComponent<SoundPlayer>();
+			app.AddComponent<Fade>();
+			app.AddComponent<ReceiptIDCacheManager>();
+			app.AddComponent<StoreKitEventListener>();
+			new GameObject("ApplicatinEventsBridge").AddComponent<ApplicatinEventsBridge>();
+
+			GameObject uiCamera = new GameObject("UICamera");
+			DontDestroyOnLoad(uiCamera);
+			uiCamera.AddComponent<Camera>();
+			uiCamera.AddComponent<UICamera>();
+			uiCamera.AddComponent<MCCameraResizer2D>();
+		}
+		while (!TalroraApp.SharedInstance.IsInitialized)
+		{
+			yield return null;
+		}
+		TalroraApp.SharedInstance.SceneManager.GoToScene("Scene_Loading");
+	}
+}
