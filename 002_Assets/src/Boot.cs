@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using MeldavelMC.Unity;
 
 /// <summary>
 /// Scene_Boot のルート: 常駐オブジェクトを作ってシーンをまたいで残し、Scene_Loading へ進む
