@@ -149,10 +149,12 @@ namespace GameServer
 				tapped, sent, (byte)(link?.status ?? 255));
 		}
 
-		public static object[] FriendTapPlayerList(PlayerState p)
+		/// <summary>Who tapped this player's town, and the ticket pieces it got.</summary>
+		public static object[] FriendTapPlayerList(PlayerState p, GameState s)
 		{
 			var taps = p.play_logs.Where(l => l.type == PlayLogType.FriendTap && l.target_player_id == p.player_id);
-			return Block(ServerClassCode.roc_friend_tap_player_list, List(taps, (PlayLog l) => new object[] { l.player_id, "", (uint)l.value, l.time }));
+			return Block(ServerClassCode.roc_friend_tap_player_list, List(taps,
+				l => new object[] { l.player_id, s.Find(l.player_id)?.player_name ?? "", (uint)l.value, l.time }));
 		}
 
 		public static object[] FriendActionList(PlayerState p, GameState s)
@@ -218,7 +220,7 @@ namespace GameServer
 
 		public static object[] GachaPlayList(PlayerState p)
 		{
-			return Block(ServerClassCode.roc_gacha_play_list, new object[0]);
+			return Block(ServerClassCode.roc_gacha_play_list, new List<object>());
 		}
 
 		public static object[] MaintenanceFlag(bool on)
@@ -274,7 +276,7 @@ namespace GameServer
 			return Block(ServerClassCode.roc_android_shop_list, TicketShopRows(s));
 		}
 
-		private static object[] TicketShopRows(GameState s)
+		private static List<object> TicketShopRows(GameState s)
 		{
 			return List(s.TicketShop, x => new object[] { x.item_template_id, x.apple_id, (uint)x.ticket, (byte)x.sale_flag, (byte)x.new_arrived,
 				x.draw_flag, x.start_time, x.end_time });

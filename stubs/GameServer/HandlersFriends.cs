@@ -15,7 +15,7 @@ namespace GameServer
 		{
 			h["get_friend_list"] = c => c.Ok(Blocks.FriendList(c.Player, c.State));
 			h["get_friend_action_list"] = c => c.Ok(Blocks.FriendActionList(c.Player, c.State));
-			h["get_friend_tap_player_list"] = c => c.Ok(Blocks.FriendTapPlayerList(c.Player));
+			h["get_friend_tap_player_list"] = c => c.Ok(Blocks.FriendTapPlayerList(c.Player, c.State));
 			h["get_friend_present_player_list"] = c => c.Ok(Blocks.PresentPlayerList(c.Player, c.State));
 			h["get_my_friend_play_log_list"] = c => c.Ok(Blocks.PlayLogList(FriendsLogs(c), c.State));
 			h["get_friend_play_log_list"] = c => c.Ok(Blocks.PlayLogList(FriendsLogs(c), c.State));

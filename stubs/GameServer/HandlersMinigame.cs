@@ -66,8 +66,14 @@ namespace GameServer
 					return c.Fail(ServerResultCode.UnOwn);
 				}
 				item.count -= use;
-				return c.Ok(Blocks.MinigameItemList(p, 0));
+				return c.Ok(Blocks.MinigameItemList(p, LastMinigame(p)));
 			};
+		}
+
+		/// <summary>The minigame last started (the item calls do not name it).</summary>
+		private static uint LastMinigame(PlayerState p)
+		{
+			return p.minigames.OrderByDescending(g => g.last_play_time).FirstOrDefault()?.minigame_id ?? 1;
 		}
 
 		/// <summary>Buys add_count items of tm_minigame_shop_list (price or payment per item) and uses use_count of them at once.</summary>
@@ -94,7 +100,7 @@ namespace GameServer
 				return c.Fail(Results.TooFew(withTickets));
 			}
 			item.count += add - use;
-			return c.Ok(Blocks.MinigameItemList(p, 0), Blocks.PlayerInfo(p));
+			return c.Ok(Blocks.MinigameItemList(p, LastMinigame(p)), Blocks.PlayerInfo(p));
 		}
 	}
 

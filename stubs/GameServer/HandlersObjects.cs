@@ -21,7 +21,7 @@ namespace GameServer
 				{
 					return c.Fail(ServerResultCode.UnOwn);
 				}
-				var placed = Place(c, id, c.Int("item_index_x_y"), (short)c.Int("way"));
+				var placed = Place(c, id, c.Int("item_index_x_y"), (short)c.Int("way"), true);
 				if (placed == null)
 				{
 					return c.Fail(Results.Occupied);
@@ -139,8 +139,8 @@ namespace GameServer
 			}
 		}
 
-		/// <summary>Puts a new object on a free cell (null if the cell is taken); shops and decorations start being built.</summary>
-		private static PlacedObject Place(Call c, uint templateId, int itemIndexXY, short way)
+		/// <summary>Puts an object on a free cell (null if the cell is taken); bought shops and decorations start being built.</summary>
+		private static PlacedObject Place(Call c, uint templateId, int itemIndexXY, short way, bool owned)
 		{
 			var p = c.Player;
 			if (p.ObjectAt(itemIndexXY) != null)
@@ -148,7 +148,7 @@ namespace GameServer
 				return null;
 			}
 			int kind = PlacedObject.KindOf(templateId);
-			bool built = kind == PlacedObject.Planter || kind == PlacedObject.House || kind == PlacedObject.Carpet;
+			bool built = owned || kind == PlacedObject.Planter || kind == PlacedObject.House || kind == PlacedObject.Carpet;
 			var o = new PlacedObject
 			{
 				item_template_id = templateId,
@@ -175,7 +175,7 @@ namespace GameServer
 			{
 				return c.Fail(Results.TooFew(withTickets));
 			}
-			Place(c, id, at, (short)c.Int("way"));
+			Place(c, id, at, (short)c.Int("way"), false);
 			p.AddTotal("buy_object_count", 1);
 			return c.Ok(ListOf(p, id), Blocks.PlayerInfo(p));
 		}

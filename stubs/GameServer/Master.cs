@@ -55,10 +55,10 @@ namespace GameServer
 			return null;
 		}
 
-		/// <summary>A numeric field of a row (0 when the row or field is missing).</summary>
+		/// <summary>A numeric field of a row (0 when the row, a default one included, or the field is missing).</summary>
 		public static long Field(JsonElement? row, string field)
 		{
-			if (row == null || !row.Value.TryGetProperty(field, out var value))
+			if (row == null || row.Value.ValueKind != JsonValueKind.Object || !row.Value.TryGetProperty(field, out var value))
 			{
 				return 0;
 			}

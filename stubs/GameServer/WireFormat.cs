@@ -23,15 +23,15 @@ namespace GameServer
 			return block;
 		}
 
-		/// <summary>A nested list: one array per element.</summary>
-		public static object[] List<T>(IEnumerable<T> items, Func<T, object[]> row)
+		/// <summary>A nested list (one array per element), kept as one field of a block.</summary>
+		public static List<object> List<T>(IEnumerable<T> items, Func<T, object[]> row)
 		{
 			var list = new List<object>();
 			foreach (var item in items)
 			{
 				list.Add(row(item));
 			}
-			return list.ToArray();
+			return list;
 		}
 
 		public static byte[] Answer(ServerResultCode result, string sessionId, uint playerId, IEnumerable<object[]> blocks)
