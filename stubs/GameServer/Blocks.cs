@@ -304,8 +304,8 @@ namespace GameServer
 
 		public static object[] MinigameEnd(MinigameState g, MinigameReward r)
 		{
-			return Block(ServerClassCode.roc_minigame_end, g.minigame_id, (uint)g.grow_count, (uint)r.get_exp, (uint)r.get_money, (uint)r.get_ticket,
-				(uint)r.get_ticket_piece, r.get_item, r.get_item_count, 0);
+			return Block(ServerClassCode.roc_minigame_end, g.minigame_id, (uint)r.grow_count, (uint)r.get_exp, (uint)r.get_money, (uint)r.get_ticket,
+				(uint)r.get_ticket_piece, r.get_item, r.get_item_count, r.rest_count);
 		}
 
 		private static uint CanSizeup(PlayerState p, Master m)

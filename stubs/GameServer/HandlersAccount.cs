@@ -228,8 +228,8 @@ namespace GameServer
 				if (Master.Field(row, "bonus_id") == p.login_bonus_id && Master.Field(row, "login_count") == p.login_bonus_count)
 				{
 					Gifts.Give(p, null, PresentKind.LoginBonus, Master.Field(row, "get_money"), Master.Field(row, "get_ticket"),
-						Master.Field(row, "get_ticket_piece"), Master.Field(row, "get_exp"), (uint)Master.Field(row, "item_template_id"),
-						(int)Math.Max(0, Master.Field(row, "item_count")));
+						Master.Field(row, "get_ticket_piece"), Master.Field(row, "get_exp"), (uint)Master.Field(row, "get_item_template_id"),
+						(int)Master.Field(row, "get_item_count"));
 				}
 			}
 		}

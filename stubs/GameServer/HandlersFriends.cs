@@ -102,16 +102,18 @@ namespace GameServer
 				{
 					return c.Fail(Results.AlreadyDone);
 				}
-				var row = c.Master.Row("tm_friend_tap_bonus_info", "item_template_id", c.UInt("item_template_id"));
+				// The tapper gets the bonus row's coins, tickets and experience; the tapped friend its ticket pieces (at least one).
+				var row = c.Master.Row("tm_friend_tap_bonus_info", "bonus_id", c.UInt("item_template_id"));
 				long money = Master.Field(row, "get_money");
-				Rules.Gain(me, money, 0, 0, 0);
-				Rules.Gain(other, 0, 0, 1, 0);
+				int pieces = (int)Math.Max(1, Master.Field(row, "get_ticket_piece"));
+				Rules.Gain(me, money, Master.Field(row, "get_ticket"), 0, Master.Field(row, "get_exp"));
+				Rules.Gain(other, 0, 0, pieces, 0);
 				link.last_tap_time = me.last_friend_tap_time = Call.Now;
 				link.send_tap_count++;
 				other.Friend(me.player_id).get_tap_count++;
 				me.AddTotal("friend_tap_count", 1);
 				me.AddTotal("friend_tap_money", (uint)money);
-				Log(other, me, PlayLogType.FriendTap, c.UInt("item_template_id"), 1);
+				Log(other, me, PlayLogType.FriendTap, c.UInt("item_template_id"), pieces);
 				return c.Ok(Blocks.PlayerInfo(me), Blocks.FriendPlayerInfo(me, other));
 			};
 			h["buy_friend_present"] = c => SendPresent(c, false);

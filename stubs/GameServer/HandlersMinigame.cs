@@ -25,6 +25,11 @@ namespace GameServer
 			{
 				var p = c.Player;
 				var game = p.Minigame(c.UInt("minigame_id"));
+				var info = c.Master.Row("tm_minigame_info", "minigame_id", game.minigame_id);
+				if (info == null && c.Master.Table("tm_minigame_info").Count > 0)
+				{
+					return c.Fail(ServerResultCode.NoDataInTable);
+				}
 				if (!game.playing)
 				{
 					return c.Fail(Results.BadParameter);
@@ -33,24 +38,32 @@ namespace GameServer
 				int rank = c.Int("rank"), score = c.Int("score");
 				game.high_score = Math.Max(game.high_score, score);
 				game.rank = rank;
-				game.grow_count += Math.Max(0, c.Int("add_grow_count"));
-				var row = c.Master.Table("tm_minigame_rank_info")
-					.Where(r => Master.Field(r, "minigame_id") == game.minigame_id || Master.Field(r, "minigame_id") == 0)
-					.FirstOrDefault(r => Master.Field(r, "rank") == rank);
-				var reward = new MinigameReward
+				var rankRow = c.Master.Table("tm_minigame_rank_info")
+					.FirstOrDefault(r => Master.Field(r, "minigame_id") == game.minigame_id && Master.Field(r, "rank") == rank);
+				var reward = new MinigameReward { grow_count = Math.Max(0, c.Int("add_grow_count")) + (int)Master.Field(rankRow, "grow_count") };
+				game.grow_count += reward.grow_count;
+				// A best-rank play counts toward good_play_count; reaching it gives the current event item.
+				int goodPlays = (int)Math.Max(1, Master.Field(info, "good_play_count"));
+				if (info != null && rank == Master.Field(info, "rank_max"))
 				{
-					get_money = (int)Master.Field(row, "get_money"),
-					get_exp = (int)Master.Field(row, "get_exp"),
-					get_ticket = (int)Master.Field(row, "get_ticket"),
-					get_ticket_piece = (int)Master.Field(row, "get_ticket_piece"),
-					get_item = (uint)Master.Field(row, "get_item"),
-					get_item_count = (int)Master.Field(row, "get_item_count"),
-				};
+					game.good_plays++;
+				}
+				if (game.good_plays >= goodPlays)
+				{
+					game.good_plays = 0;
+					var ev = CurrentEvent(c, game.minigame_id);
+					reward.get_money = (int)Master.Field(ev, "get_money");
+					reward.get_exp = (int)Master.Field(ev, "get_exp");
+					reward.get_ticket = (int)Master.Field(ev, "get_ticket");
+					reward.get_ticket_piece = (int)Master.Field(ev, "get_ticket_piece");
+					reward.get_item = (uint)Master.Field(ev, "get_item");
+				}
+				reward.rest_count = goodPlays - game.good_plays;
 				Rules.Gain(p, reward.get_money, reward.get_ticket, reward.get_ticket_piece, reward.get_exp);
 				if (reward.get_item != 0)
 				{
-					reward.get_item_count = Math.Max(1, reward.get_item_count);
-					p.Count(p.back_objects, reward.get_item, true).count += reward.get_item_count;
+					reward.get_item_count = 1;
+					p.Count(p.back_objects, reward.get_item, true).count++;
 				}
 				return c.Ok(Blocks.MinigameEnd(game, reward), Blocks.PlayerInfo(p), Blocks.MinigameList(p, c.Master));
 			};
@@ -68,6 +81,21 @@ namespace GameServer
 				item.count -= use;
 				return c.Ok(Blocks.MinigameItemList(p, LastMinigame(p)));
 			};
+		}
+
+		/// <summary>The tm_minigame_event_item row of this minigame whose time window holds now (null: none).</summary>
+		private static System.Text.Json.JsonElement? CurrentEvent(Call c, uint minigameId)
+		{
+			int now = Call.Now;
+			foreach (var row in c.Master.Table("tm_minigame_event_item"))
+			{
+				long start = Master.Field(row, "start_time"), end = Master.Field(row, "end_time");
+				if (Master.Field(row, "minigame_id") == minigameId && start <= now && (end == 0 || now < end))
+				{
+					return row;
+				}
+			}
+			return null;
 		}
 
 		/// <summary>The minigame last started (the item calls do not name it).</summary>
@@ -112,5 +140,7 @@ namespace GameServer
 		public int get_ticket_piece;
 		public uint get_item;
 		public int get_item_count;
+		public int grow_count;
+		public int rest_count;
 	}
 }

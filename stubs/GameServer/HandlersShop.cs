@@ -48,7 +48,7 @@ namespace GameServer
 		private const int ReceiptRefused = 2;
 		private const int ReceiptCancelled = 3;
 
-		/// <summary>tm_change_money_list: pay the row's coins, tickets or ticket pieces (the named fields), get its money.</summary>
+		/// <summary>tm_change_money_list: pay the row's coins, tickets or ticket pieces (the named fields), get its money; a row without that cost is refused.</summary>
 		private static Reply Exchange(Call c, object coinsField, object ticketsField, object piecesField)
 		{
 			var p = c.Player;
@@ -60,6 +60,10 @@ namespace GameServer
 			long coins = coinsField is string a ? Master.Field(row, a) : 0;
 			long tickets = ticketsField is string b ? Master.Field(row, b) : 0;
 			long pieces = piecesField is string d ? Master.Field(row, d) : 0;
+			if (coins + tickets + pieces <= 0)
+			{
+				return c.Fail(ServerResultCode.NoDataInTable);
+			}
 			if (p.ticket_piece < pieces)
 			{
 				return c.Fail(Results.NotEnoughTickets);

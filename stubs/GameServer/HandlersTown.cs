@@ -33,7 +33,7 @@ namespace GameServer
 			{
 				var row = c.Master.Row("tm_character_tap_bonus_info", "bonus_id", c.Int("bonus_id"));
 				long money = Master.Field(row, "get_money");
-				Rules.Gain(c.Player, money, 0, 0, 0);
+				Rules.Gain(c.Player, money, 0, 0, Master.Field(row, "get_exp"));
 				c.Player.AddTotal("character_tap_count", 1);
 				c.Player.AddTotal("character_tap_money", (uint)money);
 				return c.Ok(Blocks.PlayerInfo(c.Player));
@@ -60,7 +60,7 @@ namespace GameServer
 				{
 					quest.first_clear_time = now;
 				}
-				var row = c.Master.Row("tm_quest_list", "quest_id", id) ?? c.Master.Row("tm_quest_list", "id", id);
+				var row = c.Master.Row("tm_quest_list", "quest_id", id);
 				Rules.Gain(p, Master.Field(row, "get_money"), Master.Field(row, "get_ticket"), 0, Master.Field(row, "get_exp"));
 				uint item = (uint)Master.Field(row, "get_item");
 				if (item != 0)

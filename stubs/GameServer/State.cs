@@ -95,6 +95,7 @@ namespace GameServer
 		public int play_count;
 		public int last_play_time;
 		public int grow_count;
+		public int good_plays;
 		public bool playing;
 	}
 
