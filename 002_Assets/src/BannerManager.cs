@@ -45,6 +45,7 @@ public class BannerManager : MonoBehaviour
 
         mMenus = GameObject.Find("Menus");
         mainMenus = mMenus.GetComponent<MainMenuController>();
+        marketGo = mainMenus.marketPrefab;
 
         webViewObject.Init(Localization.instance.Get("CONNECTION_ERROR_000"), string.Empty,
                            (msg) =>

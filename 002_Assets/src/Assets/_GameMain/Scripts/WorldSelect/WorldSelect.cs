@@ -184,6 +184,11 @@ public class WorldSelect : MonoBehaviour
         int dat = world;
 
         Map.world = world;
+        if( Application.loadedLevelName != "Scene_FriendTown" )
+        {
+            SaveDataManager.SaveData.lastWorld = world;
+            SaveDataManager.Save();
+        }
 
         if( IsNeedLoading( world ) )
         {
