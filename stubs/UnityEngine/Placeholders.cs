@@ -56,7 +56,7 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Fills the empty serialized fields as the scene would: objects with placeholders, arrays and lists empty, strings "".</summary>
+		/// <summary>Fills the empty serialized fields as the scene would: objects and clips with placeholders, arrays and lists empty, strings "".</summary>
 		public static void FillFields(Component c)
 		{
 			int depth = c.owner.placeholderDepth + 1;
@@ -87,6 +87,12 @@ namespace UnityEngine
 				else if (depth <= MaxDepth && ft == typeof(Transform))
 				{
 					value = ForField(c, f.Name, depth).transform;
+				}
+				else if (ft == typeof(AnimationClip) || ft == typeof(AudioClip))
+				{
+					Object blank = (Object)Activator.CreateInstance(ft, true);
+					blank.name = f.Name;
+					value = blank;
 				}
 				else if (depth <= MaxDepth && CanMake(ft))
 				{
