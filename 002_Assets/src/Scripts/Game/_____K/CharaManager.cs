@@ -53,7 +53,7 @@ public class CharaManager : MonoBehaviour
         List<tm_character_list_list> items;
         List<uint> ignoreList = new List<uint>();
         //キジトラと名古屋トラを読み込み
-        items = cList.GetItems( CharacterKind.kitty );
+        items = cList.GetItems( CharacterKind.KITTY );
         if( items.Count == 1 )
         {
             StartCoroutine( StartChara( items[0], 0x140000 ) );
@@ -84,7 +84,7 @@ public class CharaManager : MonoBehaviour
         else
         {
             targetID = 0x108000;
-            if( item.Kind == CharacterKind.kitty )
+            if( item.Kind == CharacterKind.KITTY )
                 entrance = "LP00";
             else
                 entrance = "LP01";
@@ -155,7 +155,7 @@ public class CharaManager : MonoBehaviour
 
     public void WateringKitty( MapObject obj )
     {
-        var kitty = charas.Where( p => p.Item.Kind == CharacterKind.kitty ).ToArray();
+        var kitty = charas.Where( p => p.Item.Kind == CharacterKind.KITTY ).ToArray();
         foreach( CharacterObjectKitty k in kitty )
         {
             k.StartWatering( obj );
@@ -249,7 +249,7 @@ public class CharaManager : MonoBehaviour
             return;
         //家具に座っているかどうか
         //座っている家具の座標を取得してモりを作成
-        MapObject[] objs = Map.GetMapObjectFromTypeAndState( MapObjectInfo.Type.IN_FURNITURE, MapObjectPutList.State.IN_FURNITURE );
+        MapObject[] objs = Map.GetMapObjectFromTypeAndState( MapObjectInfo.Type.Decoration, MapObjectPutList.State.None );
         if( objs.Length <= 0 )
             return;
         MapObject use = objs[UnityEngine.Random.Range( 0, objs.Length )];
