@@ -144,9 +144,9 @@ public class Match3_Main_Kitty : MonoBehaviour
 	private void SetMoveAnimation()
 	{
 		if (this.direction.x > 0f) {
-			this.anmKitty.CurrentAnimeNo = this.direction.y > 0f ? CharaAnimeManager.AnimeNo.RUN_BACK_R : CharaAnimeManager.AnimeNo.RUN_FRONT_R;
+			this.anmKitty.CurrentAnimeNo = this.direction.y > 0f ? CharaAnimeManager.AnimeNo.WALK_BACK_R : CharaAnimeManager.AnimeNo.WALK_FRONT_R;
 		} else {
-			this.anmKitty.CurrentAnimeNo = this.direction.y > 0f ? CharaAnimeManager.AnimeNo.RUN_BACK_L : CharaAnimeManager.AnimeNo.RUN_FRONT_L;
+			this.anmKitty.CurrentAnimeNo = this.direction.y > 0f ? CharaAnimeManager.AnimeNo.WALK_BACK_L : CharaAnimeManager.AnimeNo.WALK_FRONT_L;
 		}
 	}
 	

@@ -428,7 +428,7 @@ namespace Match3
 
 		public static int GetGrowingNum(){
 
-			List<MapObjectPutList.Item> growingItemList = MapObjectPutList.GetItemWithState(MapObjectPutList.State.normal_s03);
+			List<MapObjectPutList.Item> growingItemList = MapObjectPutList.GetItemWithState(MapObjectPutList.State.GrowFlower);
 			int growingNum = 0;
 			foreach(MapObjectPutList.Item item in growingItemList){
 				if(item.endTime <= MCSystem.GetUnixTimeServerTime()){ //終わっているイベント

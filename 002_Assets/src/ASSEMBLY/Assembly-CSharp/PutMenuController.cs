@@ -156,13 +156,13 @@ public class PutMenuController : MonoBehaviour
 		}
 		if (PutMenuController.mapObject != null)
 		{
-			if (PutMenuController.mapObject.state != MapObjectPutList.State.CharacterConstruct)
+			if (PutMenuController.mapObject.state != MapObjectPutList.State.Building)
 			{
-				if (PutMenuController.mapObject.state != MapObjectPutList.State.CharacterConstructMove)
+				if (PutMenuController.mapObject.state != MapObjectPutList.State.BuildCompletion)
 				{
-					if (PutMenuController.mapObject.state != MapObjectPutList.State.CooperationMaking)
+					if (PutMenuController.mapObject.state != MapObjectPutList.State.GrowFlower)
 					{
-						if (PutMenuController.mapObject.state != MapObjectPutList.State.Construction)
+						if (PutMenuController.mapObject.state != MapObjectPutList.State.BlowFlower)
 						{
 							if (this.itemInfo.sell_flag != 0)
 							{
@@ -243,7 +243,7 @@ public class PutMenuController : MonoBehaviour
 				clickEvent.functionName = "OnClickWorld";
 			}
 		}
-		Talrora.TalroraApp.SharedInstance.MapAssetManager.Load(this.itemInfo.File + ClientDefine.AssetBundleExtension, delegate(UnityEngine.Object bundle, bool IsError)
+		TalroraApp.SharedInstance.MapAssetManager.Load(this.itemInfo.File + ClientDefine.AssetBundleExtension, delegate(UnityEngine.Object bundle, bool IsError)
 		{
 			if (IsError || bundle == null)
 			{
@@ -254,7 +254,7 @@ public class PutMenuController : MonoBehaviour
 			this.itemModel.transform.localScale = Vector3.zero;
 			GameObjectUtil.SetLayerRecursively(this.itemModel.transform, 9);
 			MapObject.SetActiveName(this.itemModel, MapObject.GetObjectPath(this.itemInfo, PutMenuController.bRotateFlag));
-			if (PutMenuController.itemList != null && this.itemInfo.Type == MapObjectInfo.Type.Decoration)
+			if (PutMenuController.itemList != null && this.itemInfo.Type == MapObjectInfo.Type.Roof)
 			{
 				this.RoofLoad((int)PutMenuController.itemList.decorationId);
 			}
@@ -273,7 +273,7 @@ public class PutMenuController : MonoBehaviour
 		{
 			roofFilePath = roofID;
 		}
-		Talrora.TalroraApp.SharedInstance.MapAssetManager.Load(MapObject.GetRoofFilePath(roofFilePath) + ClientDefine.AssetBundleExtension, delegate(UnityEngine.Object bundle, bool IsError)
+		TalroraApp.SharedInstance.MapAssetManager.Load(MapObject.GetRoofFilePath(roofFilePath) + ClientDefine.AssetBundleExtension, delegate(UnityEngine.Object bundle, bool IsError)
 		{
 			if (IsError || bundle == null)
 			{
@@ -553,7 +553,7 @@ public class PutMenuController : MonoBehaviour
 				GameDataManager.AddTicket(-payPrice);
 				GameDataManager.AddTownExp((uint)buildXP);
 				Map.sharedInstance.GetCoinXP(this.itemModel.transform.localPosition, -coinPrice, buildXP);
-				if (this.itemInfo.Type == MapObjectInfo.Type.CharacterObject)
+				if (this.itemInfo.Type == MapObjectInfo.Type.Planter)
 				{
 					item.state = 5;
 				}
@@ -621,7 +621,7 @@ public class PutMenuController : MonoBehaviour
 			{
 				Map.sharedInstance.GetCoinXP(this.itemModel.transform.localPosition, 0, this.itemInfo.BuildXP);
 			}
-			if (this.itemInfo.Type == MapObjectInfo.Type.CharacterObject)
+			if (this.itemInfo.Type == MapObjectInfo.Type.Planter)
 			{
 				item.state = 5;
 			}

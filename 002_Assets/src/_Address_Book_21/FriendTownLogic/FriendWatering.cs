@@ -82,7 +82,7 @@ public class FriendWatering : MonoBehaviour
 			go.transform.parent = obj.transform;
 			go.transform.localPosition = new Vector3(0f, 0f, -1f);
 
-			GameObjectUtil.SetLayerRecursively(go.transform, LayerSetting.Game);
+			GameObjectUtil.SetLayerRecursively(go.transform, TalroraDirector.LayerSetting.Game);
 		}
 	}
 
@@ -146,7 +146,7 @@ public class FriendWatering : MonoBehaviour
 		if (this.IsAlreadyWatering(obj.mapGrid))
 			return false;
 
-		return (obj.state == MapObjectPutList.State.None_Grow || obj.state == MapObjectPutList.State.Grow);
+		return (obj.state == MapObjectPutList.State.GrowFlower || obj.state == MapObjectPutList.State.BlowFlower);
 	}
 
 	bool IsAlreadyWatering(Map.Grid grid)

@@ -60,7 +60,7 @@ public class MapObject : MonoBehaviour
 
         Retransform();
 
-        if(templateData.Type == MapObjectInfo.Type.FlowerLocation) {
+        if(templateData.Type == MapObjectInfo.Type.Planter) {
             FlowerObject.Open(gameObject.transform, this);
         }
     }
@@ -77,7 +77,7 @@ public class MapObject : MonoBehaviour
 
             startTime = (uint)MCSystem.GetUnixTimeServerTime();
             endTime = startTime + templateData.BuildTime;
-            state = MapObjectPutList.State.BUILDING;
+            state = MapObjectPutList.State.Building;
         }
         else
         if(templateData.Type == MapObjectInfo.Type.Shop) {
@@ -85,7 +85,7 @@ public class MapObject : MonoBehaviour
 
             startTime = (uint)MCSystem.GetUnixTimeServerTime();
             endTime = startTime + templateData.get_time;
-            state = MapObjectPutList.State.SHOP_SALE;
+            state = MapObjectPutList.State.ShopSale;
         }
         reloadFlag = true;
     }
@@ -122,23 +122,23 @@ public class MapObject : MonoBehaviour
         if(mapIcon != null)
             Destroy(mapIcon);
         
-        if(state == MapObjectPutList.State.BUILDING) {
+        if(state == MapObjectPutList.State.Building) {
             StartCoroutine(LoadBaseModel("bld00", false));
         }
-        else if(state == MapObjectPutList.State.BUILDED) {
+        else if(state == MapObjectPutList.State.BuildCompletion) {
             StartCoroutine(LoadBaseModel("bld00", false));
         }
-        else if(state == MapObjectPutList.State.GROW_FLOWER) {
+        else if(state == MapObjectPutList.State.GrowFlower) {
             StartCoroutine(LoadBaseModel(templateData.File, true));
         }
-        else if(state == MapObjectPutList.State.BLOOMED) {
+        else if(state == MapObjectPutList.State.BlowFlower) {
             StartCoroutine(LoadBaseModel(templateData.File, true));
             mapIcon = BallonManager.CreateGrowFlower(gameObject.transform, new Vector3 (0.0f, 64.0f, -20), gameObject, "SelectObject", putData.flowerId);
         }
-        else if(state == MapObjectPutList.State.DEAD) {
+        else if(state == MapObjectPutList.State.DeadFlower) {
             StartCoroutine(LoadBaseModel(templateData.File, true));
         }
-        else if(state == MapObjectPutList.State.SHOP_SALES) {
+        else if(state == MapObjectPutList.State.ShopSales) {
             StartCoroutine(LoadBaseModel(templateData.File, true));
             mapIcon = BallonManager.CreateShopSales(gameObject.transform, new Vector3 (0.0f, 128.0f, -20), gameObject, "SelectObject");
         }
@@ -354,11 +354,11 @@ public class MapObject : MonoBehaviour
             return false;
         }
 
-        if(TutorialCompletion.PlayFlag() && state == MapObjectPutList.State.BUILDED) {
-            state = MapObjectPutList.State.BUILDING;
+        if(TutorialCompletion.PlayFlag() && state == MapObjectPutList.State.BuildCompletion) {
+            state = MapObjectPutList.State.Building;
         }
 
-        if(state == MapObjectPutList.State.BUILDING) {
+        if(state == MapObjectPutList.State.Building) {
             if(Application.loadedLevelName == "Scene_FriendTown") {
                 return false;
             }
@@ -378,23 +378,23 @@ public class MapObject : MonoBehaviour
             }
         }
         else
-        if(state == MapObjectPutList.State.SHOP_SALE) {
-            state = MapObjectPutList.State.SHOP_SALES;
+        if(state == MapObjectPutList.State.ShopSale) {
+            state = MapObjectPutList.State.ShopSales;
         }
         else
-        if(state == MapObjectPutList.State.GROW_FLOWER) {
-            state = MapObjectPutList.State.BLOOMED;
+        if(state == MapObjectPutList.State.GrowFlower) {
+            state = MapObjectPutList.State.BlowFlower;
 
             putData.startTime = putData.endTime;
             putData.endTime = putData.deadTime;
         }
         else
-        if(state == MapObjectPutList.State.BLOOMED) {
+        if(state == MapObjectPutList.State.BlowFlower) {
             if(templateData.boostType == MapObjectInfo.Boost_Type.NOT_DEAD) {
                 return false;
             }
 
-            state = MapObjectPutList.State.DEAD;
+            state = MapObjectPutList.State.DeadFlower;
         }
         else {
             return false;
@@ -405,7 +405,7 @@ public class MapObject : MonoBehaviour
 
     public void SelectObject()
     {
-        if(state == MapObjectPutList.State.SHOP_SALE) {
+        if(state == MapObjectPutList.State.ShopSale) {
             if(!TutorialCompletion.UnlockButton(TutorialCompletion.ButtonID.MapShopSale)) {
                 return;
             }
@@ -415,13 +415,13 @@ public class MapObject : MonoBehaviour
             SoundPlayer.PlaySE(SoundPlayer.SE.SHOP);
         }
         else
-        if(state == MapObjectPutList.State.SHOP_SALES) {
+        if(state == MapObjectPutList.State.ShopSales) {
 
             if(!TutorialCompletion.UnlockButton(TutorialCompletion.ButtonID.MapShopSales)) {
                 return;
             }
 
-            TutorialCompletion.actionFlag |= TutorialCompletion.ActionFlag.Coin;
+            TutorialCompletion.actionFlag |= (int)TutorialCompletion.ActionID.ShopSales;
 
             GameDataManager.AddMoney(templateData.get_money);
             GameDataManager.AddTownExp((uint)templateData.get_exp);
@@ -432,7 +432,7 @@ public class MapObject : MonoBehaviour
                 Effect.instance.Play(Effect.Type.CoinGet, transform.localPosition);
             }
 
-            state = MapObjectPutList.State.SHOP_SALE;
+            state = MapObjectPutList.State.ShopSale;
             putData.startTime = (uint)MCSystem.GetUnixTimeServerTime();
             putData.endTime = putData.startTime + templateData.get_time;
 
@@ -445,7 +445,7 @@ public class MapObject : MonoBehaviour
             SoundPlayer.PlaySE(SoundPlayer.SE.CASH);
         }
         else
-        if(state == MapObjectPutList.State.WAIT_FLOWER) {
+        if(state == MapObjectPutList.State.WaitFlower) {
             if(!TutorialCompletion.UnlockButton(TutorialCompletion.ButtonID.MapWaitFlower)) {
                 return;
             }
@@ -455,7 +455,7 @@ public class MapObject : MonoBehaviour
             SoundPlayer.PlaySE(SoundPlayer.SE.SHOP);
         }
         else
-        if(state == MapObjectPutList.State.GROW_FLOWER) {
+        if(state == MapObjectPutList.State.GrowFlower) {
             if(!TutorialCompletion.UnlockButton(TutorialCompletion.ButtonID.MapGrowFlower)) {
                 return;
             }
@@ -465,12 +465,12 @@ public class MapObject : MonoBehaviour
             SoundPlayer.PlaySE(SoundPlayer.SE.SHOP);
         }
         else
-        if(state == MapObjectPutList.State.BLOOMED) {
+        if(state == MapObjectPutList.State.BlowFlower) {
             if(!TutorialCompletion.UnlockButton(TutorialCompletion.ButtonID.MapBlowFlower)) {
                 return;
             }
 
-            TutorialCompletion.actionFlag |= TutorialCompletion.ActionFlag.Booster;
+            TutorialCompletion.actionFlag |= (int)TutorialCompletion.ActionID.Harvest;
 
 			tm_seed_info table = ((TemplateDataManager)TalroraApp.SharedInstance.ItemTemplateManager).Get<tm_seed_info>();
 			tm_seed_info_list itemInfo = table.GetFromID(putData.flowerId);
@@ -500,7 +500,7 @@ public class MapObject : MonoBehaviour
                 Effect.instance.Play(Effect.Type.CoinGet, transform.localPosition);
             }
 
-            state = MapObjectPutList.State.WAIT_FLOWER;
+            state = MapObjectPutList.State.WaitFlower;
 
             ReqHarvestFlower req = (ReqHarvestFlower)TalroraNetCommand.REQ_HARVEST_FLOWER.ToRequest();
             req.item_template_id = (uint)id;
@@ -512,8 +512,8 @@ public class MapObject : MonoBehaviour
             SoundPlayer.PlaySE(SoundPlayer.SE.CASH);
         }
         else
-        if(state == MapObjectPutList.State.DEAD) {
-            state = MapObjectPutList.State.WAIT_FLOWER;
+        if(state == MapObjectPutList.State.DeadFlower) {
+            state = MapObjectPutList.State.WaitFlower;
 
             ReqDumpDeadFlower req = (ReqDumpDeadFlower)TalroraNetCommand.REQ_DUMP_DEAD_FLOWER.ToRequest();
             req.item_template_id = (uint)id;
@@ -525,7 +525,7 @@ public class MapObject : MonoBehaviour
             SoundPlayer.PlaySE(SoundPlayer.SE.DEAD);
         }
         else
-        if(state == MapObjectPutList.State.BUILDING) {
+        if(state == MapObjectPutList.State.Building) {
             if(!TutorialCompletion.UnlockButton(TutorialCompletion.ButtonID.MapBuilding)) {
                 return;
             }
@@ -615,18 +615,18 @@ public class MapObject : MonoBehaviour
         if(templateData.Type == MapObjectInfo.Type.Shop) {
             putData.startTime = (uint)MCSystem.GetUnixTimeServerTime();
             putData.endTime = putData.startTime + templateData.get_time;
-            state = MapObjectPutList.State.SHOP_SALE;
+            state = MapObjectPutList.State.ShopSale;
         }
         else
-        if(templateData.Type == MapObjectInfo.Type.FlowerLocation) {
-            state = MapObjectPutList.State.WAIT_FLOWER;
+        if(templateData.Type == MapObjectInfo.Type.Planter) {
+            state = MapObjectPutList.State.WaitFlower;
         }
         else
         if(id == 0x108000) {
-            state = MapObjectPutList.State.IDLE_STATE;
+            state = MapObjectPutList.State.None;
         }
         else {
-            state = MapObjectPutList.State.IDLE_STATE;
+            state = MapObjectPutList.State.None;
         }
     }
 
@@ -766,7 +766,7 @@ public class MapObject : MonoBehaviour
             growTime /= 2;
         }
 
-        state = MapObjectPutList.State.GROW_FLOWER;
+        state = MapObjectPutList.State.GrowFlower;
         putData.flowerId = itemInfo.item_template_id;
         startTime = (long)MCSystem.GetUnixTimeServerTime();
         endTime = startTime + growTime;
@@ -807,7 +807,7 @@ public class MapObject : MonoBehaviour
 
 	public bool PaymentHarvest()
 	{
-		if(state != MapObjectPutList.State.GROW_FLOWER) {
+		if(state != MapObjectPutList.State.GrowFlower) {
 			return false;
 		}
 
@@ -845,7 +845,7 @@ public class MapObject : MonoBehaviour
 
     public int PaymentHarvest_PopUpWindow()
     {
-        if(state != MapObjectPutList.State.GROW_FLOWER) {
+        if(state != MapObjectPutList.State.GrowFlower) {
             return 0;
         }
 

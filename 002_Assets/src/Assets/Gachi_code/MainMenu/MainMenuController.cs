@@ -164,7 +164,7 @@ public class MainMenuController : MonoBehaviour
 		{
 
 			UICamera.allowInput = true;
-			BuildingScene.objList = Map.GetMapObjectFromState(MapObjectPutList.State.Putted);
+			BuildingScene.objList = Map.GetMapObjectFromState(MapObjectPutList.State.BuildCompletion);
 			Debug.Log( (cockpitNews_Flg&&!TutorialCompletion.PlayFlag()&&NCLanguageHelper.GetCurrentLanguage()!=NCLanguage.Japanese)+"!!!!!!!!!!!"+BuildingScene.objList.Length );
 			Debug.Log( news_flg.Equals("ON"));
 			if( cockpitNews_Flg&&!TutorialCompletion.PlayFlag()&&NCLanguageHelper.GetCurrentLanguage()!=NCLanguage.Japanese&&news_flg.Equals("ON") )
@@ -476,7 +476,7 @@ public class MainMenuController : MonoBehaviour
 
 	bool _BuildingScene()
 	{
-		BuildingScene.objList = Map.GetMapObjectFromState(MapObjectPutList.State.Putted);
+		BuildingScene.objList = Map.GetMapObjectFromState(MapObjectPutList.State.BuildCompletion);
 		Debug.Log (BuildingScene.objList.Length + "Building||||||||||||||||||||||||||||||||||||");
 		if (BuildingScene.objList.Length != 0)
 		{
@@ -667,7 +667,7 @@ public class MainMenuController : MonoBehaviour
 		{
 			return;
 		}
-		MapObject[] objs = Map.GetMapObjectFromTypeAndState(MapObjectInfo.Type.sowing, MapObjectPutList.State.sowing);
+		MapObject[] objs = Map.GetMapObjectFromTypeAndState(MapObjectInfo.Type.Planter, MapObjectPutList.State.WaitFlower);
 		if (objs.Length > 0)
 		{
 			SubWindowSowingItem.clickSeedAll = true;
@@ -685,8 +685,8 @@ public class MainMenuController : MonoBehaviour
 		{
 			return;
 		}
-		MapObject[] objs = Map.GetMapObjectFromTypeAndState(MapObjectInfo.Type.sowing, MapObjectPutList.State.Pay_Harvest);
-		MapObject[] objs2 = Map.GetMapObjectFromType(MapObjectInfo.Type.sowing);
+		MapObject[] objs = Map.GetMapObjectFromTypeAndState(MapObjectInfo.Type.Planter, MapObjectPutList.State.BlowFlower);
+		MapObject[] objs2 = Map.GetMapObjectFromType(MapObjectInfo.Type.Planter);
 		if (objs.Length > 0)
 		{
 			PopUpWindowFactory.CreateYesNo(Localization.instance.Get("GARDENING_011"), () =>
@@ -738,14 +738,14 @@ public class MainMenuController : MonoBehaviour
 		{
 			return;
 		}
-		MapObject[ ] objs = Map.GetMapObjectFromType(MapObjectInfo.Type.sowing);
+		MapObject[ ] objs = Map.GetMapObjectFromType(MapObjectInfo.Type.Planter);
 		foreach (MapObject obj in objs)
 		{
-			if (obj.state == MapObjectPutList.State.Pay_Harvest)
+			if (obj.state == MapObjectPutList.State.BlowFlower)
 			{
 				harvestCount++;
 			}
-			if (obj.state == MapObjectPutList.State.Can_Harvest)
+			if (obj.state == MapObjectPutList.State.GrowFlower)
 			{
 				cost = obj.PaymentHarvest_PopUpWindow();
 				new_cost += cost;

@@ -110,7 +110,7 @@ public static class RouteSearch
 		// キューにオーダーを入れます。
 		if(!contextQueue.Contains(context))
 		{
-			contextQueue.Enqueue(context);
+			contextQueue.Add(context);
 		}
 		// キューからオーダーがなくなるまで待ちます。
 		while(contextQueue.Contains(context))
@@ -174,7 +174,7 @@ public static class RouteSearch
 				RouteSearch.currentContext = null;
 				
 				// キューからオーダーを取り出します。削除のみ。
-				contextQueue.Dequeue();
+				contextQueue.Remove(order);
 			}
 		}
 	}

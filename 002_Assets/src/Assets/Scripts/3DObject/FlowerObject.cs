@@ -31,15 +31,15 @@ public class FlowerObject : MonoBehaviour {
 		
 		State nextState = State.None;
 
-		if( this.mapObject.state == MapObjectPutList.State.Put ){
+		if( this.mapObject.state == MapObjectPutList.State.GrowFlower ){
             if ( this.mapObject.GetTimeRate() < 0.2f ){
 				nextState = State.Seed;
             } else {
 				nextState = State.Bud;
             }
-        } else if ( this.mapObject.state == MapObjectPutList.State.Grow ){
+        } else if ( this.mapObject.state == MapObjectPutList.State.BlowFlower ){
 			nextState = State.Grow;
-        } else if ( this.mapObject.state == MapObjectPutList.State.Dead ){
+        } else if ( this.mapObject.state == MapObjectPutList.State.DeadFlower ){
 			nextState = State.Dead;
         }
 		

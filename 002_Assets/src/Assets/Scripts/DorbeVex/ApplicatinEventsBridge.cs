@@ -87,7 +87,7 @@ public class ApplicatinEventsBridge : MonoBehaviour
 		MapObjectPutList.Item[] items = MapObjectPutList.ToArray();
 		long Second = 0;
 		for(int i=0;i<items.Length;i++){
-			if(items[i].state != (int)ObjectState.Planting)
+			if(items[i].state != (int)MapObjectPutList.State.GrowFlower)
 				continue;
 			
 			long secTime = items[i].endTime - (long)MCSystem.GetUnixTimeServerTime();
@@ -109,7 +109,7 @@ public class ApplicatinEventsBridge : MonoBehaviour
 		
 		long Second = 0;
 		for(int i=0;i<items.Length;i++){
-			if(items[i].state != (int)ObjectState.Building)
+			if(items[i].state != (int)MapObjectPutList.State.Building)
 				continue;
 			
 			long secTime = items[i].endTime - (long)MCSystem.GetUnixTimeServerTime();

@@ -105,7 +105,7 @@ public class CharacterObjectGuest : CharacterObject
 		yield return new WaitForSeconds(3f);
 
 		int count = 0;
-		MapObject[] objs = Map.GetMapObjectFromType(MapObjectInfo.Type.HOUSE);
+		MapObject[] objs = Map.GetMapObjectFromType(MapObjectInfo.Type.Shop);
 		if (objs.Length > currentInShopCount)
 		{
 			int shopIndex = Random.Range(0, objs.Length);
@@ -116,7 +116,7 @@ public class CharacterObjectGuest : CharacterObject
 				{
 					continue;
 				}
-				if (obj.state != MapObjectPutList.State.SHOP_CLOSE)
+				if (obj.state != MapObjectPutList.State.ShopSale)
 				{
 					continue;
 				}
@@ -231,7 +231,7 @@ public class CharacterObjectGuest : CharacterObject
 		{
 			return false;
 		}
-		if (targetShop.state != MapObjectPutList.State.SHOP_CLOSE && targetShop.state != MapObjectPutList.State.SHOP_OPEN)
+		if (targetShop.state != MapObjectPutList.State.ShopSale && targetShop.state != MapObjectPutList.State.ShopSales)
 		{
 			return false;
 		}

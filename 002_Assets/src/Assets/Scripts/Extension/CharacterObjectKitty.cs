@@ -112,12 +112,12 @@ public class CharacterObjectKitty : CharacterObject
 			yield return null;
 		}
 
-		fieldObjects = Map.GetMapObjectFromTypeAndState( MapObjectInfo.Type.FIELD, MapObjectPutList.State.FIELD_WET );
+		fieldObjects = Map.GetMapObjectFromTypeAndState( MapObjectInfo.Type.Planter, MapObjectPutList.State.GrowFlower );
 		if( fieldObjects.Length > 0 ) {
 			// 水やりした畑オブジェクトのリストを更新する
 			List<MapObject> removes = new List<MapObject>();
 			foreach (MapObject o in wateredFields) {
-				if (o == null || o.state != MapObjectPutList.State.FIELD_WET || o.modelGo == null) {
+				if (o == null || o.state != MapObjectPutList.State.GrowFlower || o.modelGo == null) {
 					removes.Add(o);
 				}
 			}
@@ -273,7 +273,7 @@ public class CharacterObjectKitty : CharacterObject
 		yield return StartCoroutine( "Search" );
 		yield return StartCoroutine( "Move" );
 
-		if( targetField != null && targetField.GetEntrancePosition() == targetPos && targetField.state == MapObjectPutList.State.FIELD_WET ) {
+		if( targetField != null && targetField.GetEntrancePosition() == targetPos && targetField.state == MapObjectPutList.State.GrowFlower ) {
 			Direction = new Vector2( targetField.transform.localPosition.x - Pos.x, Direction.y );
 			SetAnimation( AnimationType.WATERING );
 			while( charaAnim.CurrentAnimation && charaAnim.CurrentAnimation.isPlaying ) {

@@ -130,11 +130,11 @@ public class LoadingChara : MonoBehaviour
     {
         if (direction.x > 0)
         {
-            anime.CurrentAnimeNo = (direction.y <= 0) ? CharaAnimeManager.AnimeNo.IDLE_R : CharaAnimeManager.AnimeNo.BACK_IDLE_R;
+            anime.CurrentAnimeNo = (direction.y <= 0) ? CharaAnimeManager.AnimeNo.IDLE_FRONT_R : CharaAnimeManager.AnimeNo.IDLE_BACK_R;
         }
         else
         {
-            anime.CurrentAnimeNo = (direction.y <= 0) ? CharaAnimeManager.AnimeNo.IDLE_L : CharaAnimeManager.AnimeNo.BACK_IDLE_L;
+            anime.CurrentAnimeNo = (direction.y <= 0) ? CharaAnimeManager.AnimeNo.IDLE_FRONT_L : CharaAnimeManager.AnimeNo.IDLE_BACK_L;
         }
     }
 
@@ -142,11 +142,11 @@ public class LoadingChara : MonoBehaviour
     {
         if (direction.x > 0)
         {
-            anime.CurrentAnimeNo = (direction.y <= 0) ? CharaAnimeManager.AnimeNo.MOVE_R : CharaAnimeManager.AnimeNo.BACK_MOVE_R;
+            anime.CurrentAnimeNo = (direction.y <= 0) ? CharaAnimeManager.AnimeNo.WALK_FRONT_R : CharaAnimeManager.AnimeNo.WALK_BACK_R;
         }
         else
         {
-            anime.CurrentAnimeNo = (direction.y <= 0) ? CharaAnimeManager.AnimeNo.MOVE_L : CharaAnimeManager.AnimeNo.BACK_MOVE_L;
+            anime.CurrentAnimeNo = (direction.y <= 0) ? CharaAnimeManager.AnimeNo.WALK_FRONT_L : CharaAnimeManager.AnimeNo.WALK_BACK_L;
         }
     }
 

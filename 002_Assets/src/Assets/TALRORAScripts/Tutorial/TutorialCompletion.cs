@@ -365,11 +365,11 @@ public class TutorialCompletion : MonoBehaviour {
 			}
 			int st = 0;
 			for (int i = 0; i < obj.Length; ++i) {
-				if (obj[i].state == MapObjectPutList.State.StandBy1) {
+				if (obj[i].state == MapObjectPutList.State.BlowFlower) {
 					st = 2;
 					break;
 				}
-				else if (obj[i].state == MapObjectPutList.State.StandBy0)
+				else if (obj[i].state == MapObjectPutList.State.GrowFlower)
 					st = 1;
 			}
 			switch (step) {
@@ -528,9 +528,9 @@ public class TutorialCompletion : MonoBehaviour {
 		while (true) {
 			int i;
 			for (i = 0; i < obj.Length; ++i) {
-				if (obj[i].state == MapObjectPutList.State.BuildingStand0)
+				if (obj[i].state == MapObjectPutList.State.ShopSale)
 					break;
-				else if (obj[i].state == MapObjectPutList.State.BuildingStand)
+				else if (obj[i].state == MapObjectPutList.State.ShopSales)
 					break;
 			}
 			if (i < obj.Length && topScene == SceneID.Main)
@@ -593,7 +593,7 @@ public class TutorialCompletion : MonoBehaviour {
 		while (true) {
 			int i;
 			for (i = 0; i < obj.Length; ++i) {
-				if (obj[i].state == MapObjectPutList.State.BuildingStand)
+				if (obj[i].state == MapObjectPutList.State.ShopSales)
 					break;
 			}
 			if (i < obj.Length && topScene == SceneID.Main)

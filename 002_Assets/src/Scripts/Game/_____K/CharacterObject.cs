@@ -300,24 +300,24 @@ public class CharacterObject : MonoBehaviour
                 if( Direction.x > 0.0f )
                 {
                     // 右
-                    charaAnim.CurrentAnimeNo = ( Direction.y > 0.0f ) ? CharaAnimeManager.AnimeNo.IDOLE_UD : CharaAnimeManager.AnimeNo.IDOLE_DD;
+                    charaAnim.CurrentAnimeNo = ( Direction.y > 0.0f ) ? CharaAnimeManager.AnimeNo.IDLE_BACK_R : CharaAnimeManager.AnimeNo.IDLE_FRONT_R;
                 }
                 else
                 {
                     // 左
-                    charaAnim.CurrentAnimeNo = ( Direction.y > 0.0f ) ? CharaAnimeManager.AnimeNo.IDOLE_UL : CharaAnimeManager.AnimeNo.IDOLE_DL;
+                    charaAnim.CurrentAnimeNo = ( Direction.y > 0.0f ) ? CharaAnimeManager.AnimeNo.IDLE_BACK_L : CharaAnimeManager.AnimeNo.IDLE_FRONT_L;
                 }
                 break;
             case AnimationType.WALK:
                 if( Direction.x > 0.0f )
                 {
                     // 右
-                    charaAnim.CurrentAnimeNo = ( Direction.y > 0.0f ) ? CharaAnimeManager.AnimeNo.WALK_UD : CharaAnimeManager.AnimeNo.WALK_DD;
+                    charaAnim.CurrentAnimeNo = ( Direction.y > 0.0f ) ? CharaAnimeManager.AnimeNo.WALK_BACK_R : CharaAnimeManager.AnimeNo.WALK_FRONT_R;
                 }
                 else
                 {
                     // 左
-                    charaAnim.CurrentAnimeNo = ( Direction.y > 0.0f ) ? CharaAnimeManager.AnimeNo.WALK_UL : CharaAnimeManager.AnimeNo.WALK_DL;
+                    charaAnim.CurrentAnimeNo = ( Direction.y > 0.0f ) ? CharaAnimeManager.AnimeNo.WALK_BACK_L : CharaAnimeManager.AnimeNo.WALK_FRONT_L;
                 }
                 break;
 

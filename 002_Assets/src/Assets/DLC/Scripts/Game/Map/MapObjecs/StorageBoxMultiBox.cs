@@ -47,14 +47,14 @@ public class StorageBoxMultiBox : MonoBehaviour
 			Talrora.PopUpWindowFactory.CreateOkLocalize("CONSTRUCTION_004");
 			return;
 		}
-		if(_mapObjectPut.state == (int)MapObjectPutList.State.BUILD_UP)
+		if(_mapObjectPut.state == (int)MapObjectPutList.State.Building)
 		{
 			// サウンド
 			SoundPlayer.PlaySE(SoundPlayer.SE.CANCEL);
 			Talrora.PopUpWindowFactory.CreateOkLocalize("CONSTRUCTION_005");
 			return;
 		}
-		if(_mapObjectPut.state == (int)MapObjectPutList.State.BUILD_TIME_UP)
+		if(_mapObjectPut.state == (int)MapObjectPutList.State.BuildCompletion)
 		{
 			// サウンド
 			SoundPlayer.PlaySE(SoundPlayer.SE.WARNING);
@@ -64,7 +64,7 @@ public class StorageBoxMultiBox : MonoBehaviour
 				() => { StoreBoxStockNo(_mapObjectPut, noAction); }
 			);
 		}
-		else if(_mapObjectPut.state == (int)MapObjectPutList.State.HARVEST_CHECK_WITH_TIME)
+		else if(_mapObjectPut.state == (int)MapObjectPutList.State.GrowFlower)
 		{
 			// サウンド
 			SoundPlayer.PlaySE(SoundPlayer.SE.WARNING);
@@ -74,7 +74,7 @@ public class StorageBoxMultiBox : MonoBehaviour
 				() => { StoreBoxStockNo(_mapObjectPut, noAction); }
 			);
 		}
-		else if(_mapObjectPut.state == (int)MapObjectPutList.State.HARVEST_TIME_UP_FISHING)
+		else if(_mapObjectPut.state == (int)MapObjectPutList.State.BlowFlower)
 		{
 			// サウンド
 			SoundPlayer.PlaySE(SoundPlayer.SE.WARNING);

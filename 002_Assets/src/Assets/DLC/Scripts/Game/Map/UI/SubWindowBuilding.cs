@@ -59,7 +59,7 @@ public class SubWindowBuilding : SubWindow
 			return;
 		}
 		
-		if(mapObject.state != MapObjectPutList.State.BUILD_UP)
+		if(mapObject.state != MapObjectPutList.State.Building)
 		{
 			OnGoGame();
 		}
@@ -110,7 +110,7 @@ public class SubWindowBuilding : SubWindow
 			Talrora.PopUpWindowFactory.CreateYesNo(
 				string.Format(Localization.instance.Get("GARDENING_003")),
 				() => {
-					if(mapObject.state	== MapObjectPutList.State.BUILD_UP)
+					if(mapObject.state	== MapObjectPutList.State.Building)
 					{
 						Talrora.GameDataManager.AddTicket(-localTicket);
 						var	tick	= MeldavelMC.Unity.MCSystem.GetUnixTimeServerTime();

@@ -95,7 +95,7 @@ public class SubWindowGrowFlower : SubWindow
 			return;
 		}
 		
-		if(mapObject.state != MapObjectPutList.State.HARVEST_CHECK_WITH_TIME)
+		if(mapObject.state != MapObjectPutList.State.GrowFlower)
 		{
 			if(paymentEndDialog != null)
 			{
@@ -149,7 +149,7 @@ public class SubWindowGrowFlower : SubWindow
 			paymentEndDialog = Talrora.PopUpWindowFactory.CreateYesNoLocalize(
 				"GARDENING_003",
 				() => {
-					if(mapObject.state == MapObjectPutList.State.HARVEST_CHECK_WITH_TIME)
+					if(mapObject.state == MapObjectPutList.State.GrowFlower)
 					{
 						Talrora.GameDataManager.AddTicket(-localTicket);
 						var	tick	= MeldavelMC.Unity.MCSystem.GetUnixTimeServerTime();

@@ -117,7 +117,7 @@ public class SubWindowStore : SubWindow
 		int endTimeTicket = this.mapObject.GetEndTimeTicket(this.itemInfo.get_now_payment);
 		int timeLeft = this.mapObject.GetTimeLeft();
 		float timeRate = this.mapObject.GetTimeRate();
-		if (this.mapObject.state != MapObjectPutList.State.END)
+		if (this.mapObject.state != MapObjectPutList.State.ShopSale)
 		{
 			endTimeTicket = 0;
 			timeLeft = 0;
@@ -282,7 +282,7 @@ public class SubWindowStore : SubWindow
 		SoundPlayer.PlaySE(SoundPlayer.SE.FRIENDLY);
 		PopUpWindowFactory.CreateYesNo(string.Format(Localization.instance.Get("GARDENING_003"), new object[0]), delegate
 		{
-			if (this.mapObject.state == MapObjectPutList.State.END)
+			if (this.mapObject.state == MapObjectPutList.State.ShopSale)
 			{
 				GameDataManager.AddTicket(-this.localTicket);
 				ulong unixTimeServerTime = MCSystem.GetUnixTimeServerTime();
