@@ -6,7 +6,7 @@ namespace Talrora.Net
 	public class tm_minigame_rank_info_list
 	{
 		public uint minigame_id;
-		public int rank;
+		public uint rank;
 		public int rank_score;
 		public int grow_count;
 	}
