@@ -536,6 +536,10 @@ namespace UnityEngine
 		/// <summary>True while a coroutine waits on something not done yet (a download).</summary>
 		public static bool WaitingOnDownload()
 		{
+			if (WWW.pending > 0)
+			{
+				return true;
+			}
 			foreach (Coroutine c in coroutines)
 			{
 				if (!c.finished && c.kind == Coroutine.Wait.Other && !(c.waitingOn is Coroutine) && !DoneProbe.IsDone(c.waitingOn))

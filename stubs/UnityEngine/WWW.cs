@@ -52,8 +52,12 @@ namespace UnityEngine
 		{
 			this.url = url;
 			List<KeyValuePair<string, string>> h = headers != null ? new List<KeyValuePair<string, string>>(headers) : new List<KeyValuePair<string, string>>();
+			Interlocked.Increment(ref pending);
 			Task.Run(() => Run(url, postData, h));
 		}
+
+		/// <summary>How many downloads are under way (the player lets real time pass while any is).</summary>
+		internal static int pending;
 
 		public string url { get; }
 
@@ -209,6 +213,10 @@ namespace UnityEngine
 				result = body;
 				failure = err;
 				headersReceived = got;
+			}
+			if (!done)
+			{
+				Interlocked.Decrement(ref pending);
 			}
 			done = true;
 		}
