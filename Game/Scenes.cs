@@ -18,6 +18,8 @@ namespace Game
 			Scene("Scene_LoadingGameData", typeof(Loading_GameData));
 			Scene("Scene_ReLogin", typeof(ReLogin));
 			Scene("Scene_News", typeof(Scene_News));
+			// The OK dialogs' prefabs hold no kitty animation (that closes a seed or harvest pop-up by itself): they wait for their button.
+			Player.RegisterEmptyField(typeof(PopUpWindowOk), "Kitty_Anime");
 		}
 
 		private static void Scene(string name, params System.Type[] rootScripts)

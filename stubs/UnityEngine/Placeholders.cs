@@ -11,6 +11,19 @@ namespace UnityEngine
 		/// <summary>How deep placeholders fill the fields of placeholders' components.</summary>
 		const int MaxDepth = 3;
 
+		/// <summary>Serialized fields the project's prefabs and scenes leave empty (the host's list): never filled.</summary>
+		static readonly HashSet<FieldInfo> leftEmpty = new HashSet<FieldInfo>();
+
+		public static void LeaveEmpty(Type script, string field)
+		{
+			FieldInfo f = script.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+			if (f is null)
+			{
+				throw new ArgumentException(script.Name + " has no field " + field);
+			}
+			leftEmpty.Add(f);
+		}
+
 		public static bool CanMake(Type type)
 		{
 			return typeof(Component).IsAssignableFrom(type) && !type.IsAbstract && !type.IsInterface && type != typeof(Transform);
@@ -62,7 +75,7 @@ namespace UnityEngine
 			int depth = c.owner.placeholderDepth + 1;
 			foreach (FieldInfo f in OwnFields(c.GetType()))
 			{
-				if (!IsSerialized(f) || f.GetValue(c) is not null)
+				if (!IsSerialized(f) || f.GetValue(c) is not null || leftEmpty.Contains(f))
 				{
 					continue;
 				}

@@ -22,6 +22,12 @@ namespace UnityEngine
 			PlayerLoop.RegisterScene(scene, roots);
 		}
 
+		/// <summary>A serialized field that the project's prefabs and scenes leave empty: placeholders don't fill it.</summary>
+		public static void RegisterEmptyField(Type script, string field)
+		{
+			Placeholders.LeaveEmpty(script, field);
+		}
+
 		/// <summary>Resets and loads the first scene.</summary>
 		public static void Start(string firstScene)
 		{
