@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using Talrora;
 using UnityEngine;
 using Xunit;
 
@@ -42,6 +43,63 @@ namespace Talrora.Tests
 		{
 			Player.Start("Scene_Boot");
 			WaitScene("Scene_Title");
+		}
+
+		/// <summary>Behind the end-of-service check: Boot, then Scene_Loading with Loading disabled before its Start, and the
+		/// coroutines the check guards sent to it (StartDownload, DispLoading); ends at Scene_Title with the master data loaded.</summary>
+		public void DownloadBehindCheck()
+		{
+			ToLoadingBehindCheck();
+			Assert.True(Player.Send("Scene_Loading", "StartDownload"));
+			Assert.True(Player.Send("Scene_Loading", "DispLoading"));
+			WaitScene("Scene_Title");
+		}
+
+		/// <summary>Boot to Scene_Loading, whose Loading is disabled before its Start runs (nothing sent yet).</summary>
+		public void ToLoadingBehindCheck()
+		{
+			Player.Start("Scene_Boot");
+			WaitScene("Scene_Loading");
+			((Loading)UnityEngine.Object.FindObjectOfType(typeof(Loading))).enabled = false;
+		}
+
+		/// <summary>At the title, once its fade-in is done: sets the keychain UUID the login reads and sends Title.ClickStart.</summary>
+		public void ClickStartAs(string uuid)
+		{
+			KeyChainBinding.SetItem(ClientDefine.UuidKey, uuid);
+			Title title = (Title)UnityEngine.Object.FindObjectOfType(typeof(Title));
+			if (title != null && title.enabled)
+			{
+				RunUntil(() => GameObject.Find("Announcement") != null && UICamera.allowInput, 10f, "the title's fade-in");
+			}
+			Assert.True(Player.Send("Scene_Title", "ClickStart"));
+		}
+
+		/// <summary>ClickStartAs, then waits for the next scene (Scene_LoadingGameData for a seeded player, Scene_NickName for a new one).
+		/// While the service's end time has passed, ReqApiBase.DidLoad refuses the login's answer outside Scene_Loading and
+		/// goes back to the title, so this fails.</summary>
+		public void LoginAs(string uuid, string nextScene = "Scene_LoadingGameData")
+		{
+			ClickStartAs(uuid);
+			WaitScene(nextScene);
+		}
+
+		/// <summary>Download, login and game data for that seeded player, until Scene_GameMain's objects are loaded and input
+		/// is allowed (fails while the end-of-service check refuses the login: see LoginAs).</summary>
+		public void ToGameMain(string uuid)
+		{
+			DownloadBehindCheck();
+			LoginAs(uuid);
+			WaitGameMain();
+		}
+
+		/// <summary>Runs until Scene_GameMain has loaded its objects and allows input.</summary>
+		public void WaitGameMain(float seconds = 60f)
+		{
+			RunUntil(() => Application.loadedLevelName == "Scene_GameMain" && GameMainManager.SharedInstance != null, seconds, "Scene_GameMain");
+			bool objectsLoaded = false;
+			GameMainManager.SharedInstance.ObjectLoadedEvent += () => objectsLoaded = true;
+			RunUntil(() => objectsLoaded && UICamera.allowInput, seconds, "Scene_GameMain's objects and input");
 		}
 
 		public void Dispose()
