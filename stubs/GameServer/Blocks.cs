@@ -40,20 +40,16 @@ namespace GameServer
 			return p.objects.Where(o => kinds.Contains(PlacedObject.KindOf(o.item_template_id)));
 		}
 
-		private static IEnumerable<PlacedObject> Shops(PlayerState p)
-		{
-			return p.objects.Where(o => PlacedObject.KindOf(o.item_template_id) is < PlacedObject.Decoration or > PlacedObject.Carpet);
-		}
-
+		/// <summary>Decorations (the airship among them) and carpets: object_info rows.</summary>
 		public static object[] ObjectList(PlayerState p)
 		{
-			return Block(ServerClassCode.roc_object_list, List(OfKind(p, PlacedObject.Decoration),
+			return Block(ServerClassCode.roc_object_list, List(OfKind(p, PlacedObject.Decoration, PlacedObject.Carpet),
 				o => new object[] { o.item_template_id, o.item_index_x_y, o.status, o.way_type, o.start_time, o.end_time }));
 		}
 
 		public static object[] ShopList(PlayerState p)
 		{
-			return Block(ServerClassCode.roc_shop_list, List(Shops(p),
+			return Block(ServerClassCode.roc_shop_list, List(OfKind(p, PlacedObject.Shop),
 				o => new object[] { o.item_template_id, o.item_index_x_y, o.status, o.way_type, o.start_time, o.end_time }));
 		}
 
@@ -71,7 +67,7 @@ namespace GameServer
 
 		public static object[] PuzzleList(PlayerState p)
 		{
-			return Block(ServerClassCode.roc_puzzle_list, List(OfKind(p, PlacedObject.Carpet),
+			return Block(ServerClassCode.roc_puzzle_list, List(OfKind(p, PlacedObject.Minigame),
 				o => new object[] { o.item_template_id, o.item_index_x_y, o.way_type }));
 		}
 

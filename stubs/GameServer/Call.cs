@@ -43,6 +43,12 @@ namespace GameServer
 			get { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
 		}
 
+		/// <summary>The posted time (the client's clock, set to the server's), else the server's now.</summary>
+		public int Time
+		{
+			get { return Int("time") > 0 ? Int("time") : Now; }
+		}
+
 		public Reply Ok(params object[][] blocks)
 		{
 			return new Reply(ServerResultCode.E_OK, blocks);

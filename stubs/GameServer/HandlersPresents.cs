@@ -70,7 +70,7 @@ namespace GameServer
 				{
 					return c.Fail(Results.NoPresent);
 				}
-				if (Place(c, id, c.Int("item_index_x_y"), (short)c.Int("way"), true) == null)
+				if (Place(c, id, c.Int("item_index_x_y"), (short)c.Int("way"), false) == null)
 				{
 					return c.Fail(Results.Occupied);
 				}

@@ -22,7 +22,10 @@ namespace GameServer
 			h["get_harvest_list"] = c => c.Ok(Blocks.PictureBookList(c.Player));
 			h["lvup_town"] = c =>
 			{
-				Levels.LevelUp(c.Player, c.Master);
+				if (!Levels.LevelUp(c.Player, c.Master))
+				{
+					return c.Fail(Results.BadParameter);
+				}
 				return c.Ok(Blocks.TownInfo(c.Player, c.Master), Blocks.PlayerInfo(c.Player));
 			};
 			h["buy_sizeup_town"] = c => StartSizeup(c, false);
@@ -80,12 +83,16 @@ namespace GameServer
 				return c.Fail(Results.BadParameter);
 			}
 			var row = c.Master.Row("tm_town_sizeup_info", "size", world);
+			if (row == null || p.town_level < Master.Field(row, "unlock_lv"))
+			{
+				return c.Fail(Results.BadParameter);
+			}
 			if (!Rules.Pay(p, row, withTickets))
 			{
 				return c.Fail(Results.TooFew(withTickets));
 			}
 			p.now_sizeup_pos = (short)world;
-			p.sizeup_start_time = c.Int("time") > 0 ? c.Int("time") : Call.Now;
+			p.sizeup_start_time = c.Time;
 			p.sizeup_end_time = p.sizeup_start_time + (int)Master.Field(row, "set_time");
 			return c.Ok(Blocks.TownInfo(p, c.Master), Blocks.PlayerInfo(p));
 		}
@@ -94,7 +101,7 @@ namespace GameServer
 		{
 			var p = c.Player;
 			int world = c.Int("size_flag");
-			if (world < 1 || world > 31 || p.now_sizeup_pos != world)
+			if (world < 1 || world > 31 || p.now_sizeup_pos != world || (!withTickets && c.Time < p.sizeup_end_time))
 			{
 				return c.Fail(Results.BadParameter);
 			}

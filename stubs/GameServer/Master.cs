@@ -55,6 +55,12 @@ namespace GameServer
 			return null;
 		}
 
+		/// <summary>The object catalogue's row (tm_object_info, keyed by ID, fields as MapObjectInfo.Item names them), or null.</summary>
+		public JsonElement? ObjectInfo(uint templateId)
+		{
+			return Row("tm_object_info", "ID", templateId);
+		}
+
 		/// <summary>A numeric field of a row (0 when the row, a default one included, or the field is missing).</summary>
 		public static long Field(JsonElement? row, string field)
 		{

@@ -29,6 +29,19 @@ namespace GameServer
 			return Charge(p, Master.Field(row, withTickets ? "payment" : "price"), withTickets);
 		}
 
+		/// <summary>Pays a catalogue object's price, as the client takes it: CoinPrice coins and PayPrice tickets.</summary>
+		public static bool Buy(PlayerState p, System.Text.Json.JsonElement? objectInfo)
+		{
+			return Spend(p, Master.Field(objectInfo, "CoinPrice"), Master.Field(objectInfo, "PayPrice"));
+		}
+
+		/// <summary>The tickets that end a timer early: the full price times the share of time left, rounded up (MapObject.GetEndTimeTicket).</summary>
+		public static int RushTickets(long fullPrice, long start, long end, long now)
+		{
+			float rate = end > start ? Math.Clamp((float)(now - start) / (end - start), 0f, 1f) : 1f;
+			return (int)(fullPrice * (1.0f - rate) + 0.999999f);
+		}
+
 		public static void Gain(PlayerState p, long money, long tickets, long ticketPieces, long exp)
 		{
 			p.money = (uint)Math.Max(0, p.money + money);
@@ -38,24 +51,38 @@ namespace GameServer
 		}
 	}
 
-	/// <summary>Town levels: tm_town_levelup_info (level, exp), else 50·L·(L-1) experience for level L.</summary>
+	/// <summary>Town levels: tm_town_levelup_info (level, exp); past the last level, the last level's exp (tm_town_levelup_info.GetExp).</summary>
 	public static class Levels
 	{
 		public static uint Exp(Master m, short level)
 		{
-			if (level <= 1)
+			long exp = 0, lastLevel = 0;
+			foreach (var row in m.Table("tm_town_levelup_info"))
 			{
-				return 0;
+				long l = Master.Field(row, "level");
+				if (l == level)
+				{
+					return (uint)Master.Field(row, "exp");
+				}
+				if (l < level && l > lastLevel)
+				{
+					lastLevel = l;
+					exp = Master.Field(row, "exp");
+				}
 			}
-			var row = m.Row("tm_town_levelup_info", "level", level);
-			return row != null ? (uint)Master.Field(row, "exp") : (uint)(50 * level * (level - 1));
+			return (uint)exp;
 		}
 
-		/// <summary>One level up: the level rises and the experience reaches at least the new level's base.</summary>
-		public static void LevelUp(PlayerState p, Master m)
+		/// <summary>One level up, if the experience reaches the next level's and there is one (false otherwise).</summary>
+		public static bool LevelUp(PlayerState p, Master m)
 		{
+			uint next = Exp(m, (short)(p.town_level + 1));
+			if (next <= Exp(m, p.town_level) || p.experience < next)
+			{
+				return false;
+			}
 			p.town_level++;
-			p.experience = Math.Max(p.experience, Exp(m, p.town_level));
+			return true;
 		}
 	}
 }

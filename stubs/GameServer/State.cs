@@ -7,7 +7,7 @@ using System.Text.Json;
 
 namespace GameServer
 {
-	/// <summary>A thing placed in a town (shop, house, planter, carpet, decoration).</summary>
+	/// <summary>A thing placed in a town (shop, house, planter, carpet, decoration, the minigame building).</summary>
 	public class PlacedObject
 	{
 		public uint item_template_id;
@@ -20,7 +20,12 @@ namespace GameServer
 		public uint seed_id;
 		public uint decoration_id;
 
-		/// <summary>The map's kind of a template id (its third byte): 0x11 planter, 0x12 house, 0x13 carpet, 0x10 decoration, else shop.</summary>
+		public PlacedObject Copy()
+		{
+			return (PlacedObject)MemberwiseClone();
+		}
+
+		/// <summary>The catalogue's kind of a template id (its third byte), as the client tells them apart.</summary>
 		public static int KindOf(uint templateId)
 		{
 			return (int)((templateId >> 16) & 0xff);
@@ -28,8 +33,16 @@ namespace GameServer
 
 		public const int Decoration = 0x10;
 		public const int Planter = 0x11;
-		public const int House = 0x12;
+		public const int Shop = 0x12;
 		public const int Carpet = 0x13;
+		public const int House = 0x14;
+		public const int Minigame = 0x16;
+
+		/// <summary>The world (item_index_x_y's top byte) and the cell: world &lt;&lt; 24 | x &lt;&lt; 12 | y.</summary>
+		public static (int world, int x, int y) Cell(int itemIndexXY)
+		{
+			return ((itemIndexXY >> 24) & 0xff, (itemIndexXY >> 12) & 0xfff, itemIndexXY & 0xfff);
+		}
 	}
 
 	public class ItemCount
@@ -257,6 +270,8 @@ namespace GameServer
 		public readonly Dictionary<uint, PlayerState> Players = new Dictionary<uint, PlayerState>();
 		public readonly List<PresentCode> PresentCodes = new List<PresentCode>();
 		public readonly List<TicketProduct> TicketShop = new List<TicketProduct>();
+		/// <summary>The town a new player starts with (seed.json's starter_objects): the tutorial's planter among them.</summary>
+		public readonly List<PlacedObject> StarterObjects = new List<PlacedObject>();
 		private readonly Random random = new Random();
 
 		private class SeedFile
@@ -264,8 +279,11 @@ namespace GameServer
 			public List<PlayerState> players = new List<PlayerState>();
 			public List<PresentCode> present_codes = new List<PresentCode>();
 			public List<TicketProduct> ticket_shop = new List<TicketProduct>();
+			public List<PlacedObject> starter_objects = new List<PlacedObject>();
 		}
 
+		/// <summary>The seed file's players, present codes and ticket products; an object's start_time below 0 counts seconds
+		/// before the server started (a timer under way).</summary>
 		public static GameState Load(string seedPath)
 		{
 			var state = new GameState();
@@ -274,10 +292,15 @@ namespace GameServer
 				var seed = JsonSerializer.Deserialize<SeedFile>(File.ReadAllText(seedPath), Json);
 				foreach (var player in seed.players)
 				{
+					foreach (var o in player.objects.Where(o => o.start_time < 0))
+					{
+						o.start_time += Call.Now;
+					}
 					state.Players[player.player_id] = player;
 				}
 				state.PresentCodes.AddRange(seed.present_codes);
 				state.TicketShop.AddRange(seed.ticket_shop);
+				state.StarterObjects.AddRange(seed.starter_objects);
 			}
 			return state;
 		}
@@ -303,6 +326,7 @@ namespace GameServer
 				ticket = 10,
 			};
 			player.invite_code = "T" + player.player_id.ToString("D6");
+			player.objects.AddRange(StarterObjects.Select(o => o.Copy()));
 			Players[player.player_id] = player;
 			return player;
 		}
