@@ -75,6 +75,28 @@ namespace GameServer
 			}
 		}
 
+		/// <summary>Down: the listener stops and connections are refused; back up, it listens again on the same address with the same state.</summary>
+		public bool Down
+		{
+			get { return !listener.IsListening; }
+			set
+			{
+				if (value == Down)
+				{
+					return;
+				}
+				if (value)
+				{
+					listener.Stop();
+				}
+				else
+				{
+					listener.Start();
+					Task.Run(Loop);
+				}
+			}
+		}
+
 		/// <summary>The ApiNames answered.</summary>
 		public IEnumerable<string> ApiNames
 		{
