@@ -333,10 +333,8 @@ public class Match3_Main_DropController : MonoBehaviour
         ExchangeDrop(d0, d1);
 
         // 入れ替え終了
-        while (!d0.IsFinished
-        &&     d0.State != Match3_Drop.DropState.Free 
-        &&     !d1.IsFinished
-        &&     d1.State != Match3_Drop.DropState.Free)
+        while (d0.State == Match3_Drop.DropState.Move
+        ||     d1.State == Match3_Drop.DropState.Move)
         {
             yield return null;
         }
