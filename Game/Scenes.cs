@@ -20,6 +20,29 @@ namespace Game
 			Scene("Scene_News", typeof(Scene_News));
 			// The OK dialogs' prefabs hold no kitty animation (that closes a seed or harvest pop-up by itself): they wait for their button.
 			Player.RegisterEmptyField(typeof(PopUpWindowOk), "Kitty_Anime");
+			MarketTicket();
+			Scene("Scene_RewardAds", typeof(Scene_RewardAds));
+			Scene("Scene_LoginStamp", typeof(LoginStamp));
+			Scene("Scene_Levelup", typeof(Levelup));
+		}
+
+		/// <summary>The market on its ticket tab: the market with its item list, information frame and tab buttons.</summary>
+		private static void MarketTicket()
+		{
+			System.Collections.Generic.List<SceneRoot> roots = new System.Collections.Generic.List<SceneRoot>
+			{
+				new SceneRoot("Scene_MarketTicket", typeof(Market)),
+				new SceneRoot("Scene_MarketTicket/MoveList"),
+				new SceneRoot("Scene_MarketTicket/MoveList/Panel", typeof(UIPanel), typeof(UIDraggablePanel)),
+				new SceneRoot("Scene_MarketTicket/MoveList/Panel/Grid"),
+				new SceneRoot("Scene_MarketTicket/Information"),
+			};
+			foreach (string tab in new string[] { "ButtonTab00", "ButtonTab02", "ButtonTab04", "ButtonTab08", "ButtonTab10", "ButtonTab18" })
+			{
+				roots.Add(new SceneRoot("Scene_MarketTicket/" + tab, typeof(UIImageButton)));
+				roots.Add(new SceneRoot("Scene_MarketTicket/" + tab + "/Background", typeof(UISprite)));
+			}
+			Player.RegisterScene("Scene_MarketTicket", roots.ToArray());
 		}
 
 		private static void Scene(string name, params System.Type[] rootScripts)

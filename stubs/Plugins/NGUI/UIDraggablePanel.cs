@@ -7,7 +7,8 @@ public class UIDraggablePanel : MonoBehaviour
 
 	/// <summary>How much each axis scrolls (0: not along that axis).</summary>
 	public Vector3 scale = Vector3.one;
-	public OnDragFinished onDragFinished;
+	/// <summary>Called when a drag ends; the game's panels carry a centring script that sets it (missing: nothing is done).</summary>
+	public OnDragFinished onDragFinished = delegate { };
 
 	UIPanel mPanel;
 
