@@ -16,6 +16,7 @@ namespace Talrora.Tests
 		{
 			using (new TestGame())
 			{
+				UICamera.allowInput = true;
 				new GameObject("PopUpWindowTest").AddComponent<PopUpWindowTest>();
 				TextWriter stderr = Console.Error;
 				StringWriter log = new StringWriter();

@@ -13,6 +13,7 @@ namespace Talrora.Tests
 		{
 			using (new TestGame())
 			{
+				UICamera.allowInput = true;
 				string said = "";
 				PopUpWindowFactory.CreateOk("ok message", () => said += "ok;");
 				PopUpWindowFactory.CreateYesNo("yes/no message", () => said += "yes;", () => said += "no;");
