@@ -18,6 +18,11 @@ namespace Game
 			Scene("Scene_LoadingGameData", typeof(Loading_GameData));
 			Scene("Scene_ReLogin", typeof(ReLogin));
 			Scene("Scene_News", typeof(Scene_News));
+			Player.RegisterScene("Scene_Quest", new SceneRoot("Scene_Quest", typeof(Quest)), new SceneRoot("Listitem", typeof(UIPanel)),
+				new SceneRoot("Quest_All_Tab", typeof(UIImageButton)), new SceneRoot("Quest_Normal_Tab", typeof(UIImageButton)),
+				new SceneRoot("Quest_Event_Tab", typeof(UIImageButton)), new SceneRoot("Quest_Pro_Tab", typeof(UIImageButton)));
+			Player.RegisterScene("Scene_MainQuest", new SceneRoot("Scene_MainQuest", typeof(MainQuest)), new SceneRoot("Camera (Default)", typeof(Camera)));
+			Scene("Scene_Gacha", typeof(Gacha));
 			// The OK dialogs' prefabs hold no kitty animation (that closes a seed or harvest pop-up by itself): they wait for their button.
 			Player.RegisterEmptyField(typeof(PopUpWindowOk), "Kitty_Anime");
 			MarketTicket();

@@ -19,7 +19,13 @@ namespace Talrora.Tests
 		public TestGame()
 		{
 			Server = GameServer.Server.Start(0, Path.Combine(RepoRoot, "data"));
-			DataDir = Directory.CreateTempSubdirectory("talrora-test").FullName;
+			// One folder per process, emptied for each game: paths the game keeps in statics (SaveDataManager's) stay valid.
+			DataDir = Path.Combine(Path.GetTempPath(), "talrora-test-" + Environment.ProcessId);
+			if (Directory.Exists(DataDir))
+			{
+				Directory.Delete(DataDir, true);
+			}
+			Directory.CreateDirectory(DataDir);
 			Environment.SetEnvironmentVariable("TALRORA_SERVER", Server.BaseUrl);
 			Environment.SetEnvironmentVariable("TALRORA_DATA", DataDir);
 			Player.Reset();

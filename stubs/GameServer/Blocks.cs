@@ -216,7 +216,7 @@ namespace GameServer
 
 		public static object[] GachaPlayList(PlayerState p)
 		{
-			return Block(ServerClassCode.roc_gacha_play_list, new List<object>());
+			return Block(ServerClassCode.roc_gacha_play_list, List(p.gacha_draws, d => new object[] { d.gacha_id, d.get_index, d.get_count }));
 		}
 
 		public static object[] MaintenanceFlag(bool on)

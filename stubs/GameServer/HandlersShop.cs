@@ -107,12 +107,22 @@ namespace GameServer
 					if (roll < 0)
 					{
 						won = items[i];
-						index = (short)i;
+						index = (short)Master.Field(won, "Index");
 						break;
 					}
 				}
 			}
 			plays.count++;
+			if (won != null)
+			{
+				var draw = p.gacha_draws.FirstOrDefault(d => d.gacha_id == id && d.get_index == index);
+				if (draw == null)
+				{
+					draw = new GachaDraw { gacha_id = id, get_index = index };
+					p.gacha_draws.Add(draw);
+				}
+				draw.get_count++;
+			}
 			int ticket = (int)Master.Field(won, "get_ticket"), money = (int)Master.Field(won, "get_money"), exp = (int)Master.Field(won, "get_exp");
 			int pieces = (int)Master.Field(won, "get_ticket_piece"), item = (int)Master.Field(won, "get_item");
 			int itemCount = item != 0 ? (int)Math.Max(1, Master.Field(won, "get_item_count")) : 0;

@@ -90,6 +90,14 @@ namespace GameServer
 		public int new_clear_time;
 	}
 
+	/// <summary>A gacha's item (its tm_gacha_item_list Index) that the player drew, and how often.</summary>
+	public class GachaDraw
+	{
+		public uint gacha_id;
+		public short get_index;
+		public short get_count;
+	}
+
 	public class PlayLog
 	{
 		public uint player_id;
@@ -163,6 +171,7 @@ namespace GameServer
 		public List<MinigameState> minigames = new List<MinigameState>();
 		public List<ItemCount> minigame_items = new List<ItemCount>();
 		public List<ItemCount> gacha_plays = new List<ItemCount>();
+		public List<GachaDraw> gacha_draws = new List<GachaDraw>();
 		public Dictionary<string, uint> totals = new Dictionary<string, uint>();
 
 		public int login_bonus_id = 1;

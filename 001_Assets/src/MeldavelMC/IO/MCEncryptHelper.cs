@@ -11,6 +11,7 @@ namespace MeldavelMC.Unity.IO
 	{
 		public static void WriteToFile(byte[] data, string key, string path)
 		{
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
 			File.WriteAllBytes(path, Encrypt(data, Encoding.UTF8.GetBytes(key)));
 		}
 
