@@ -28,9 +28,7 @@ namespace Talrora.Tests
 		private static TestGame Online(TestGame game = null)
 		{
 			game = game ?? new TestGame();
-			Player.Start("Scene_Boot");
-			game.WaitScene("Scene_Loading");
-			GameObject.Find("Scene_Loading").GetComponent<Loading>().enabled = false;
+			game.ToLoadingBehindCheck();
 			ReqApiBase.CurrentPlayerID = 0;
 			TalroraNetCache.SharedInstance.Clear();
 			VersionManager vm = TalroraApp.SharedInstance.VersionManager;
@@ -113,7 +111,7 @@ namespace Talrora.Tests
 				PopUpWindowOk popUp = WaitPopUp<PopUpWindowOk>(game);
 				Assert.EndsWith("(8F)", popUp.Message.Text);
 				Assert.Null(error);
-				popUp.SendMessage("DidTap");
+				Assert.True(Player.Tap("Popup_Ok(Clone)/ButtonMessage"));
 				Assert.True(error);
 				Assert.Equal("E_NOT_ENOUGH_MONEY", refused.Response.ResultCode.ToString());
 				Assert.Null(game.Server.Read(Hana, p => p.ObjectAt(0xA00B)));
@@ -126,6 +124,7 @@ namespace Talrora.Tests
 			using (TestGame game = Online())
 			{
 				Login(game, "uuid-hana");
+				// Hana logs in on another device: the server's session id changes, the client still signs with the old one.
 				string form = "uuid=uuid-hana";
 				game.Server.Api("login_player_gid_uuid", form + "&secret_key=" + GameServer.Server.SecretKey(form, "0"));
 
@@ -134,7 +133,7 @@ namespace Talrora.Tests
 				PopUpWindowOk popUp = WaitPopUp<PopUpWindowOk>(game);
 				Assert.EndsWith("(82)", popUp.Message.Text);
 				Assert.Equal("E_SECRET_KEY_MISMATCH", req.Response.ResultCode.ToString());
-				popUp.SendMessage("DidTap");
+				Assert.True(Player.Tap("Popup_Ok(Clone)/ButtonMessage"));
 				game.WaitScene("Scene_Boot", 5f);
 			}
 		}
@@ -152,7 +151,7 @@ namespace Talrora.Tests
 				failed.Connect((bool isError, TalroraNetResponse res) => error = isError);
 				PopUpWindowOk popUp = WaitPopUp<PopUpWindowOk>(game);
 				Assert.Equal("CONNECTION_ERROR_000", popUp.Message.Text);
-				popUp.SendMessage("DidTap");
+				Assert.True(Player.Tap("Popup_Ok(Clone)/ButtonMessage"));
 				Assert.True(error);
 				Assert.True(failed.IsError);
 
@@ -162,7 +161,7 @@ namespace Talrora.Tests
 				PopUpWindowYesNo ask = WaitPopUp<PopUpWindowYesNo>(game);
 				Assert.Equal("CONNECTION_ERROR_019", ask.Message.Text);
 				game.Server.Down = false;
-				ask.SendMessage("DidTapYes");
+				Assert.True(Player.Tap("Popup_YesNo(Clone)/YesButtonMessage"));
 				game.RunUntil(() => error == false, 10f, "the resent request");
 				Assert.NotEmpty(Block<roc_object_list>(retried.Response).roc_object_info);
 			}
