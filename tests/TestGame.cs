@@ -61,12 +61,15 @@ namespace Talrora.Tests
 			WaitScene("Scene_Title");
 		}
 
-		/// <summary>Boot to Scene_Loading, whose Loading is disabled before its Start runs (nothing sent yet).</summary>
+		/// <summary>Boot to Scene_Loading, whose Loading is disabled before its Start runs; the rest of Start's set-up, nothing sent yet.</summary>
 		public void ToLoadingBehindCheck()
 		{
 			Player.Start("Scene_Boot");
 			WaitScene("Scene_Loading");
 			((Loading)UnityEngine.Object.FindObjectOfType(typeof(Loading))).enabled = false;
+			// What Loading.Start does after the check, before it starts the download.
+			MeldavelMC.Unity.MCNetConnection.LastError = string.Empty;
+			UICamera.allowInput = true;
 		}
 
 		/// <summary>At the title, once its fade-in is done: sets the keychain UUID the login reads and sends Title.ClickStart.</summary>

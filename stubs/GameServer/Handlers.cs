@@ -11,7 +11,7 @@ namespace GameServer
 		{
 			"login_player_email", "login_player_gid_uuid", "login_player_udid", "get_player_info_gid_uuid",
 			"get_maintenance_gid_uuid", "get_maintenance_udid", "check_player_gid_uuid", "check_player_udid",
-			"use_gid", "use_uuid", "get_maintenance", "get_server_time",
+			"use_gid", "use_uuid", "get_maintenance", "get_server_time", "set_debug_data",
 		};
 
 		public static Dictionary<string, Func<Call, Reply>> All()
