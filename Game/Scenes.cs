@@ -23,6 +23,7 @@ namespace Game
 				new SceneRoot("Quest_Event_Tab", typeof(UIImageButton)), new SceneRoot("Quest_Pro_Tab", typeof(UIImageButton)));
 			Player.RegisterScene("Scene_MainQuest", new SceneRoot("Scene_MainQuest", typeof(MainQuest)), new SceneRoot("Camera (Default)", typeof(Camera)));
 			Scene("Scene_Gacha", typeof(Gacha));
+			GameMain();
 			// The OK dialogs' prefabs hold no kitty animation (that closes a seed or harvest pop-up by itself): they wait for their button.
 			Player.RegisterEmptyField(typeof(PopUpWindowOk), "Kitty_Anime");
 			MarketTicket();
@@ -48,6 +49,41 @@ namespace Game
 				roots.Add(new SceneRoot("Scene_MarketTicket/" + tab + "/Background", typeof(UISprite)));
 			}
 			Player.RegisterScene("Scene_MarketTicket", roots.ToArray());
+		}
+
+		/// <summary>The town: the map (layer 9) under the scene's root, the main menu with its windows' prefabs, the cockpit and HUD,
+		/// the balloons, the touch on the world and the game camera.</summary>
+		private static void GameMain()
+		{
+			Player.RegisterScene("Scene_GameMain",
+				new SceneRoot("Scene_GameMain", typeof(GameMainManager)),
+				new SceneRoot("Scene_GameMain/Map", typeof(Map)).Layer(9),
+				new SceneRoot("Camera (Game)", typeof(Camera), typeof(UICamera), typeof(CameraController)).Layer(9),
+				new SceneRoot("TouchWorld", typeof(TouchWorld), typeof(BoxCollider)).Layer(9),
+				new SceneRoot("BallonManager", typeof(BallonManager)),
+				new SceneRoot("CharaManager", typeof(CharaManager)),
+				new SceneRoot("Cockpit", typeof(Cockpit))
+					.Link("harvestButton01", "Cockpit/button_Seed").Link("harvestButton02", "Cockpit/button_Seed2")
+					.Link("ticketHarvestButton", "Cockpit/button_TicketHarvest"),
+				new SceneRoot("Cockpit/PlayerInfo", typeof(PlayerInfoController)),
+				new SceneRoot("Cockpit/button_Seed", typeof(UIButtonMessage), typeof(Animation)),
+				new SceneRoot("Cockpit/button_Seed/Background", typeof(UISprite)),
+				new SceneRoot("Cockpit/button_Seed/Unlock"),
+				new SceneRoot("Cockpit/button_Seed2", typeof(UIButtonMessage), typeof(Animation)),
+				new SceneRoot("Cockpit/button_Seed2/Background", typeof(UISprite)),
+				new SceneRoot("Cockpit/button_Seed2/Unlock"),
+				new SceneRoot("Cockpit/button_TicketHarvest", typeof(UIButtonMessage), typeof(Animation)),
+				new SceneRoot("Cockpit/button_TicketHarvest/Background", typeof(UISprite)),
+				new SceneRoot("Cockpit/button_TicketHarvest/Unlock"),
+				new SceneRoot("Menus", typeof(MainMenuController))
+					.Link("cockpitGo", "Cockpit").Link("worldRootGo", "Scene_GameMain/Map")
+					.Prefab("putPrefab", typeof(PutMenuController)).Prefab("storageBoxPrefab", typeof(StorageBox))
+					.Prefab("storageBoxMultiSelectPrefab", typeof(StorageBoxMultiBox)).Prefab("marketPrefab", typeof(Market))
+					.Prefab("PresentGetPrefab", typeof(PresentGet)).Prefab("friendHistoryPrefab", typeof(FriendHistory))
+					.Prefab("BuildingScenePrefab", typeof(BuildingScene)).Prefab("SubWindowHousePrefab", typeof(SubWindowHouse))
+					.Prefab("SubWindowGrowFlowerPrefab", typeof(SubWindowGrowFlower)).Prefab("tutorialPrefab", typeof(TutorialCompletion)),
+				new SceneRoot("BannerObject", typeof(BannerManager))
+					.Link("mCockpit", "Cockpit").Link("cockpitGo", "Cockpit").Link("mMenus", "Menus").Link("mainMenus", "Menus"));
 		}
 
 		private static void Scene(string name, params System.Type[] rootScripts)

@@ -10,7 +10,7 @@ namespace Talrora
 	{
 		public enum Layer
 		{
-			Map = 8,
+			Map = 9,
 		}
 
 		public enum RarityType

@@ -768,9 +768,22 @@ namespace UnityEngine
 			loadedLevelName = name;
 			loadedLevel = sceneOrder.IndexOf(name);
 			List<Component> made = new List<Component>();
+			List<KeyValuePair<SceneRoot, GameObject>> built = new List<KeyValuePair<SceneRoot, GameObject>>();
 			foreach (SceneRoot root in scenes[name])
 			{
-				GameObject go = new GameObject(root.name);
+				int slash = root.name.LastIndexOf('/');
+				GameObject go = new GameObject(slash < 0 ? root.name : root.name.Substring(slash + 1));
+				if (slash > 0)
+				{
+					GameObject parent = built.FindLast(b => b.Key.name == root.name.Substring(0, slash)).Value;
+					if (parent is not null)
+					{
+						go.transform.SetParent(parent.transform, false);
+					}
+				}
+				go.layer = root.layer;
+				go.activeSelfFlag = root.active;
+				built.Add(new KeyValuePair<SceneRoot, GameObject>(root, go));
 				foreach (Type t in root.scripts)
 				{
 					Component c = CreateComponent(go, t, true);
@@ -779,6 +792,10 @@ namespace UnityEngine
 						made.Add(c);
 					}
 				}
+			}
+			foreach (KeyValuePair<SceneRoot, GameObject> b in built)
+			{
+				SceneLinks(b.Key, b.Value);
 			}
 			foreach (Component c in made)
 			{
@@ -794,6 +811,61 @@ namespace UnityEngine
 			{
 				Broadcast("OnLevelWasLoaded", loadedLevel);
 			}
+		}
+
+		/// <summary>Sets the references the scene file held: fields linked to scene objects, prefab fields to prefabs holding their scripts.</summary>
+		static void SceneLinks(SceneRoot root, GameObject go)
+		{
+			foreach (KeyValuePair<string, string> link in root.links)
+			{
+				Component owner;
+				FieldInfo f = SceneField(go, link.Key, out owner);
+				GameObject target = FindGameObject(link.Value, true);
+				if (f is null || target is null)
+				{
+					Debug.LogError("Scene " + loadedLevelName + ": can't link " + root.name + "." + link.Key + " to " + link.Value);
+					continue;
+				}
+				GameObject old = f.GetValue(owner) is Component oc ? oc.owner : f.GetValue(owner) as GameObject;
+				object value = f.FieldType == typeof(GameObject) ? target : target.GetComponent(f.FieldType);
+				f.SetValue(owner, value);
+				if (old is not null && old.placeholder && old.transform.parentTransform == go.transform)
+				{
+					DestroyNow(old);
+				}
+			}
+			foreach (KeyValuePair<string, Type[]> prefab in root.prefabs)
+			{
+				Component owner;
+				FieldInfo f = SceneField(go, prefab.Key, out owner);
+				GameObject asset = f is null ? null : f.GetValue(owner) as GameObject;
+				if (asset is null || !asset.isAsset)
+				{
+					Debug.LogError("Scene " + loadedLevelName + ": no prefab field " + root.name + "." + prefab.Key);
+					continue;
+				}
+				foreach (Type t in prefab.Value)
+				{
+					CreateComponent(asset, t, true);
+				}
+			}
+		}
+
+		static FieldInfo SceneField(GameObject go, string field, out Component owner)
+		{
+			foreach (Component c in go.components)
+			{
+				foreach (FieldInfo f in Placeholders.OwnFields(c.GetType()))
+				{
+					if (f.Name == field)
+					{
+						owner = c;
+						return f;
+					}
+				}
+			}
+			owner = null;
+			return null;
 		}
 
 		/// <summary>Destroys everything and clears the clock, coroutines and pending work.</summary>

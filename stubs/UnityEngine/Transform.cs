@@ -92,8 +92,13 @@ namespace UnityEngine
 			get { return children.Count; }
 		}
 
+		/// <summary>The child at that index; a placeholder makes blank children up to it, as the prefab would hold them.</summary>
 		public Transform GetChild(int index)
 		{
+			while (index >= children.Count && owner.placeholder && !owner.destroyed)
+			{
+				Placeholders.MakeChild(this, "Child" + children.Count);
+			}
 			return children[index];
 		}
 
