@@ -124,6 +124,7 @@ namespace Talrora.Tests
 			using (TestGame game = Online())
 			{
 				Login(game, "uuid-hana");
+				string session = TalroraNetCache.SharedInstance.ResultBase.NewSessionID;
 				// Hana logs in on another device: the server's session id changes, the client still signs with the old one.
 				string form = "uuid=uuid-hana";
 				game.Server.Api("login_player_gid_uuid", form + "&secret_key=" + GameServer.Server.SecretKey(form, "0"));
@@ -133,6 +134,7 @@ namespace Talrora.Tests
 				PopUpWindowOk popUp = WaitPopUp<PopUpWindowOk>(game);
 				Assert.EndsWith("(82)", popUp.Message.Text);
 				Assert.Equal("E_SECRET_KEY_MISMATCH", req.Response.ResultCode.ToString());
+				Assert.Equal(session, TalroraNetCache.SharedInstance.ResultBase.NewSessionID);
 				Assert.True(Player.Tap("Popup_Ok(Clone)/ButtonMessage"));
 				game.WaitScene("Scene_Boot", 5f);
 			}

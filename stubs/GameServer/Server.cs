@@ -209,11 +209,12 @@ namespace GameServer
 
 				if (!handlers.TryGetValue(apiName, out var handler))
 				{
-					return WireFormat.Answer(Results.BadParameter, session, playerId, null);
+					return WireFormat.Answer(Results.BadParameter, "0", playerId, null);
 				}
 				if (!SignatureMatches(apiName, signed, secretKey, session))
 				{
-					return WireFormat.Answer(Results.WrongSecretKey, session, playerId, null);
+					// A refused signature gets no session id ("0": the client keeps its own).
+					return WireFormat.Answer(Results.WrongSecretKey, "0", playerId, null);
 				}
 				var call = new Call { ApiName = apiName, Form = form, Player = player, State = State, Master = Master, Server = this };
 				Reply reply = handler(call);
