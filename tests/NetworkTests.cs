@@ -1,3 +1,5 @@
+extern alias GameServerStub;
+
 using System;
 using System.IO;
 using System.Linq;
@@ -97,7 +99,7 @@ namespace Talrora.Tests
 				Assert.Equal(game.Server.Read(Hana, p => p.objects.Count(o => o.item_template_id >> 16 == 0x10 || o.item_template_id >> 16 == 0x13)), list.roc_object_info.Length);
 
 				uint money = game.Server.Read(Hana, p => p.money);
-				uint price = (uint)GameServer.Master.Field(game.Server.Master.Row("tm_npc_shop_list", "item_template_id", Decoration), "price");
+				uint price = (uint)GameServerStub::GameServer.Master.Field(game.Server.Master.Row("tm_npc_shop_list", "item_template_id", Decoration), "price");
 				ReqBuyObject buy = Send(game, Buy(Decoration, 0xA00A));
 				Assert.False(buy.IsError);
 				Assert.Equal(money - price, Block<roc_player_info>(buy.Response).money);
@@ -127,7 +129,7 @@ namespace Talrora.Tests
 				string session = TalroraNetCache.SharedInstance.ResultBase.NewSessionID;
 				// Hana logs in on another device: the server's session id changes, the client still signs with the old one.
 				string form = "uuid=uuid-hana";
-				game.Server.Api("login_player_gid_uuid", form + "&secret_key=" + GameServer.Server.SecretKey(form, "0"));
+				game.Server.Api("login_player_gid_uuid", form + "&secret_key=" + GameServerStub::GameServer.Server.SecretKey(form, "0"));
 
 				ReqApiBase req = TalroraNetCommand.REQ_GET_OBJECT_LIST.ToRequest();
 				req.Connect();

@@ -1,3 +1,5 @@
+extern alias GameServerStub;
+
 using System;
 using System.IO;
 using Talrora;
@@ -13,12 +15,12 @@ namespace Talrora.Tests
 	{
 		public static readonly string RepoRoot = FindRepoRoot();
 
-		public GameServer.Server Server { get; private set; }
+		public GameServerStub::GameServer.Server Server { get; private set; }
 		public string DataDir { get; private set; }
 
 		public TestGame()
 		{
-			Server = GameServer.Server.Start(0, Path.Combine(RepoRoot, "data"));
+			Server = GameServerStub::GameServer.Server.Start(0, Path.Combine(RepoRoot, "data"));
 			// One folder per process, emptied for each game: paths the game keeps in statics (SaveDataManager's) stay valid.
 			DataDir = Path.Combine(Path.GetTempPath(), "talrora-test-" + Environment.ProcessId);
 			if (Directory.Exists(DataDir))
@@ -30,6 +32,9 @@ namespace Talrora.Tests
 			Environment.SetEnvironmentVariable("TALRORA_DATA", DataDir);
 			Player.Reset();
 			Game.Scenes.Register();
+			// A fresh process: no answer of an earlier test's login (session id, player id) is left in the client.
+			Talrora.Net.Cache.TalroraNetCache.SharedInstance.Clear();
+			Talrora.Net.ReqApiBase.CurrentPlayerID = 0;
 		}
 
 		/// <summary>Runs frames until the condition holds; fails the test after that much game time.</summary>

@@ -1,0 +1,62 @@
+extern alias GameServerStub;
+
+using System.Reflection;
+using MeldavelMC.Unity;
+using Talrora.Net;
+using Talrora.Net.Cache;
+using UnityEngine;
+
+namespace Talrora.Tests
+{
+	/// <summary>
+	/// Starting at a later scene, behind the end-of-service check (ReqApiBase.DidLoad refuses every answer outside
+	/// Scene_Loading, and stays in force): the player's answers come from the server's stand-in and go through the client's
+	/// own TalroraNetResponse into its cache, then the game data and map-object lists load as Title and Loading_GameData
+	/// load them, and the scene loads. Every request the scene sends afterwards meets the check.
+	/// </summary>
+	public static class GameDataSetup
+	{
+		public static void EnterWithGameData(this TestGame game, string uuid, string scene = "Scene_GameMain")
+		{
+			game.DownloadBehindCheck();
+			KeyChainBinding.SetItem(ClientDefine.UuidKey, uuid);
+
+			ReqLoginPlayerGidUuid login = (ReqLoginPlayerGidUuid)TalroraNetCommand.REQ_LOGIN_PLAYER_GID_UUID.ToRequest();
+			login.gid = string.Empty;
+			login.uuid = uuid;
+			login.language = Application.systemLanguage.ToString();
+			login.device = iPhone.generation.ToString();
+			TalroraNetResponse answer = Answer(game, login, "0");
+			ReqApiBase.CurrentPlayerID = answer.ResultBase.PlayerID;
+			GameDataManager.SetLoginPlayer(answer.Result[ServerClassCode.roc_login_player] as roc_login_player);
+			MCSystem.ServerTimeGap = GameDataManager.LoginPlayer.server_time - (long)MCSystem.GetUnixTimeNow();
+			SaveDataManager.Load((int)ReqApiBase.CurrentPlayerID);
+			Map.world = SaveDataManager.SaveData.lastWorld;
+
+			GameObject helper = new GameObject("RequestHelper");
+			FieldInfo commands = typeof(RequestHelper).GetField("commands", BindingFlags.Instance | BindingFlags.NonPublic);
+			foreach (TalroraNetCommand command in (TalroraNetCommand[])commands.GetValue(helper.AddComponent<RequestHelper>()))
+			{
+				Answer(game, command.ToRequest(), TalroraNetCache.SharedInstance.ResultBase.NewSessionID);
+			}
+			Object.Destroy(helper);
+			GameDataManager.Init();
+			MapObjectPutList.Init();
+			MapObjectPutList.Load();
+			MapObjectWarehouseList.Load();
+
+			TalroraApp.SharedInstance.SceneManager.GoToScene(scene);
+			game.WaitScene(scene);
+		}
+
+		/// <summary>The server's answer to that request, signed as the client signs it, read by the client's TalroraNetResponse.</summary>
+		private static TalroraNetResponse Answer(TestGame game, ReqApiBase request, string sessionId)
+		{
+			request.player_id = ReqApiBase.CurrentPlayerID;
+			request.app_version_id = ClientVersion.CurrentVersion.ToString() + ClientVersion.iOSVersion.ToString();
+			string post = request.ToPostData();
+			byte[] bytes = game.Server.Api(request.ApiName, post + "&secret_key=" + GameServerStub::GameServer.Server.SecretKey(post, sessionId));
+			return new TalroraNetResponse(request.Command, bytes);
+		}
+	}
+}
