@@ -12,7 +12,13 @@ namespace Game
 		{
 			Scene("Scene_Boot", typeof(Boot));
 			Scene("Scene_Loading", typeof(Loading));
-			Scene("Scene_Title", typeof(Title));
+			// The title: the terms-of-use popup (its text, page number and scroll) and the present-code screen's prefab.
+			Player.RegisterScene("Scene_Title",
+				new SceneRoot("Scene_Title", typeof(Title)).Link("popupKiyakuPrefab", "Scene_Title/Kiyaku").Prefab("presentCodePrefab", typeof(PresentCode)),
+				new SceneRoot("Scene_Title/Kiyaku"),
+				new SceneRoot("Scene_Title/Kiyaku/UISysFontLabel", typeof(UISysFontLabel)),
+				new SceneRoot("Scene_Title/Kiyaku/Pagination", typeof(UISysFontLabel)),
+				new SceneRoot("Scene_Title/Kiyaku/Message_Scroll", typeof(UIDraggablePanel)));
 			Scene("Scene_Option", typeof(Option));
 			Scene("Scene_NickName", typeof(Scene_NickName));
 			Scene("Scene_LoadingGameData", typeof(Loading_GameData));
