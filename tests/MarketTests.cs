@@ -73,6 +73,45 @@ namespace Talrora.Tests
 			}
 		}
 
+		/// <summary>J33: Scene_Levelup lists what the town's level unlocks (tm_unlock_trigger_info), named from the language text.</summary>
+		[Fact]
+		public void LevelupListsTheLevelsUnlocks()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.DownloadBehindCheck();
+				game.EnterWithGameData("uuid-hana", "Scene_Levelup");
+				Player.Wait(1f);
+				string screen = Player.Screen();
+				Assert.Contains("labelLevel [UISysFontLabel.Text=\"5\"]", screen);
+				Assert.Contains("ticketSprite [UISprite.spriteName=\"00110002_th\"]", screen);
+				Assert.Contains("ticketSprite [UISprite.spriteName=\"00170000_th\"]", screen);
+				Assert.Equal(2, screen.Split("listItemPrefab(Clone)").Length - 1);
+			}
+		}
+
+		/// <summary>J28: Scene_LoginStamp shows the card from the login-bonus master data; a ticket stamps the day on the server
+		/// (REQ_PAYMENT_LOGIN_BONUS), whose answer the end-of-service check refuses: back to the title.</summary>
+		[Fact]
+		public void LoginStampShowsTheCardAndATicketStampsTheDayOnTheServer()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.DownloadBehindCheck();
+				game.EnterWithGameData("uuid-hana", "Scene_LoginStamp");
+				Player.Wait(3f);
+				string screen = Player.Screen();
+				Assert.Contains("itemPrefab(06)", screen);
+				Assert.DoesNotContain("itemPrefab(07)", screen);
+				Assert.Contains("spriteThumbnail [UISprite.spriteName=\"00100008_th\"]", screen);
+				Assert.True(Player.Send("Scene_LoginStamp", "OnClickTicket"));
+				Player.Frame();
+				Assert.True(Player.Tap("YesButtonMessage"));
+				game.WaitScene("Scene_Title");
+				Assert.Equal("1 3", game.Server.Read(1001u, p => p.login_bonus_count + " " + p.ticket));
+			}
+		}
+
 		/// <summary>Behind the end-of-service check: the download, then that scene pushed over the title.</summary>
 		private static void PushBehindCheck(TestGame game, string scene)
 		{
