@@ -20,7 +20,8 @@ namespace Game
 				new SceneRoot("Scene_Title/Kiyaku/Pagination", typeof(UISysFontLabel)),
 				new SceneRoot("Scene_Title/Kiyaku/Message_Scroll", typeof(UIDraggablePanel)));
 			Scene("Scene_Option", typeof(Option));
-			Scene("Scene_NickName", typeof(Scene_NickName));
+			Player.RegisterScene("Scene_NickName", new SceneRoot("Scene_NickName", typeof(Scene_NickName))
+				.Prefab("nickNamePrefab", typeof(NickNameController)).Prefab("nickNameCodePrefab", typeof(NickNameController)));
 			Scene("Scene_LoadingGameData", typeof(Loading_GameData));
 			Scene("Scene_ReLogin", typeof(ReLogin));
 			Scene("Scene_News", typeof(Scene_News));

@@ -2,6 +2,7 @@ extern alias GameServerStub;
 
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using Talrora;
 using Talrora.Net;
@@ -15,6 +16,9 @@ namespace Talrora.Tests
 	/// </summary>
 	public class StartTests
 	{
+		/// <summary>The id the server's stand-in gives the first new player (seed.json holds 1001-1004).</summary>
+		private const uint NewPlayer = 1005u;
+
 		[Fact]
 		public void BootKeepsThePersistentObjectsAndTheClosedServiceEndsAtTheTitle()
 		{
@@ -126,8 +130,7 @@ namespace Talrora.Tests
 		[Fact]
 		public void TheTermsOpenTheWebMenuWhenAcceptedAndAskBeforeLeavingWhenRefused()
 		{
-			System.Environment.SetEnvironmentVariable("TALRORA_LANGUAGE", "en");
-			try
+			InEnglish(() =>
 			{
 				using (TestGame game = new TestGame())
 				{
@@ -155,11 +158,7 @@ namespace Talrora.Tests
 					Assert.True(Player.Tap("Popup_YesNo(Clone)/YesButtonMessage"));
 					game.WaitScene("Scene_Boot");
 				}
-			}
-			finally
-			{
-				System.Environment.SetEnvironmentVariable("TALRORA_LANGUAGE", null);
-			}
+			});
 		}
 
 		[Fact]
@@ -216,6 +215,192 @@ namespace Talrora.Tests
 			}
 		}
 
+		[Fact]
+		public void ANewPlayerIsCreatedAtTheServerButTheClosedServiceRefusesItsLoginBeforeTheNickName()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.DownloadBehindCheck();
+				Title before = (Title)Object.FindObjectOfType(typeof(Title));
+				game.ClickStartAs("uuid-new");
+				game.RunUntil(() => before == null, 30f, "the title reloaded");
+				Assert.Equal("Scene_Title", Application.loadedLevelName);
+				Assert.Equal("uuid-new", game.Server.Read(NewPlayer, p => p.uuid));
+				Assert.Equal(0, game.Server.Read(NewPlayer, p => p.is_create_player));
+				// The client read the answer (is_create_player 0 would lead to Scene_NickName), but refused it: no login player.
+				roc_login_player answer = (roc_login_player)Talrora.Net.Cache.TalroraNetCache.SharedInstance.Get(ServerClassCode.roc_login_player);
+				Assert.Equal(NewPlayer, answer.player_id);
+				Assert.Equal(0, answer.is_create_player);
+				Assert.Equal(0u, ReqApiBase.CurrentPlayerID);
+			}
+		}
+
+		[Fact]
+		public void TheDataMismatchAsksForBothAccountsButTheRefusedAnswerEndsItBeforeTheChoice()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.DownloadBehindCheck();
+				game.RunUntil(() => GameObject.Find("Announcement") != null && UICamera.allowInput, 10f, "the title's fade-in");
+				KeyChainBinding.SetItem(ClientDefine.UuidKey, "uuid-hana");
+				Title before = (Title)Object.FindObjectOfType(typeof(Title));
+				SysAlert choice = before.GetComponent<SysAlert>();
+				// Game Center is never signed in (gid empty), so the server never answers a login with E_ASSOCIATE_DATAMISMATCH:
+				// the branch is sent as ClickStart would after such an answer.
+				Assert.True(Player.Send("Scene_Title", "DataMismatch"));
+				game.RunUntil(() => before == null, 30f, "the title reloaded");
+				roc_player_info deviceData = (roc_player_info)Talrora.Net.Cache.TalroraNetCache.SharedInstance.Get(ServerClassCode.roc_player_info);
+				Assert.Equal("Hana", deviceData.player_name);
+				// The two-account choice (DATASELECT_000) was never shown.
+				Assert.Null(choice.text);
+				// Neither REQ_USE_GID nor REQ_USE_UUID was sent: both of Hana's ids stay.
+				Assert.Equal("G:1001 uuid-hana", game.Server.Read(1001u, p => p.gid + " " + p.uuid));
+			}
+		}
+
+		[Fact]
+		public void ThePresentCodeScreenRefusesAnEmptyCodeAndSendsAGoodOneForThePlayerItFound()
+		{
+			InEnglish(() =>
+			{
+				using (TestGame game = new TestGame())
+				{
+					game.DownloadBehindCheck();
+					// While the service is closed only the accepted terms open the web menu (Title.Start's own opening is behind the
+					// check), and the terms are shown outside Japanese.
+					game.RunUntil(() => UICamera.allowInput, 10f, "the terms");
+					Assert.True(Player.Send("Scene_Title", "Kiyaku_Ok"));
+					KeyChainBinding.SetItem(ClientDefine.UuidKey, "uuid-hana");
+					WebViewObject web = (WebViewObject)Object.FindObjectOfType(typeof(WebViewObject));
+					web.CallFromJS(game.Server.BaseUrl + "/site/web/present_code.php");
+					PresentCode screen = (PresentCode)Object.FindObjectOfType(typeof(PresentCode));
+					Assert.True(Player.Send(screen.gameObject.name, "OnClickOK"));
+					Assert.Equal(Localization.instance.Get("PRESENTCODE_005"), DialogText(game));
+					Assert.True(Player.Tap("Popup_Ok(Clone)/ButtonMessage"));
+
+					// REQ_CHECK_PLAYER_GID_UUID: refused, yet read on (DidLoad parses after the check): the screen takes Hana's id
+					// while the title fades out.
+					game.RunUntil(() => ReqApiBase.CurrentPlayerID == 1001u, 30f, "the player check");
+					int presents = game.Server.Read(1001u, p => p.presents.Count);
+					screen.labelPresentCode.Text = "TALRORA2014";
+					Assert.True(Player.Send(screen.gameObject.name, "OnClickOK"));
+					game.RunUntil(() => screen == null && Application.loadedLevelName == "Scene_Title", 30f, "the title reloaded");
+					game.RunUntil(() => game.Server.Read(1001u, p => p.presents.Count) == presents + 1, 30f, "the code's present");
+					Assert.Equal(3, game.Server.Read(1001u, p => p.presents[p.presents.Count - 1].get_ticket));
+				}
+			});
+		}
+
+		[Fact]
+		public void TheNickNameRefusesAnEmptyNameAndAnNgWordAndSendsAGoodOne()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.EnterWithGameData("uuid-new", "Scene_NickName");
+				Assert.Equal(0, GameDataManager.LoginPlayer.is_create_player);
+				NickNameController form = (NickNameController)Object.FindObjectOfType(typeof(NickNameController));
+				game.RunUntil(() => UICamera.allowInput, 10f, "the nickname form");
+
+				Assert.True(Player.Send(form.gameObject.name, "OnClickOK"));
+				Assert.Equal(Localization.instance.Get("NICKNAME_002"), DialogText(game));
+				Assert.True(Player.Tap("Popup_Ok(Clone)/ButtonMessage"));
+
+				form.inputName.text = "admin";
+				Assert.True(Player.Send(form.gameObject.name, "OnClickOK"));
+				Player.Frame();
+				Assert.True(Player.Tap("Popup_YesNo(Clone)/YesButtonMessage"));
+				Assert.Equal(Localization.instance.Get("NICKNAME_003"), DialogText(game));
+				Assert.True(Player.Tap("Popup_Ok(Clone)/ButtonMessage"));
+				Assert.Equal(0, game.Server.Read(NewPlayer, p => p.is_create_player));
+
+				form.inputName.text = "Nana";
+				Assert.True(Player.Send(form.gameObject.name, "OnClickOK"));
+				Player.Frame();
+				Assert.True(Player.Tap("Popup_YesNo(Clone)/YesButtonMessage"));
+				game.WaitScene("Scene_Title");
+				Assert.Equal("Nana 1", game.Server.Read(NewPlayer, p => p.player_name + " " + p.is_create_player));
+			}
+		}
+
+		[Fact]
+		public void LoadingTheGameDataAsksTheServerButTheFirstAnswerIsRefused()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.EnterWithGameData("uuid-hana", "Scene_LoadingGameData");
+				game.RunUntil(() => Object.FindObjectOfType(typeof(RequestHelper)) != null, 10f, "the request helper");
+				RequestHelper helper = (RequestHelper)Object.FindObjectOfType(typeof(RequestHelper));
+				game.WaitScene("Scene_Title");
+				Assert.Equal(TalroraNetCommand.REQ_GET_PLAYER_INFO, helper.FailedReq.Command);
+				Assert.Equal(ServerResultCode.E_OK, helper.FailedReq.Response.ResultCode);
+				Assert.Equal(0, helper.ReqFinishCount);
+				Assert.Equal(19, helper.ReqMaxCount);
+				// With the data in place, Loading_GameData would go on to the news: Hana is past the tutorial.
+				Assert.True(Scene_News.IsShowNews());
+			}
+		}
+
+		[Fact]
+		public void TheNewsIsSkippedInTheTutorialAndRightAfterItWasShown()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.EnterWithGameData("uuid-sora", "Scene_Title");
+				Assert.False(Scene_News.IsShowNews());
+			}
+			using (TestGame game = new TestGame())
+			{
+				game.EnterWithGameData("uuid-hana", "Scene_GameMain");
+				SaveDataManager.SaveData.lastShowNews = (int)MeldavelMC.Unity.MCSystem.GetUnixTimeServerTime();
+				Assert.False(Scene_News.IsShowNews());
+				SaveDataManager.SaveData.lastShowNews -= 60;
+				Assert.True(Scene_News.IsShowNews());
+			}
+		}
+
+		[Fact]
+		public void AfterALongPauseTheTownGoesToTheReLoginWhoseLoginReachesTheServer()
+		{
+			using (TestGame game = new TestGame())
+			{
+				// The title's login (refused) is the last login ReqLoginHelper keeps.
+				game.DownloadBehindCheck();
+				Title title = (Title)Object.FindObjectOfType(typeof(Title));
+				game.ClickStartAs("uuid-hana");
+				game.RunUntil(() => title == null, 30f, "the title reloaded");
+
+				game.EnterWithGameData("uuid-hana", "Scene_GameMain");
+				((Cockpit)Object.FindObjectOfType(typeof(Cockpit))).enabled = false;
+				uint logins = game.Server.Read(1001u, p => p.totals["login_count"]);
+				Player.Pause(true);
+				typeof(ReqLoginHelper).GetField("lastLoginTime", BindingFlags.NonPublic | BindingFlags.Static)
+					.SetValue(null, MeldavelMC.Unity.MCSystem.GetUnixTimeNow() - 21600ul);
+				Player.Pause(false);
+				game.WaitScene("Scene_ReLogin");
+				game.RunUntil(() => Object.FindObjectOfType(typeof(RequestHelper)) != null, 10f, "the re-login's request helper");
+				RequestHelper helper = (RequestHelper)Object.FindObjectOfType(typeof(RequestHelper));
+				game.WaitScene("Scene_Title");
+				Assert.Equal(logins + 1, game.Server.Read(1001u, p => p.totals["login_count"]));
+				// The login's answer was refused: the game data were never asked for again.
+				Assert.False(helper.IsBlocking);
+				Assert.Equal(0, helper.ReqFinishCount);
+			}
+		}
+
+		/// <summary>Runs the test with the device language English (the title shows the terms first).</summary>
+		private static void InEnglish(System.Action test)
+		{
+			System.Environment.SetEnvironmentVariable("TALRORA_LANGUAGE", "en");
+			try
+			{
+				test();
+			}
+			finally
+			{
+				System.Environment.SetEnvironmentVariable("TALRORA_LANGUAGE", null);
+			}
+		}
+
 		/// <summary>Boot to Scene_Loading behind the check and send the download.</summary>
 		private static void SendDownload(TestGame game)
 		{
@@ -228,6 +413,8 @@ namespace Talrora.Tests
 		private static string DialogText(TestGame game)
 		{
 			game.RunUntil(() => GameObject.Find("Popup_Ok(Clone)") != null, 120f, "the dialog");
+			// Its Start (next frame) allows input for its button.
+			Player.Frame();
 			return GameObject.Find("Popup_Ok(Clone)/Message").GetComponent<UISysFontLabel>().Text;
 		}
 	}

@@ -30,11 +30,15 @@ namespace Talrora.Tests
 			Directory.CreateDirectory(DataDir);
 			Environment.SetEnvironmentVariable("TALRORA_SERVER", Server.BaseUrl);
 			Environment.SetEnvironmentVariable("TALRORA_DATA", DataDir);
+			// PlayerPrefs keep the folder's settings in memory: the same folder, emptied, starts with none.
+			PlayerPrefs.DeleteAll();
 			Player.Reset();
 			Game.Scenes.Register();
 			// A fresh process: no answer of an earlier test's login (session id, player id) is left in the client.
 			Talrora.Net.Cache.TalroraNetCache.SharedInstance.Clear();
 			Talrora.Net.ReqApiBase.CurrentPlayerID = 0;
+			// Nor an earlier test's save data (the last world chosen...): SaveDataManager keeps it in a static.
+			SaveDataManager.Init(0);
 		}
 
 		/// <summary>Runs frames until the condition holds; fails the test after that much game time.</summary>
