@@ -16,9 +16,6 @@ namespace Talrora.Tests
 	/// </summary>
 	public class StartTests
 	{
-		/// <summary>The id the server's stand-in gives the first new player (seed.json holds 1001-1004).</summary>
-		private const uint NewPlayer = 1005u;
-
 		[Fact]
 		public void BootKeepsThePersistentObjectsAndTheClosedServiceEndsAtTheTitle()
 		{
@@ -225,12 +222,10 @@ namespace Talrora.Tests
 				game.ClickStartAs("uuid-new");
 				game.RunUntil(() => before == null, 30f, "the title reloaded");
 				Assert.Equal("Scene_Title", Application.loadedLevelName);
-				Assert.Equal("uuid-new", game.Server.Read(NewPlayer, p => p.uuid));
-				Assert.Equal(0, game.Server.Read(NewPlayer, p => p.is_create_player));
 				// The client read the answer (is_create_player 0 would lead to Scene_NickName), but refused it: no login player.
 				roc_login_player answer = (roc_login_player)Talrora.Net.Cache.TalroraNetCache.SharedInstance.Get(ServerClassCode.roc_login_player);
-				Assert.Equal(NewPlayer, answer.player_id);
 				Assert.Equal(0, answer.is_create_player);
+				Assert.Equal("uuid-new 0", game.Server.Read(answer.player_id, p => p.uuid + " " + p.is_create_player));
 				Assert.Equal(0u, ReqApiBase.CurrentPlayerID);
 			}
 		}
@@ -298,6 +293,7 @@ namespace Talrora.Tests
 			{
 				game.EnterWithGameData("uuid-new", "Scene_NickName");
 				Assert.Equal(0, GameDataManager.LoginPlayer.is_create_player);
+				uint newPlayer = ReqApiBase.CurrentPlayerID;
 				NickNameController form = (NickNameController)Object.FindObjectOfType(typeof(NickNameController));
 				game.RunUntil(() => UICamera.allowInput, 10f, "the nickname form");
 
@@ -311,14 +307,14 @@ namespace Talrora.Tests
 				Assert.True(Player.Tap("Popup_YesNo(Clone)/YesButtonMessage"));
 				Assert.Equal(Localization.instance.Get("NICKNAME_003"), DialogText(game));
 				Assert.True(Player.Tap("Popup_Ok(Clone)/ButtonMessage"));
-				Assert.Equal(0, game.Server.Read(NewPlayer, p => p.is_create_player));
+				Assert.Equal(0, game.Server.Read(newPlayer, p => p.is_create_player));
 
 				form.inputName.text = "Nana";
 				Assert.True(Player.Send(form.gameObject.name, "OnClickOK"));
 				Player.Frame();
 				Assert.True(Player.Tap("Popup_YesNo(Clone)/YesButtonMessage"));
 				game.WaitScene("Scene_Title");
-				Assert.Equal("Nana 1", game.Server.Read(NewPlayer, p => p.player_name + " " + p.is_create_player));
+				Assert.Equal("Nana 1", game.Server.Read(newPlayer, p => p.player_name + " " + p.is_create_player));
 			}
 		}
 
