@@ -76,5 +76,153 @@ namespace Talrora.Tests
 				Assert.Equal(0, login.GetProgress());
 			}
 		}
+
+		[Fact]
+		public void QuestListShowsTheRunningQuestsProgressAndClaimingOneSendsTheClearAndTheLevelUpItMade()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.EnterWithGameData("uuid-hana", "Scene_Quest");
+				game.RunUntil(() => GameObject.Find("QuestListITem2") != null, 10f, "the quest list");
+				QuestListItem[] items = { Item(0), Item(1), Item(2) };
+				Assert.Null(GameObject.Find("QuestListITem3"));
+				Assert.Equal(new uint[] { 1, 2, 3 }, System.Array.ConvertAll(items, i => i.QuestInfo.quest_id));
+				Assert.Equal(1f / 3f, items[0].progressBar.sliderValue, 2);
+				Assert.Equal(0f, items[1].progressBar.sliderValue);
+				Assert.False(items[2].expGo.activeSelf);
+				Assert.Equal("Quest_Icon002", items[2].rewardIconSprite.spriteName);
+
+				Assert.True(Player.Send("QuestListITem2", "OnClickDone"));
+				Player.Frame();
+				Assert.Contains("経験値を50手に入れました！", Player.Screen());
+				Assert.True(Player.Tap("Popup_Ok(Clone)/ButtonMessage"));
+				game.RunUntil(() => game.Server.Read(1001, p => p.town_level) == 6, 10f, "the town level-up at the server");
+				Assert.Equal(2, game.Server.Read(1001, p => p.quests.Find(q => q.quest_id == 3).status));
+				Assert.Equal(1040u, game.Server.Read(1001, p => p.experience));
+				Assert.Equal(6, GameDataManager.TownInfo.level);
+				game.WaitScene("Scene_Title");
+			}
+		}
+
+		[Fact]
+		public void GachaListsTheBoxesAndTheirItemsAndACoinDrawReachesTheServer()
+		{
+			using (TestGame game = new TestGame())
+			{
+				EnterGacha(game, "uuid-hana");
+				Player.Frame();
+				Assert.Equal("1000", GameObject.Find("GachaListBox_000").GetComponent<GachaListBox>().labelNum.Text);
+				Assert.Equal("ガチャ 015 3", GameObject.Find("GachaListBox_001").GetComponent<GachaListBox>().labelNum.Text);
+				Assert.Null(GameObject.Find("GachaListBox_002"));
+
+				Assert.True(Player.Send("GachaListBox_000", "OnClick"));
+				Assert.True(Player.Send("Scene_Gacha", "OnClickLook"));
+				Player.Frame();
+				GachaAppearList list = (GachaAppearList)UnityEngine.Object.FindObjectOfType(typeof(GachaAppearList));
+				Assert.Equal("0/4", list.labelItemNumGo.Text);
+				Assert.NotNull(GameObject.Find("GachaListItem_003"));
+				Assert.Null(GameObject.Find("GachaListItem_004"));
+
+				short index = DrawAtServer(game, null, 1);
+				Assert.Equal(index == 0 ? 1000u : 500u, game.Server.Read(1001, p => p.money));
+				Assert.Equal(4u, game.Server.Read(1001, p => p.ticket));
+				game.WaitScene("Scene_Title");
+			}
+		}
+
+		[Fact]
+		public void ATicketGachaNeverDrawnCostsItsFirstPaymentAndSaysSoToTheServer()
+		{
+			using (TestGame game = new TestGame())
+			{
+				EnterGacha(game, "uuid-hana");
+				GachaListBox tickets = GameObject.Find("GachaListBox_001").GetComponent<GachaListBox>();
+				Assert.Equal(3, tickets.GetPayPrice());
+				Assert.Equal(5, tickets.GetPayPrice(false));
+
+				short index = DrawAtServer(game, "GachaListBox_001", 2);
+				Assert.Equal(index == 1 ? 4u : 1u, game.Server.Read(1001, p => p.ticket));
+				Assert.Equal(1500u, game.Server.Read(1001, p => p.money));
+				game.WaitScene("Scene_Title");
+			}
+		}
+
+		[Fact]
+		public void GachaWithTooFewCoinsOrTicketsOffersTheMarketAndSendsNothing()
+		{
+			using (TestGame game = new TestGame())
+			{
+				EnterGacha(game, "uuid-mio");
+				Enter("GachaListBox_000");
+				Assert.Contains("マーケット 016", Player.Screen());
+				Assert.True(Player.Tap("Popup_YesNo(Clone)/NoButtonMessage"));
+
+				Enter("GachaListBox_001");
+				Assert.Contains("マーケット 005", Player.Screen());
+				Assert.True(Player.Tap("Popup_YesNo(Clone)/NoButtonMessage"));
+				Player.Wait(1f);
+				Assert.Equal("Scene_Gacha", Application.loadedLevelName);
+				Assert.Equal(300u, game.Server.Read(1003, p => p.money));
+				Assert.Empty(game.Server.Read(1003, p => p.gacha_plays));
+			}
+		}
+
+		[Fact]
+		public void ANewPlayersFirstTutorialStepCountsAtTheServerAndPlaysTheOpeningChapter()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.EnterWithGameData("uuid-sora", "Scene_GameMain");
+				Hashtable options = null;
+				game.RunUntil(() =>
+				{
+					if (Application.loadedLevelName == "Scene_MainQuest")
+					{
+						options = TalroraApp.SharedInstance.SceneManager.sceneOptions;
+					}
+					return options != null;
+				}, 20f, "the tutorial's opening chapter");
+				Assert.Equal("00800000", options["Path"]);
+				Assert.Equal("Scene_GameMain", options["NextScene"]);
+				game.RunUntil(() => game.Server.Read(1004, p => p.tutorial_count) == 1, 10f, "REQ_ADD_TUTORIAL_COUNT at the server");
+
+				// No chapter asset is held: back in town the tutorial's step 1 (Seq002, the planter) opens with its first message.
+				game.RunUntil(() => Player.Screen().Contains("チュートリアル 000"), 20f, "the tutorial's step 1");
+				Assert.Equal("Scene_GameMain", Application.loadedLevelName);
+				Assert.Equal(1, GameDataManager.LoginPlayer.tutorial_count);
+				// The count's answer is refused by the end-of-service check; the next count waits on a harvest, after a sowing
+				// (REQ_BUY_SEED) whose answer the check refuses too.
+				Assert.Equal(1, game.Server.Read(1004, p => p.tutorial_count));
+			}
+		}
+
+		private static void EnterGacha(TestGame game, string uuid)
+		{
+			game.EnterWithGameData(uuid, "Scene_Gacha");
+			game.RunUntil(() => GameObject.Find("GachaListBox_001") != null, 10f, "the gacha list");
+		}
+
+		/// <summary>Selects that box (null: the one selected) and presses the draw button.</summary>
+		private static void Enter(string box)
+		{
+			Assert.True(box == null || Player.Send(box, "OnClick"));
+			Assert.True(Player.Send("Scene_Gacha", "OnClickEnter"));
+			Player.Frame();
+		}
+
+		/// <summary>Enter, then Yes: Hana's one draw as the server's stand-in keeps it; answers the drawn item's Index.</summary>
+		private static short DrawAtServer(TestGame game, string box, uint gachaId)
+		{
+			Enter(box);
+			Assert.True(Player.Tap("Popup_YesNo(Clone)/YesButtonMessage"));
+			game.RunUntil(() => game.Server.Read(1001, p => p.gacha_draws.Count) == 1, 10f, "the draw at the server");
+			Assert.Equal(gachaId, game.Server.Read(1001, p => p.gacha_draws[0].gacha_id));
+			return game.Server.Read(1001, p => p.gacha_draws[0].get_index);
+		}
+
+		private static QuestListItem Item(int n)
+		{
+			return GameObject.Find("QuestListITem" + n).GetComponent<QuestListItem>();
+		}
 	}
 }

@@ -203,15 +203,11 @@ namespace GameServer
 				(uint)(p.friends.Any(f => f.status == FriendStatus.AppliedToMe) ? 1 : 0));
 		}
 
+		/// <summary>Only the gachas the player has drawn: the client reads a missing row as "first payment still due" (roc_gacha_list.Play adds it).</summary>
 		public static object[] GachaList(PlayerState p, Master m)
 		{
-			var ids = m.Table("tm_gacha_list").Select(r => (uint)Master.Field(r, "gacha_id")).Where(id => id != 0)
-				.Union(p.gacha_plays.Select(g => g.item_template_id)).Distinct();
-			return Block(ServerClassCode.roc_gacha_list, List(ids, id =>
-			{
-				int plays = p.Count(p.gacha_plays, id, false)?.count ?? 0;
-				return new object[] { id, (uint)plays, (short)(plays > 0 ? 1 : 0) };
-			}));
+			return Block(ServerClassCode.roc_gacha_list, List(p.gacha_plays.Where(g => g.count > 0),
+				g => new object[] { g.item_template_id, (uint)g.count, (short)1 }));
 		}
 
 		public static object[] GachaPlayList(PlayerState p)
