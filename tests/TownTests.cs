@@ -1,0 +1,192 @@
+using System.Linq;
+using Talrora;
+using UnityEngine;
+using Xunit;
+
+namespace Talrora.Tests
+{
+	/// <summary>
+	/// Issue 6's town (J13, J15, J16, J23): Scene_GameMain entered behind the end-of-service checks with Hana (1001) of the
+	/// server's seed. Every answer outside Scene_Loading is refused by ReqApiBase.DidLoad's check, so a job's request is
+	/// asserted where it lands (the server's state) and the client is seen taking the closed-service path to the title.
+	/// </summary>
+	public class TownTests
+	{
+		const uint Hana = 1001;
+
+		/// <summary>Hana's town with her story chapter already seen on this device; the cockpit stays disabled before its
+		/// Start (its update-flag request would end the scene) unless the test runs it.</summary>
+		static void EnterTown(TestGame game)
+		{
+			game.EnterWithGameData("uuid-hana", "Scene_GameMain");
+			SaveDataManager.SaveData.questList.SetShowProduction(GameDataManager.QuestList.GetMainQuestId());
+			Cockpit().enabled = false;
+			bool loaded = false;
+			GameMainManager.SharedInstance.ObjectLoadedEvent += () => loaded = true;
+			game.RunUntil(() => loaded && UICamera.allowInput, 30f, "the town's objects");
+		}
+
+		static Cockpit Cockpit()
+		{
+			return (Cockpit)Object.FindObjectOfType(typeof(Cockpit));
+		}
+
+		static MapObject Placed(int templateId, MapObjectPutList.State state)
+		{
+			return Map.GetMapObjectFromID(templateId).First(o => o.state == state);
+		}
+
+		/// <summary>A put-menu button: its UIClickEvent answers a press and release, as NGUI delivers a tap.</summary>
+		static void Press(string button)
+		{
+			Assert.True(Player.Send(button, "OnPress", "true"));
+			Assert.True(Player.Send(button, "OnPress", "false"));
+		}
+
+		static string Label(string name)
+		{
+			return MainMenuController.instance.cockpitGo.transform.Find(name).GetComponent<UISysFontLabel>().Text;
+		}
+
+		static long Money(TestGame game)
+		{
+			return game.Server.Read(Hana, p => (long)p.money);
+		}
+
+		[Fact]
+		public void J13_TheTownShowsItsObjectsAndHudTheMenuOpensWindowsAndTheCockpitsAnswerIsRefused()
+		{
+			using (TestGame game = new TestGame())
+			{
+				EnterTown(game);
+				Assert.Equal(game.Server.Read(Hana, p => p.objects.Count), GameObject.Find("Scene_GameMain/Map").transform.childCount);
+				Assert.Equal(Money(game).ToString(), Label("PlayerInfo/labelMoney"));
+				Assert.Equal(game.Server.Read(Hana, p => (int)p.town_level).ToString(), Label("PlayerInfo/labelLevel"));
+				Assert.Equal("Hana", Label("PlayerInfo/labelPlayerName"));
+
+				Assert.True(Player.Send("Menus", "OnClickStorageBox"));
+				Player.Frame();
+				Assert.NotNull(GameObject.Find("Menus/storageBoxPrefab(Clone)"));
+				Assert.False(GameObject.Find("Cockpit") != null, "the cockpit hides behind a window");
+
+				Assert.True(Player.Send("Menus/storageBoxPrefab(Clone)", "OnClose"));
+				Player.Frame();
+				Assert.NotNull(GameObject.Find("Cockpit"));
+				Cockpit().enabled = true;
+				game.WaitScene("Scene_Title");
+			}
+		}
+
+		[Fact]
+		public void J15_TappingTheShopsBalloonCollectsItsProceedsOnTheHudAndTheServerPaysThem()
+		{
+			using (TestGame game = new TestGame())
+			{
+				EnterTown(game);
+				long before = Money(game);
+				int proceeds = MapObjectInfo.GetItemFromID(0x120000).get_money;
+				Assert.True(Player.Tap("00120000/balloon/ballonShopSalesPrefab(Clone)"));
+				Assert.Equal((before + proceeds).ToString(), Label("PlayerInfo/labelMoney"));
+				Assert.Equal(MapObjectPutList.State.ShopSale, Map.GetMapObjectFromID(0x120000)[0].state);
+				game.WaitScene("Scene_Title");
+				Assert.Equal(before + proceeds, Money(game));
+			}
+		}
+
+		[Fact]
+		public void J15_HarvestingABloomedFlowerEmptiesThePlanterOnBothSides()
+		{
+			using (TestGame game = new TestGame())
+			{
+				EnterTown(game);
+				long before = Money(game);
+				MapObject planter = Placed(0x110001, MapObjectPutList.State.BlowFlower);
+				Assert.True(Player.Send("Scene_GameMain/Map/00110001", "SelectObject"));
+				Assert.Equal(MapObjectPutList.State.WaitFlower, planter.state);
+				long shown = long.Parse(Label("PlayerInfo/labelMoney"));
+				Assert.True(shown > before);
+				game.WaitScene("Scene_Title");
+				Assert.Equal(0u, game.Server.Read(Hana, p => p.objects.First(o => o.item_template_id == 0x110001).seed_id));
+				Assert.Equal(shown, Money(game));
+			}
+		}
+
+		[Fact]
+		public void J16_BuyingPutsTheObjectOnAFreeCellForItsCoins()
+		{
+			using (TestGame game = new TestGame())
+			{
+				EnterTown(game);
+				long before = Money(game);
+				int objects = game.Server.Read(Hana, p => p.objects.Count);
+				PutMenuController.SetPutItemID(0x100002);
+				Assert.True(Player.Send("Menus", "GoPutMenu"));
+				Player.Frame();
+				PutMenuController.itemGrid = new Map.Grid(20, 20);
+				Press("decidePrefab(Clone)");
+				Assert.Equal((before - 300).ToString(), Label("PlayerInfo/labelMoney"));
+				Assert.Equal(0x100002, Map.GetMapObjectFromGrid(new Map.Grid(20, 20)).id);
+				game.WaitScene("Scene_Title");
+				Assert.Equal(before - 300, Money(game));
+				Assert.Equal(objects + 1, game.Server.Read(Hana, p => p.objects.Count));
+				Assert.Equal(Map.world << 24 | 20 << 12 | 20, game.Server.Read(Hana, p => p.objects.Last().item_index_x_y));
+			}
+		}
+
+		[Fact]
+		public void J16_AnOccupiedCellAndTooFewCoinsAreRefusedBeforeAnyRequest()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.Server.Read(Hana, p => p.money = 100);
+				EnterTown(game);
+				PutMenuController.SetPutItemID(0x100002);
+				Assert.True(Player.Send("Menus", "GoPutMenu"));
+				Player.Frame();
+				PutMenuController.itemGrid = Map.GetMapObjectFromID(0x100001)[0].mapGrid;
+				Press("decidePrefab(Clone)");
+				Assert.Contains("putPrefab(Clone)", Player.Screen());
+				PutMenuController.itemGrid = new Map.Grid(20, 20);
+				Press("decidePrefab(Clone)");
+				Assert.Contains(Localization.instance.Get("MARKET_004_2"), Player.Screen());
+				Assert.Null(Map.GetMapObjectFromGrid(new Map.Grid(20, 20)));
+				Player.Wait(2f);
+				Assert.Equal("Scene_GameMain", Application.loadedLevelName);
+				Assert.Equal(100L, Money(game));
+			}
+		}
+
+		[Fact]
+		public void J23_TheStorageBoxListsStoredObjectsByTabOpensMultiSelectAndAStoredObjectReachesIt()
+		{
+			using (TestGame game = new TestGame())
+			{
+				EnterTown(game);
+				Assert.True(Player.Send("Menus", "OnClickStorageBox"));
+				Player.Frame();
+				Assert.True(Player.Send("storageBoxPrefab(Clone)", "OnSelectTabNormal"));
+				StorageBoxItem[] items = GameObject.Find("storageBoxPrefab(Clone)").GetComponentsInChildren<StorageBoxItem>();
+				Assert.Equal(new[] { "2" }, items.Select(i => i.labelTitle.Text).ToArray());
+				Assert.True(Player.Send("storageBoxPrefab(Clone)", "OnSelectTabShop"));
+				Player.Frame();
+				Assert.Empty(GameObject.Find("storageBoxPrefab(Clone)").GetComponentsInChildren<StorageBoxItem>());
+
+				Assert.True(Player.Send("storageBoxPrefab(Clone)", "OnClickMultiSelect"));
+				Player.Frame();
+				Assert.NotNull(GameObject.Find("Menus/storageBoxMultiSelectPrefab(Clone)"));
+				Assert.Null(GameObject.Find("Menus/storageBoxPrefab(Clone)"));
+
+				// storing goes through the same StoreBoxStock from the put menu's warehouse button (move mode)
+				Assert.True(Player.Send("storageBoxMultiSelectPrefab(Clone)", "OnClickBack"));
+				PutMenuController.SetMoveMapObject(Map.GetMapObjectFromID(0x130001)[0].putData);
+				Assert.True(Player.Send("Menus", "GoPutMenu"));
+				Player.Frame();
+				Press("warehousePrefab(Clone)");
+				Assert.Single(Map.GetMapObjectFromID(0x130001));
+				Assert.Equal(1, MapObjectWarehouseList.GetItemFromID(0x130001).item_count);
+				game.WaitScene("Scene_Title");
+				Assert.Equal(1, game.Server.Read(Hana, p => p.back_objects.First(b => b.item_template_id == 0x130001).count));
+			}
+		}
+	}
+}
