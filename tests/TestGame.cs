@@ -37,6 +37,7 @@ namespace Talrora.Tests
 			// A fresh process: no answer of an earlier test's login (session id, player id) is left in the client.
 			Talrora.Net.Cache.TalroraNetCache.SharedInstance.Clear();
 			Talrora.Net.ReqApiBase.CurrentPlayerID = 0;
+			GameDataManager.SetLoginPlayer(null);
 			// Nor an earlier test's save data (the last world chosen...): SaveDataManager keeps it in a static.
 			SaveDataManager.Init(0);
 		}
