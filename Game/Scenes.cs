@@ -88,7 +88,9 @@ namespace Game
 					.Prefab("storageBoxMultiSelectPrefab", typeof(StorageBoxMultiBox)).Prefab("marketPrefab", typeof(Market))
 					.Prefab("PresentGetPrefab", typeof(PresentGet)).Prefab("friendHistoryPrefab", typeof(FriendHistory))
 					.Prefab("BuildingScenePrefab", typeof(BuildingScene)).Prefab("SubWindowHousePrefab", typeof(SubWindowHouse))
-					.Prefab("SubWindowGrowFlowerPrefab", typeof(SubWindowGrowFlower)).Prefab("tutorialPrefab", typeof(TutorialCompletion)),
+					.Prefab("SubWindowGrowFlowerPrefab", typeof(SubWindowGrowFlower)).Prefab("tutorialPrefab", typeof(TutorialCompletion))
+					.Prefab("SubWindowBuildingPrefab", typeof(SubWindowBuilding)).Prefab("SubWindowStorePrefab", typeof(SubWindowStore))
+					.Prefab("SubWindowSowingPrefab", typeof(SubWindowSowing)).Prefab("SubWindowCharacterPrefab", typeof(SubWindowCharacter)),
 				new SceneRoot("BannerObject", typeof(BannerManager))
 					.Link("mCockpit", "Cockpit").Link("cockpitGo", "Cockpit").Link("mMenus", "Menus").Link("mainMenus", "Menus"));
 		}

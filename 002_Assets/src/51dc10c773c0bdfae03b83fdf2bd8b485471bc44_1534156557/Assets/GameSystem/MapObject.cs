@@ -772,7 +772,7 @@ public class MapObject : MonoBehaviour
         endTime = startTime + growTime;
         deadTime = templateData.boostType == MapObjectInfo.Boost_Type.NOT_DEAD ? 0x7fffffff : endTime + itemInfo.dead_time;
 
-        if((long)GameDataManager.PlayerInfo.total_ticket < itemInfo.payment) {
+        if(itemInfo.payment > 0) {
             ReqPaymentSeed req = (ReqPaymentSeed)TalroraNetCommand.REQ_PAYMENT_SEED.ToRequest();
 
             req.item_template_id = (uint)id;
