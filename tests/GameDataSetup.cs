@@ -49,6 +49,18 @@ namespace Talrora.Tests
 			game.WaitScene(scene);
 		}
 
+		/// <summary>The player's town with the story chapter already seen on this device; the cockpit stays disabled before its
+		/// Start (its update-flag request would meet the check and end the scene); runs until the town's objects are loaded.</summary>
+		public static void EnterTown(this TestGame game, string uuid)
+		{
+			game.EnterWithGameData(uuid, "Scene_GameMain");
+			SaveDataManager.SaveData.questList.SetShowProduction(GameDataManager.QuestList.GetMainQuestId());
+			((Cockpit)Object.FindObjectOfType(typeof(Cockpit))).enabled = false;
+			bool loaded = false;
+			GameMainManager.SharedInstance.ObjectLoadedEvent += () => loaded = true;
+			game.RunUntil(() => loaded && UICamera.allowInput, 30f, "the town's objects");
+		}
+
 		/// <summary>The server's answer to that request, signed as the client signs it, read by the client's TalroraNetResponse.</summary>
 		private static TalroraNetResponse Answer(TestGame game, ReqApiBase request, string sessionId)
 		{

@@ -849,6 +849,53 @@ namespace UnityEngine
 					CreateComponent(asset, t, true);
 				}
 			}
+			foreach (KeyValuePair<string, string[]> link in root.arrayLinks)
+			{
+				GameObject[] targets = Array.ConvertAll(link.Value, p => FindGameObject(p, true));
+				SetArray(go, link.Key, targets, root.name);
+			}
+			foreach (KeyValuePair<string, object> value in root.values)
+			{
+				Component owner;
+				FieldInfo f = SceneField(go, value.Key, out owner);
+				if (f is null)
+				{
+					Debug.LogError("Scene " + loadedLevelName + ": no field " + root.name + "." + value.Key);
+					continue;
+				}
+				f.SetValue(owner, Convert.ChangeType(value.Value, f.FieldType));
+			}
+			foreach (KeyValuePair<string[], string[]> array in root.prefabArrays)
+			{
+				Component owner;
+				FieldInfo f = SceneField(go, array.Key[0], out owner);
+				GameObject asset = f is null ? null : f.GetValue(owner) as GameObject;
+				if (asset is null || !asset.isAsset)
+				{
+					Debug.LogError("Scene " + loadedLevelName + ": no prefab field " + root.name + "." + array.Key[0]);
+					continue;
+				}
+				SetArray(asset, array.Key[1], Array.ConvertAll(array.Value, n => Placeholders.MakeChild(asset.transform, n).owner), root.name + "." + array.Key[0]);
+			}
+		}
+
+		/// <summary>Sets an array field of the object's scripts to these objects (or their components of the element type).</summary>
+		static void SetArray(GameObject go, string field, GameObject[] targets, string where)
+		{
+			Component owner;
+			FieldInfo f = SceneField(go, field, out owner);
+			if (f is null || !f.FieldType.IsArray || Array.IndexOf(targets, null) >= 0)
+			{
+				Debug.LogError("Scene " + loadedLevelName + ": can't link the array " + where + "." + field);
+				return;
+			}
+			Type element = f.FieldType.GetElementType();
+			Array value = Array.CreateInstance(element, targets.Length);
+			for (int i = 0; i < targets.Length; i++)
+			{
+				value.SetValue(element == typeof(GameObject) ? targets[i] : (object)targets[i].GetComponent(element), i);
+			}
+			f.SetValue(owner, value);
 		}
 
 		static FieldInfo SceneField(GameObject go, string field, out Component owner)

@@ -13,6 +13,9 @@ namespace UnityEngine
 		public bool active = true;
 		internal readonly List<KeyValuePair<string, string>> links = new List<KeyValuePair<string, string>>();
 		internal readonly List<KeyValuePair<string, Type[]>> prefabs = new List<KeyValuePair<string, Type[]>>();
+		internal readonly List<KeyValuePair<string, string[]>> arrayLinks = new List<KeyValuePair<string, string[]>>();
+		internal readonly List<KeyValuePair<string, object>> values = new List<KeyValuePair<string, object>>();
+		internal readonly List<KeyValuePair<string[], string[]>> prefabArrays = new List<KeyValuePair<string[], string[]>>();
 
 		public SceneRoot(string name, params Type[] scripts)
 		{
@@ -38,6 +41,27 @@ namespace UnityEngine
 		public SceneRoot Link(string field, string path)
 		{
 			links.Add(new KeyValuePair<string, string>(field, path));
+			return this;
+		}
+
+		/// <summary>An array field of its scripts refers to the scene objects at these paths (or their components of the element type).</summary>
+		public SceneRoot LinkArray(string field, params string[] paths)
+		{
+			arrayLinks.Add(new KeyValuePair<string, string[]>(field, paths));
+			return this;
+		}
+
+		/// <summary>A plain field of its scripts (a number, a text) holds the value the scene file held.</summary>
+		public SceneRoot Set(string field, object value)
+		{
+			values.Add(new KeyValuePair<string, object>(field, value));
+			return this;
+		}
+
+		/// <summary>An array field of a prefab's scripts refers to the prefab's children of these names.</summary>
+		public SceneRoot PrefabArray(string prefabField, string arrayField, params string[] childNames)
+		{
+			prefabArrays.Add(new KeyValuePair<string[], string[]>(new string[] { prefabField, arrayField }, childNames));
 			return this;
 		}
 
