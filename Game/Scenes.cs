@@ -37,6 +37,7 @@ namespace Game
 			Scene("Scene_RewardAds", typeof(Scene_RewardAds));
 			Scene("Scene_LoginStamp", typeof(LoginStamp));
 			Scene("Scene_Levelup", typeof(Levelup));
+			AirshipScene();
 		}
 
 		/// <summary>The market on its ticket tab: the market with its item list, information frame and tab buttons.</summary>
@@ -64,14 +65,21 @@ namespace Game
 		{
 			Player.RegisterScene("Scene_GameMain",
 				new SceneRoot("Scene_GameMain", typeof(GameMainManager)),
-				new SceneRoot("Scene_GameMain/Map", typeof(Map)).Layer(9),
+				new SceneRoot("Scene_GameMain/Map", typeof(Map)).Layer(9)
+					.Prefab("worldSelectPrefab", typeof(WorldSelect)).PrefabArray("worldSelectPrefab", "transWorlds", "World00", "World01", "World02", "World03"),
 				new SceneRoot("Camera (Game)", typeof(Camera), typeof(UICamera), typeof(CameraController)).Layer(9),
 				new SceneRoot("TouchWorld", typeof(TouchWorld), typeof(BoxCollider)).Layer(9),
 				new SceneRoot("BallonManager", typeof(BallonManager)),
 				new SceneRoot("CharaManager", typeof(CharaManager)),
 				new SceneRoot("Cockpit", typeof(Cockpit))
 					.Link("harvestButton01", "Cockpit/button_Seed").Link("harvestButton02", "Cockpit/button_Seed2")
-					.Link("ticketHarvestButton", "Cockpit/button_TicketHarvest"),
+					.Link("ticketHarvestButton", "Cockpit/button_TicketHarvest").Link("simlpeWorldSelect", "Cockpit/SimpleWorldSelect"),
+				new SceneRoot("Cockpit/SimpleWorldSelect", typeof(SimpleWorldSelect)).LinkArray("items",
+					"Cockpit/SimpleWorldSelect/World00", "Cockpit/SimpleWorldSelect/World01", "Cockpit/SimpleWorldSelect/World02", "Cockpit/SimpleWorldSelect/World03"),
+				new SceneRoot("Cockpit/SimpleWorldSelect/World00", typeof(SimpleWorldSelectItem)).Set("world", 0),
+				new SceneRoot("Cockpit/SimpleWorldSelect/World01", typeof(SimpleWorldSelectItem)).Set("world", 1),
+				new SceneRoot("Cockpit/SimpleWorldSelect/World02", typeof(SimpleWorldSelectItem)).Set("world", 2),
+				new SceneRoot("Cockpit/SimpleWorldSelect/World03", typeof(SimpleWorldSelectItem)).Set("world", 3),
 				new SceneRoot("Cockpit/PlayerInfo", typeof(PlayerInfoController)),
 				new SceneRoot("Cockpit/button_Seed", typeof(UIButtonMessage), typeof(Animation)),
 				new SceneRoot("Cockpit/button_Seed/Background", typeof(UISprite)),
@@ -82,7 +90,7 @@ namespace Game
 				new SceneRoot("Cockpit/button_TicketHarvest", typeof(UIButtonMessage), typeof(Animation)),
 				new SceneRoot("Cockpit/button_TicketHarvest/Background", typeof(UISprite)),
 				new SceneRoot("Cockpit/button_TicketHarvest/Unlock"),
-				new SceneRoot("Menus", typeof(MainMenuController))
+				new SceneRoot("Menus", typeof(MainMenuController)).Prefab("screenShotPrefab", typeof(ScreenShotController))
 					.Link("cockpitGo", "Cockpit").Link("worldRootGo", "Scene_GameMain/Map")
 					.Prefab("putPrefab", typeof(PutMenuController)).Prefab("storageBoxPrefab", typeof(StorageBox))
 					.Prefab("storageBoxMultiSelectPrefab", typeof(StorageBoxMultiBox)).Prefab("marketPrefab", typeof(Market))
@@ -93,6 +101,20 @@ namespace Game
 					.Prefab("SubWindowSowingPrefab", typeof(SubWindowSowing)).Prefab("SubWindowCharacterPrefab", typeof(SubWindowCharacter)),
 				new SceneRoot("BannerObject", typeof(BannerManager))
 					.Link("mCockpit", "Cockpit").Link("cockpitGo", "Cockpit").Link("mMenus", "Menus").Link("mainMenus", "Menus"));
+		}
+
+		/// <summary>The airship between worlds: the balloon with its boarding points, the background, the game camera and the skip layer.</summary>
+		private static void AirshipScene()
+		{
+			Player.RegisterScene("Scene_Airship",
+				new SceneRoot("Scene_Airship", typeof(Airship)),
+				new SceneRoot("Scene_Airship/Balloon", typeof(Animation)),
+				new SceneRoot("Scene_Airship/Balloon/Pos"),
+				new SceneRoot("Scene_Airship/Balloon/Pos/LP00"), new SceneRoot("Scene_Airship/Balloon/Pos/LP01"),
+				new SceneRoot("Scene_Airship/Balloon/Pos/LP02"), new SceneRoot("Scene_Airship/Balloon/Pos/LP03"),
+				new SceneRoot("Scene_Airship/Bg"),
+				new SceneRoot("Camera (Game)", typeof(Camera)).Layer(9),
+				new SceneRoot("AirshipUI", typeof(AirshipUI)));
 		}
 
 		private static void Scene(string name, params System.Type[] rootScripts)
