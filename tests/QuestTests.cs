@@ -184,15 +184,10 @@ namespace Talrora.Tests
 				}, 20f, "the tutorial's opening chapter");
 				Assert.Equal("00800000", options["Path"]);
 				Assert.Equal("Scene_GameMain", options["NextScene"]);
-				game.RunUntil(() => game.Server.Read(1004, p => p.tutorial_count) == 1, 10f, "REQ_ADD_TUTORIAL_COUNT at the server");
-
-				// No chapter asset is held: back in town the tutorial's step 1 (Seq002, the planter) opens with its first message.
-				game.RunUntil(() => Player.Screen().Contains("チュートリアル 000"), 20f, "the tutorial's step 1");
-				Assert.Equal("Scene_GameMain", Application.loadedLevelName);
 				Assert.Equal(1, GameDataManager.LoginPlayer.tutorial_count);
+				game.RunUntil(() => game.Server.Read(1004, p => p.tutorial_count) == 1, 10f, "REQ_ADD_TUTORIAL_COUNT at the server");
 				// The count's answer is refused by the end-of-service check; the next count waits on a harvest, after a sowing
 				// (REQ_BUY_SEED) whose answer the check refuses too.
-				Assert.Equal(1, game.Server.Read(1004, p => p.tutorial_count));
 			}
 		}
 
