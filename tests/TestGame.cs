@@ -38,6 +38,7 @@ namespace Talrora.Tests
 			Talrora.Net.Cache.TalroraNetCache.SharedInstance.Clear();
 			Talrora.Net.ReqApiBase.CurrentPlayerID = 0;
 			GameDataManager.SetLoginPlayer(null);
+			GameDataManager.SetLoginPlayer(null);
 			// Nor an earlier test's save data (the last world chosen...): SaveDataManager keeps it in a static.
 			SaveDataManager.Init(0);
 		}
