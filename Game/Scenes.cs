@@ -38,6 +38,26 @@ namespace Game
 			Scene("Scene_LoginStamp", typeof(LoginStamp));
 			Scene("Scene_Levelup", typeof(Levelup));
 			AirshipScene();
+			Friends();
+		}
+
+		/// <summary>The friend screens: the list (with its search, history and town-card prefabs), the invitation, the friend's
+		/// town loader, and the friend's town (its map on layer 9, the game camera and the touch that waters planters).</summary>
+		private static void Friends()
+		{
+			Player.RegisterScene("Scene_FriendList", new SceneRoot("Scene_FriendList", typeof(FriendList))
+				.Prefab("listItemPrefab", typeof(FriendListTown)).Prefab("friendSearchPrefab", typeof(FriendSearchInviteCode))
+				.Prefab("friendHistoryPrefab", typeof(FriendHistory)));
+			Player.RegisterScene("Scene_FriendInvitation", new SceneRoot("Scene_FriendInvitation", typeof(FriendInvitationRoot))
+				.Prefab("prefabFriendList_Invitation", typeof(FriendInvitation)).Prefab("prefabFriendList_Invitation2", typeof(FriendInvitation)));
+			Scene("Scene_LoadingFriendGameData", typeof(Loading_FriendGameData));
+			Player.RegisterScene("Scene_FriendTown",
+				new SceneRoot("Scene_FriendTown", typeof(FriendTown), typeof(GameMainManager)).Prefab("friendPresentPrefab", typeof(FriendSendPresent)),
+				new SceneRoot("Scene_FriendTown/Map", typeof(Map)).Layer(9),
+				new SceneRoot("Camera (Game)", typeof(Camera), typeof(UICamera), typeof(CameraController)).Layer(9)
+					.Set("distance", 568f).Set("nearDistance", 284f).Set("farDistance", 852f),
+				new SceneRoot("FriendWatering", typeof(FriendWatering), typeof(BoxCollider)).Layer(9)
+					.Prefab("magicWateringCan", typeof(FriendMagicWateringCan)));
 		}
 
 		/// <summary>The market on its ticket tab: the market with its item list, information frame and tab buttons.</summary>

@@ -62,7 +62,7 @@ namespace Talrora.Tests
 		}
 
 		/// <summary>The server's answer to that request, signed as the client signs it, read by the client's TalroraNetResponse.</summary>
-		private static TalroraNetResponse Answer(TestGame game, ReqApiBase request, string sessionId)
+		public static TalroraNetResponse Answer(TestGame game, ReqApiBase request, string sessionId)
 		{
 			request.player_id = ReqApiBase.CurrentPlayerID;
 			request.app_version_id = ClientVersion.CurrentVersion.ToString() + ClientVersion.iOSVersion.ToString();

@@ -379,7 +379,7 @@ public class Map : MonoBehaviour
 		}
 		objects.Clear();
 		ResetCells();
-		foreach (MapObjectPutList.Item item in MapObjectPutList.ToArray())
+		foreach (MapObjectPutList.Item item in PutItems())
 		{
 			if (item.world != world)
 			{
@@ -390,10 +390,51 @@ public class Map : MonoBehaviour
 			PrettyValueAdd(mapObject);
 		}
 		yield return null;
+		if (FriendWatering.SharedInstance != null)
+		{
+			FriendWatering.SharedInstance.Init();
+		}
 		if (finished != null)
 		{
 			finished();
 		}
+	}
+
+	/// <summary>The objects to show: the player's put list; in a friend's town, the friend's lists as Loading_FriendGameData cached them.</summary>
+	private static MapObjectPutList.Item[] PutItems()
+	{
+		if (Application.loadedLevelName != "Scene_FriendTown")
+		{
+			return MapObjectPutList.ToArray();
+		}
+		Talrora.Net.Cache.TalroraNetCache cache = Talrora.Net.Cache.TalroraNetCache.SharedInstance;
+		List<MapObjectPutList.Item> items = new List<MapObjectPutList.Item>();
+		roc_house_list houses = cache.Get(ServerClassCode.roc_house_list) as roc_house_list;
+		roc_planter_list planters = cache.Get(ServerClassCode.roc_planter_list) as roc_planter_list;
+		roc_puzzle_list puzzles = cache.Get(ServerClassCode.roc_puzzle_list) as roc_puzzle_list;
+		roc_shop_list shops = cache.Get(ServerClassCode.roc_shop_list) as roc_shop_list;
+		roc_object_list others = cache.Get(ServerClassCode.roc_object_list) as roc_object_list;
+		if (houses != null)
+		{
+			items.AddRange(Array.ConvertAll(houses.roc_house_info, MapObjectPutList.SetHouseInfo));
+		}
+		if (planters != null)
+		{
+			items.AddRange(Array.ConvertAll(planters.roc_planter_info, MapObjectPutList.SetPlanterInfo));
+		}
+		if (puzzles != null)
+		{
+			items.AddRange(Array.ConvertAll(puzzles.roc_puzzle_info, MapObjectPutList.SetPuzzleInfo));
+		}
+		if (shops != null)
+		{
+			items.AddRange(Array.ConvertAll(shops.roc_shop_info, MapObjectPutList.SetShopInfo));
+		}
+		if (others != null)
+		{
+			items.AddRange(Array.ConvertAll(others.roc_object_info, MapObjectPutList.SetObjectInfo));
+		}
+		return items.ToArray();
 	}
 
 	private static List<MapObject> Objects(Predicate<MapObject> match)

@@ -127,12 +127,15 @@ namespace GameServer
 
 		public static object[] FriendList(PlayerState p, GameState s)
 		{
-			return Block(ServerClassCode.roc_friend_list, List(p.friends, f =>
+			// The list holds Handlers.MaxFriends rows: the links, then free slots (status 0); the client counts its cap from them.
+			var rows = p.friends.Select(f =>
 			{
 				var other = s.Find(f.player_id);
 				return new object[] { f.player_id, other?.player_name ?? "", f.status, f.application_time, f.send_present_count,
 					f.get_present_count, f.send_tap_count, f.get_tap_count, (int)(other?.town_level ?? 1) };
-			}));
+			}).Concat(Enumerable.Range(0, System.Math.Max(0, Handlers.MaxFriends - p.friends.Count))
+				.Select(i => new object[] { 0u, "", (byte)0, 0, 0, 0, 0, 0, 0 }));
+			return Block(ServerClassCode.roc_friend_list, List(rows, r => r));
 		}
 
 		public static object[] FriendPlayerInfo(PlayerState me, PlayerState other)
@@ -142,7 +145,7 @@ namespace GameServer
 			byte tapped = (byte)(link != null && link.last_tap_time > today ? 1 : 0);
 			byte sent = (byte)(link != null && link.last_present_time > today ? 1 : 0);
 			return Block(ServerClassCode.roc_friend_player_info, other.player_id, other.player_name, other.town_level, other.icon_id,
-				tapped, sent, (byte)(link?.status ?? 255));
+				tapped, sent, (byte)(link?.status ?? 0));
 		}
 
 		/// <summary>Who tapped this player's town, and the ticket pieces it got.</summary>
@@ -311,11 +314,12 @@ namespace GameServer
 		}
 	}
 
+	/// <summary>A friend row's status as friend_info reads it (0 is a free slot of the list).</summary>
 	public static class FriendStatus
 	{
-		public const byte Applied = 0;
-		public const byte AppliedToMe = 1;
-		public const byte Friend = 2;
+		public const byte Applied = 1;
+		public const byte AppliedToMe = 2;
+		public const byte Friend = 3;
 	}
 
 	public static class PlayLogType

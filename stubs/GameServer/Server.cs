@@ -97,6 +97,20 @@ namespace GameServer
 			}
 		}
 
+		/// <summary>The access log: every API call that reached a handler, oldest first, as "apiName postdata" (without secret_key).</summary>
+		public string[] Calls
+		{
+			get
+			{
+				lock (State.Lock)
+				{
+					return calls.ToArray();
+				}
+			}
+		}
+
+		private readonly List<string> calls = new List<string>();
+
 		/// <summary>The ApiNames answered.</summary>
 		public IEnumerable<string> ApiNames
 		{
@@ -217,6 +231,7 @@ namespace GameServer
 					return WireFormat.Answer(Results.WrongSecretKey, "0", playerId, null);
 				}
 				var call = new Call { ApiName = apiName, Form = form, Player = player, State = State, Master = Master, Server = this };
+				calls.Add(apiName + " " + signed);
 				Reply reply = handler(call);
 				var answered = reply.Player ?? player;
 				return WireFormat.Answer(reply.Result, answered != null ? answered.session_id : "0", answered != null ? answered.player_id : playerId, reply.Blocks);

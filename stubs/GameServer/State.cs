@@ -54,7 +54,7 @@ namespace GameServer
 	public class FriendLink
 	{
 		public uint player_id;
-		/// <summary>0: I applied, 1: they applied to me, 2: friends.</summary>
+		/// <summary>1: I applied, 2: they applied to me, 3: friends (FriendStatus).</summary>
 		public byte status;
 		public int application_time;
 		public int send_present_count;

@@ -839,6 +839,12 @@ namespace UnityEngine
 				Component owner;
 				FieldInfo f = SceneField(go, prefab.Key, out owner);
 				GameObject asset = f is null ? null : f.GetValue(owner) as GameObject;
+				if (asset is not null && !asset.isAsset && asset.placeholder && asset.transform.parentTransform == go.transform)
+				{
+					// A prefab field not named like one: its placeholder leaves the scene for the assets.
+					asset.transform.parent = null;
+					SetAssetTree(asset.transform, true);
+				}
 				if (asset is null || !asset.isAsset)
 				{
 					Debug.LogError("Scene " + loadedLevelName + ": no prefab field " + root.name + "." + prefab.Key);

@@ -1,0 +1,381 @@
+extern alias GameServerStub;
+
+using System.Collections;
+using System.Linq;
+using Talrora;
+using Talrora.Net;
+using Talrora.Net.Cache;
+using UnityEngine;
+using Xunit;
+
+namespace Talrora.Tests
+{
+	/// <summary>
+	/// Issue 10 (J34-J36, J42, J46): friends, behind the end-of-service checks, with the seed's Hana (1001), her friend Ren (1002),
+	/// Mio (1003, has asked to be Hana's friend) and Sora (1004, nobody's friend). Every answer outside Scene_Loading is refused
+	/// by ReqApiBase.DidLoad's check: a request is asserted where it lands (the server's state or access log) and the client is
+	/// seen taking the closed-service path to the title.
+	/// </summary>
+	public class FriendTests
+	{
+		const uint Hana = 1001, Ren = 1002, Mio = 1003, Sora = 1004;
+
+		static readonly TalroraNetCommand[] FriendTownCommands =
+		{
+			TalroraNetCommand.REQ_GET_FRIEND_PLAYER_INFO, TalroraNetCommand.REQ_GET_FRIEND_TOWN_INFO, TalroraNetCommand.REQ_GET_FRIEND_HOUSE_LIST,
+			TalroraNetCommand.REQ_GET_FRIEND_SHOP_LIST, TalroraNetCommand.REQ_GET_FRIEND_OBJECT_LIST, TalroraNetCommand.REQ_GET_FRIEND_PUZZLE_LIST,
+			TalroraNetCommand.REQ_GET_FRIEND_PLANTER_LIST,
+		};
+
+		/// <summary>Starts at Scene_FriendTown behind the check: the player's game data, then the seven answers Loading_FriendGameData
+		/// asks for that friend, read by the client's TalroraNetResponse into its cache, the loader's own set-up, and the town.</summary>
+		static void EnterFriendTown(TestGame game, string uuid, uint friend)
+		{
+			game.EnterWithGameData(uuid, "Scene_FriendList");
+			foreach (TalroraNetCommand command in FriendTownCommands)
+			{
+				ReqApiBase request = command.ToRequest();
+				request.GetType().GetProperty("target_player_id").SetValue(request, friend);
+				GameDataSetup.Answer(game, request, TalroraNetCache.SharedInstance.ResultBase.NewSessionID);
+			}
+			CharaDataCacheManager.Clear();
+			FriendWatering.ResetWateringGrid();
+			Map.world = SaveDataManager.SaveData.lastWorld;
+			CameraController.ResetCamInfo();
+			TalroraApp.SharedInstance.SceneManager.GoToScene("Scene_FriendTown", new Hashtable { { FriendTown.SceneOptionKey, "Scene_FriendList" } });
+			game.WaitScene("Scene_FriendTown");
+			bool loaded = false;
+			GameMainManager.SharedInstance.ObjectLoadedEvent += () => loaded = true;
+			game.RunUntil(() => loaded && UICamera.allowInput, 20f, "the friend's objects");
+			Player.RunFrames(5);
+		}
+
+		static int CallCount(TestGame game, string api)
+		{
+			return game.Server.Calls.Count(c => c.StartsWith(api + " "));
+		}
+
+		static FriendListTown Card(string name)
+		{
+			return GameObject.Find("Scene_FriendList").GetComponentsInChildren<FriendListTown>().Single(c => c.labelTownName.Text == name);
+		}
+
+		static FriendTown Town()
+		{
+			return (FriendTown)Object.FindObjectOfType(typeof(FriendTown));
+		}
+
+		static byte Link(TestGame game, uint player, uint friend)
+		{
+			return game.Server.Read(player, p => (byte)(p.Friend(friend)?.status ?? 0));
+		}
+
+		[Fact]
+		public void J34_TheListShowsFriendsAndRequestsAndRefusingARequestReachesTheServer()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.EnterWithGameData("uuid-hana", "Scene_FriendList");
+				Player.Frame();
+				Assert.Equal("1/50", GameObject.Find("labelFriendNum").GetComponent<UISysFontLabel>().Text);
+				Assert.Equal(string.Empty, Card("Ren").labelRequest.Text);
+				Assert.Equal(Localization.instance.Get("FRIENDLIST_026"), Card("Mio").labelRequest.Text);
+				Assert.True(GameObject.Find("Scene_FriendList").GetComponent<FriendList>().goButtonSearch.activeSelf);
+
+				Card("Mio").gameObject.SendMessage("OnClickRequest");
+				Player.Frame();
+				Assert.True(Player.Tap("Popup_YesNo(Clone)/YesButtonMessage"));
+				game.WaitScene("Scene_Title");
+				Assert.Equal(0, Link(game, Hana, Mio));
+				Assert.Equal(0, Link(game, Mio, Hana));
+				Assert.Equal(3, Link(game, Hana, Ren));
+			}
+		}
+
+		[Fact]
+		public void J34_ASentRequestIsCancelledAtTheServerAndWithoutTheInviteFlagThereIsNoSearch()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.EnterWithGameData("uuid-mio", "Scene_FriendList");
+				Player.Frame();
+				Assert.False(GameObject.Find("Scene_FriendList").GetComponent<FriendList>().goButtonSearch.activeSelf);
+				Assert.Equal(Localization.instance.Get("FRIENDLIST_025"), Card("Hana").labelRequest.Text);
+				Card("Hana").gameObject.SendMessage("OnClickRequest");
+				Player.Frame();
+				Assert.True(Player.Tap("Popup_YesNo(Clone)/YesButtonMessage"));
+				game.WaitScene("Scene_Title");
+				Assert.Equal(1, CallCount(game, "friend_cancel"));
+				Assert.Equal(0, Link(game, Mio, Hana));
+				Assert.Equal(0, Link(game, Hana, Mio));
+			}
+		}
+
+		[Fact]
+		public void J34_SearchByCodeSendsTheCodeAndAnEmptyCodeIsRefusedBeforeAnyRequest()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.EnterWithGameData("uuid-hana", "Scene_FriendList");
+				Assert.True(Player.Send("Scene_FriendList", "OnClickFriendSearch"));
+				Player.Frame();
+				FriendSearchInviteCode search = (FriendSearchInviteCode)Object.FindObjectOfType(typeof(FriendSearchInviteCode));
+				search.labelInviteCode.Text = string.Empty;
+				search.gameObject.SendMessage("OnClickOK");
+				Player.Frame();
+				Assert.Contains(Localization.instance.Get("FRIENDLIST_028"), Player.Screen());
+				Assert.True(Player.Tap("Popup_Ok(Clone)/ButtonMessage"));
+				Assert.Equal(0, CallCount(game, "get_player_invite_code"));
+
+				search.labelInviteCode.Text = "REN1002";
+				search.gameObject.SendMessage("OnClickOK");
+				game.WaitScene("Scene_Title");
+				Assert.Contains(game.Server.Calls, c => c.StartsWith("get_player_invite_code ") && c.Contains("invite_code=REN1002"));
+			}
+		}
+
+		[Theory]
+		[InlineData("OnClickRandom", "get_random_player_id ", "count=1")]
+		[InlineData("OnClickInvitation", "get_invite_info ", "player_id=1001")]
+		public void J34_J35_ARandomTownAndTheInviteInfoAreAskedOfTheServer(string button, string call, string parameter)
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.EnterWithGameData("uuid-hana", "Scene_FriendList");
+				Assert.True(Player.Send("Scene_FriendList", button));
+				game.WaitScene("Scene_Title");
+				Assert.Contains(game.Server.Calls, c => c.StartsWith(call) && c.Contains(parameter));
+			}
+		}
+
+		[Fact]
+		public void J35_TheInvitationShowsTheCachedInviteCodeAndTheSnsAndMailRoutesStayOff()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.EnterWithGameData("uuid-hana", "Scene_FriendList");
+				GameDataSetup.Answer(game, TalroraNetCommand.REQ_GET_INVITE_INFO.ToRequest(), TalroraNetCache.SharedInstance.ResultBase.NewSessionID);
+				TalroraApp.SharedInstance.SceneManager.GoToScene("Scene_FriendInvitation");
+				game.WaitScene("Scene_FriendInvitation");
+				Player.Frame();
+				FriendInvitation invitation = (FriendInvitation)Object.FindObjectOfType(typeof(FriendInvitation));
+				Assert.Equal("prefabFriendList_Invitation2(Clone)", invitation.name);
+				Assert.Equal("HANA1001", invitation.labelInvitationId.Text);
+				int calls = game.Server.Calls.Length;
+
+				invitation.OnClickTwitter();
+				Player.Frame();
+				Assert.True(Player.Tap("Popup_YesNo(Clone)/YesButtonMessage"));
+				game.RunUntil(() => GameObject.Find("TALRORATwitter") == null && GameObject.Find("SystematicLoading") == null, 10f, "Twitter's sign-in");
+				invitation.OnClickGameCenter();
+				Player.Frame();
+				Assert.Contains(Localization.instance.Get("FRIENDLIST_014"), Player.Screen());
+				Assert.True(Player.Tap("Popup_Ok(Clone)/ButtonMessage"));
+				invitation.OnClickMail();
+				Player.Wait(1f);
+				Assert.DoesNotContain(Localization.instance.Get("FRIENDLIST_016"), Player.Screen());
+				Assert.Equal("Scene_FriendInvitation", Application.loadedLevelName);
+				Assert.Equal(calls, game.Server.Calls.Length);
+			}
+		}
+
+		[Fact]
+		public void J36_TheLoaderAsksForTheTappedFriendsTown()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.EnterWithGameData("uuid-hana", "Scene_FriendList");
+				Player.Frame();
+				FriendList list = GameObject.Find("Scene_FriendList").GetComponent<FriendList>();
+				list.OnClickFriendTown(new FriendList.FrindListScrollView.Item { playerId = Ren });
+				game.WaitScene("Scene_LoadingFriendGameData");
+				game.WaitScene("Scene_Title");
+				Assert.Contains(game.Server.Calls, c => c.StartsWith("get_friend_player_info ") && c.Contains("target_player_id=1002"));
+			}
+		}
+
+		[Fact]
+		public void J36_AFriendsTownShowsTheirObjectsAndWateringAGrowingPlanterSendsTheTapBonus()
+		{
+			using (TestGame game = new TestGame())
+			{
+				EnterFriendTown(game, "uuid-hana", Ren);
+				FriendTown town = Town();
+				Assert.Equal("Ren", town.labelName.Text);
+				Assert.Equal("3", town.labelLevel.Text);
+				Assert.Equal("OnClickFriendKill", town.buttonFriendRequest.functionName);
+				Assert.Equal(game.Server.Read(Ren, p => p.objects.Count), GameObject.Find("Scene_FriendTown/Map").transform.childCount);
+				MapObject planter = Map.GetMapObjectFromType(MapObjectInfo.Type.Planter).Single();
+				Assert.Equal(MapObjectPutList.State.GrowFlower, planter.state);
+				Assert.NotNull(planter.GetComponentInChildren<FriendMagicWateringCan>());
+				Assert.True(SaveDataManager.SaveData.friendVisit.IsVisit(Ren));
+
+				uint pieces = game.Server.Read(Ren, p => p.ticket_piece);
+				Camera camera = UICamera.FindCameraForLayer(9).cachedCamera;
+				Vector3 screen = camera.WorldToScreenPoint(planter.transform.position);
+				UICamera.lastTouchPosition = new Vector2(screen.x, screen.y);
+				Assert.True(Player.Tap("FriendWatering"));
+				game.WaitScene("Scene_Title");
+				Assert.Equal(1, game.Server.Read(Hana, p => p.Friend(Ren).send_tap_count));
+				Assert.True(game.Server.Read(Ren, p => p.ticket_piece) > pieces);
+			}
+		}
+
+		[Fact]
+		public void J36_OnceTappedTodayNoWateringCanShowsAndTooFewTicketsRefuseATicketPresentBeforeAnyRequest()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.Server.Read(Hana, p => p.Friend(Ren).last_tap_time = GameServerStub::GameServer.Call.Now);
+				game.Server.Read(Hana, p => p.ticket = 0);
+				EnterFriendTown(game, "uuid-hana", Ren);
+				Assert.Null(Map.GetMapObjectFromType(MapObjectInfo.Type.Planter).Single().GetComponentInChildren<FriendMagicWateringCan>());
+
+				Assert.True(Player.Send("Scene_FriendTown", "OnClickPresent"));
+				Player.Frame();
+				FriendSendPresentItem ticketItem = GameObject.Find("Scene_FriendTown").GetComponentsInChildren<FriendSendPresentItem>().Single(i => i.label.Text == "3");
+				ticketItem.gameObject.SendMessage("OnClickItem");
+				Player.Frame();
+				Assert.Contains(Localization.instance.Get("FRIENDTOWN_005"), Player.Screen());
+				Assert.True(Player.Tap("Popup_Ok(Clone)/ButtonMessage"));
+				Player.Wait(1f);
+				Assert.Equal("Scene_FriendTown", Application.loadedLevelName);
+				Assert.Equal(0, CallCount(game, "payment_friend_present") + CallCount(game, "friend_tap_bonus"));
+			}
+		}
+
+		[Theory]
+		[InlineData("100", "buy_friend_present", 1400u, 4u, 100, 0)]
+		[InlineData("3", "payment_friend_present", 1500u, 1u, 0, 1)]
+		public void J36_APresentForCoinsOrTicketsIsPaidAndReachesTheFriendsPresentBox(string price, string api, uint money, uint tickets, long sentMoney, long sentTickets)
+		{
+			using (TestGame game = new TestGame())
+			{
+				EnterFriendTown(game, "uuid-hana", Ren);
+				int presents = game.Server.Read(Ren, p => p.presents.Count);
+				Assert.True(Player.Send("Scene_FriendTown", "OnClickPresent"));
+				Player.Frame();
+				FriendSendPresentItem item = GameObject.Find("Scene_FriendTown").GetComponentsInChildren<FriendSendPresentItem>().Single(i => i.label.Text == price);
+				item.gameObject.SendMessage("OnClickItem");
+				Player.Frame();
+				Assert.True(Player.Tap("Popup_YesNo(Clone)/YesButtonMessage"));
+				game.WaitScene("Scene_Title");
+				Assert.Equal(1, CallCount(game, api));
+				Assert.Equal(money, game.Server.Read(Hana, p => p.money));
+				Assert.Equal(tickets, game.Server.Read(Hana, p => p.ticket));
+				Assert.Equal(presents + 1, game.Server.Read(Ren, p => p.presents.Count));
+				Assert.Equal(sentMoney, game.Server.Read(Ren, p => (long)p.presents.Last().get_money));
+				Assert.Equal(sentTickets, game.Server.Read(Ren, p => (long)p.presents.Last().get_ticket));
+				Assert.Equal(Hana, game.Server.Read(Ren, p => p.presents.Last().target_player_id));
+			}
+		}
+
+		[Theory]
+		[InlineData("uuid-hana", Sora, "OnClickFriendRequest", "friend_application", 1)]
+		[InlineData("uuid-hana", Mio, "OnClickFriendOk", "friend_ok", 3)]
+		[InlineData("uuid-hana", Ren, "OnClickFriendKill", "friend_kill", 0)]
+		public void J34_TheTownsFriendButtonAppliesAcceptsOrRemovesAtTheServer(string uuid, uint friend, string button, string api, byte status)
+		{
+			using (TestGame game = new TestGame())
+			{
+				EnterFriendTown(game, uuid, friend);
+				Assert.Equal(button, Town().buttonFriendRequest.functionName);
+				Assert.True(Player.Send("Scene_FriendTown", button));
+				Player.Frame();
+				Assert.True(Player.Tap("Popup_YesNo(Clone)/YesButtonMessage"));
+				game.WaitScene("Scene_Title");
+				Assert.Equal(1, CallCount(game, api));
+				Assert.Equal(status, Link(game, Hana, friend));
+			}
+		}
+
+		[Fact]
+		public void J34_AFullListRefusesAFriendRequestBeforeAnyRequest()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.Server.Read(Hana, p =>
+				{
+					for (uint id = 2000; p.friends.Count < 50; id++)
+					{
+						p.friends.Add(new GameServerStub::GameServer.FriendLink { player_id = id, status = 3 });
+					}
+					return 0;
+				});
+				EnterFriendTown(game, "uuid-hana", Sora);
+				Assert.True(Player.Send("Scene_FriendTown", "OnClickFriendRequest"));
+				Player.Frame();
+				Assert.Contains(Localization.instance.Get("FRIENDTOWN_012"), Player.Screen());
+				Assert.True(Player.Tap("Popup_Ok(Clone)/ButtonMessage"));
+				Player.Wait(1f);
+				Assert.Equal("Scene_FriendTown", Application.loadedLevelName);
+				Assert.Equal(0, CallCount(game, "friend_application"));
+			}
+		}
+
+		[Fact]
+		public void J46_GameCenterFriendSyncStopsAtTheSignInAndAsksTheServerNothing()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.EnterWithGameData("uuid-hana", "Scene_FriendList");
+				Player.Frame();
+				int calls = game.Server.Calls.Length;
+				Assert.True(Player.Send("Scene_FriendList", "OnClickGameCenter"));
+				Player.Frame();
+				Assert.Contains(Localization.instance.Get("FRIENDLIST_014"), Player.Screen());
+				Assert.True(Player.Tap("Popup_Ok(Clone)/ButtonMessage"));
+				game.RunUntil(() => GameObject.Find("TALRORAGameCenter") == null, 5f, "the Game Center request's end");
+				Assert.DoesNotContain(Localization.instance.Get("FRIENDLIST_011"), Player.Screen());
+				Assert.True(UICamera.allowInput);
+				Player.Wait(1f);
+				Assert.Equal("Scene_FriendList", Application.loadedLevelName);
+				Assert.Equal(calls, game.Server.Calls.Length);
+				Assert.Null(SaveDataManager.SaveData.friendList.getFriendInfo(0));
+			}
+		}
+
+		[Fact]
+		public void J42_WhileTheServiceIsClosedAPauseSchedulesNothingAndBehindTheCheckTheTimersAreScheduled()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.EnterWithGameData("uuid-hana", "Scene_FriendList");
+				NotificationServices.CancelAllLocalNotifications();
+				NotificationServices.PresentLocalNotificationNow(new LocalNotification());
+				Assert.True(Player.Send("ApplicatinEventsBridge", "OnApplicationPause", "true"));
+				Assert.Empty(NotificationServices.scheduledLocalNotifications);
+				Assert.Equal(0, NotificationServices.localNotificationCount);
+
+				Assert.True(Player.Send("ApplicatinEventsBridge", "PushLocalNotification"));
+				LocalNotification[] scheduled = NotificationServices.scheduledLocalNotifications;
+				Assert.Equal(new[] { "NOTIFICATION_000", "NOTIFICATION_001", "NOTIFICATION_003", "NOTIFICATION_003", "NOTIFICATION_003", "NOTIFICATION_003", "NOTIFICATION_003" }
+					.Select(k => Localization.instance.Get(k)), scheduled.Select(n => n.alertBody));
+				Assert.InRange((scheduled[0].fireDate - System.DateTime.Now).TotalSeconds, 400, 600);
+				Assert.InRange((scheduled[6].fireDate - System.DateTime.Now).TotalDays, 13.9, 14.1);
+
+				PlayerPrefs.SetInt("NortificationDisable", 1);
+				Assert.True(Player.Send("ApplicatinEventsBridge", "PushLocalNotification"));
+				Assert.Empty(NotificationServices.scheduledLocalNotifications);
+				PlayerPrefs.DeleteKey("NortificationDisable");
+			}
+		}
+
+		[Fact]
+		public void J42_TheGameDataLoaderSendsTheEmptyPushToken()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.EnterWithGameData("uuid-hana", "Scene_FriendList");
+				game.Server.Read(Hana, p => p.device_token = "old");
+				TalroraApp.SharedInstance.SceneManager.GoToScene("Scene_LoadingGameData");
+				game.WaitScene("Scene_LoadingGameData");
+				((Loading_GameData)Object.FindObjectOfType(typeof(Loading_GameData))).enabled = false;
+				Assert.True(Player.Send("Scene_LoadingGameData", "ReqUpdateDeviceToken"));
+				game.WaitScene("Scene_Title");
+				Assert.Equal(string.Empty, game.Server.Read(Hana, p => p.device_token));
+				Assert.Equal(1, game.Server.Read(Hana, p => p.is_push_notification));
+			}
+		}
+	}
+}
