@@ -33,6 +33,9 @@ namespace Game
 			GameMain();
 			// The OK dialogs' prefabs hold no kitty animation (that closes a seed or harvest pop-up by itself): they wait for their button.
 			Player.RegisterEmptyField(typeof(PopUpWindowOk), "Kitty_Anime");
+			Player.RegisterScene("Scene_Match3_Title", new SceneRoot("Scene_Match3_Title", typeof(Match3_Title), typeof(Loading_Minigame)), new SceneRoot("LoadingChara", typeof(LoadingChara)));
+			Match3Main();
+			Scene("Scene_Match3_Result", typeof(Match3_Result));
 			MarketTicket();
 			Scene("Scene_RewardAds", typeof(Scene_RewardAds));
 			Scene("Scene_LoginStamp", typeof(LoginStamp));
@@ -121,6 +124,22 @@ namespace Game
 					.Prefab("SubWindowSowingPrefab", typeof(SubWindowSowing)).Prefab("SubWindowCharacterPrefab", typeof(SubWindowCharacter)),
 				new SceneRoot("BannerObject", typeof(BannerManager))
 					.Link("mCockpit", "Cockpit").Link("cockpitGo", "Cockpit").Link("mMenus", "Menus").Link("mainMenus", "Menus"));
+		}
+
+		/// <summary>The match-3 board: the game's root with its dialogs' prefabs, the UI (counters, gauges, boxes) and the drops under it.</summary>
+		private static void Match3Main()
+		{
+			Player.RegisterScene("Scene_Match3_Main",
+				new SceneRoot("Scene_Match3_Main", typeof(Match3_Main))
+					.Prefab("pausePrefab", typeof(Match3_Main_Pause)).Prefab("marketPrefab", typeof(Match3_Market))
+					.Prefab("continuePrefab", typeof(Match3_Main_Continue)).Prefab("gameClearPrefab", typeof(Match3_Main_GameClearDialog))
+					.Prefab("gameOverPrefab", typeof(Match3_Main_Dialog)).Prefab("noticePrefab", typeof(Match3_Notice))
+					.Prefab("termsOfLevelPrefab", typeof(Match3_Main_TermsOfLevel)).Prefab("tutorial01Prefab", typeof(Match3_Main_Dialog))
+					.Prefab("tutorial02Prefab", typeof(Match3_Main_Dialog)).Prefab("tutorial03Prefab", typeof(Match3_Main_Dialog)),
+				new SceneRoot("Scene_Match3_Main/UI", typeof(Match3_Main_UIController)),
+				new SceneRoot("Scene_Match3_Main/Drops", typeof(Match3_Main_DropController))
+					.Prefab("dropPrefab", typeof(Match3_Drop)).Prefab("comboPrefab", typeof(Match3_Combo))
+					.Prefab("efVanishPrefab", typeof(Match3_Main_VanishEffect)));
 		}
 
 		/// <summary>The airship between worlds: the balloon with its boarding points, the background, the game camera and the skip layer.</summary>
