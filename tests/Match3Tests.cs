@@ -218,6 +218,56 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
+		public void J41_TheMinigameBuildingOpensTheTitleWhoseItemListMeetsTheEndOfServiceCheck()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.EnterTown("uuid-hana");
+				Assert.True(Player.Send("Scene_GameMain/Map/00160000", "SelectObject"));
+				game.WaitScene("Scene_Match3_Title");
+				Assert.Equal(MinigameId, Match3.GameData.MinigameId);
+				string screen = Player.Screen();
+				Assert.Contains("labelHiScore [UISysFontLabel.Text=\"Hi Score:0\"]", screen);
+				Assert.Contains("\nLoadingChara\n", screen);
+
+				// the item list reaches the server; its answer meets the closed service: back to the title, no game started
+				game.WaitScene("Scene_Title");
+				Assert.Contains(game.Server.Calls, c => c.StartsWith("get_minigame_item_list ") && c.Contains("minigame_id=1441792"));
+				Assert.DoesNotContain(game.Server.Calls, c => c.StartsWith("minigame_start "));
+			}
+		}
+
+		[Fact]
+		public void J40_TheResultShowsScoreAndRankAndSendsTheUsedItemAndTheEndWhichTheServerKeeps()
+		{
+			using (TestGame game = new TestGame())
+			{
+				GameServerStub::GameServer.PlayerState mio = game.Server.State.Players[1003];
+				mio.Count(mio.minigame_items, Match3.Define.HelpItemId_RandomVanish, true).count = 2;
+				StartMain(game);
+				Assert.True(Player.Send("Scene_Match3_Main/UI", "OnClickRandomVanish"));
+				Settle(game);
+				Assert.True(Player.Send("Scene_Match3_Main/UI", "OnClickPause"));
+				Player.Frame();
+				Assert.True(Player.Send("pausePrefab(Clone)", "OnClickGiveUp"));
+				Player.Frame();
+				Assert.True(Player.Tap("Popup_YesNo(Clone)/YesButtonMessage"));
+				game.WaitScene("Scene_Match3_Result");
+				Player.Frame();
+				uint score = Match3.GameData.Score;
+				int rank = (int)Match3.GameData.GetRankInfo(score).rank;
+				string screen = Player.Screen();
+				Assert.Contains("labelScore [UISysFontLabel.Text=\"" + score + "\"]", screen);
+				Assert.Contains("labelRank [UISysFontLabel.Text=\"" + (char)('A' + 5 - rank) + "\"]", screen);
+
+				// the used item and the end reach the server, which keeps them; the answer meets the closed service
+				game.WaitScene("Scene_Title");
+				Assert.Equal((1, (int)score, rank), game.Server.Read(1003, p =>
+					(p.Count(p.minigame_items, Match3.Define.HelpItemId_RandomVanish, false).count, p.Minigame(MinigameId).high_score, p.Minigame(MinigameId).rank)));
+			}
+		}
+
+		[Fact]
 		public void ASwapWithoutALineGoesBackAndALineOfThreeVanishesThenTheColumnsFallAndRefillFromTheTop()
 		{
 			using (TestGame game = new TestGame())
