@@ -48,6 +48,17 @@ namespace Talrora.Tests
 			Random.InitState(11);
 		}
 
+		/// <summary>Seeded player 1003 (uuid-mio: 300 coins, no tickets) at the server, given one of each of these minigame items.</summary>
+		static GameServerStub::GameServer.PlayerState Mio(TestGame game, params uint[] items)
+		{
+			GameServerStub::GameServer.PlayerState mio = game.Server.State.Players[1003];
+			foreach (uint id in items)
+			{
+				mio.Count(mio.minigame_items, id, true).count++;
+			}
+			return mio;
+		}
+
 		static string SessionId()
 		{
 			return Talrora.Net.Cache.TalroraNetCache.SharedInstance.ResultBase.NewSessionID;
@@ -132,12 +143,9 @@ namespace Talrora.Tests
 			using (TestGame game = new TestGame())
 			{
 				// a player without coins or tickets, with two random vanishes, a shuffle and a time add
-				GameServerStub::GameServer.PlayerState mio = game.Server.State.Players[1003];
+				GameServerStub::GameServer.PlayerState mio = Mio(game, Match3.Define.HelpItemId_RandomVanish, Match3.Define.HelpItemId_RandomVanish,
+					Match3.Define.HelpItemId_Shuffle, Match3.Define.HelpItemId_TimeAdd);
 				mio.money = 0;
-				foreach (uint id in new[] { Match3.Define.HelpItemId_RandomVanish, Match3.Define.HelpItemId_RandomVanish, Match3.Define.HelpItemId_Shuffle, Match3.Define.HelpItemId_TimeAdd })
-				{
-					mio.Count(mio.minigame_items, id, true).count++;
-				}
 				StartMain(game);
 				const string ui = "Scene_Match3_Main/UI";
 				Assert.All(Cells(), c => Assert.Equal(Match3_Drop.DropState.Free, Drops.GetDrop(c.Item1, c.Item2).State));
@@ -242,8 +250,7 @@ namespace Talrora.Tests
 		{
 			using (TestGame game = new TestGame())
 			{
-				GameServerStub::GameServer.PlayerState mio = game.Server.State.Players[1003];
-				mio.Count(mio.minigame_items, Match3.Define.HelpItemId_RandomVanish, true).count = 2;
+				Mio(game, Match3.Define.HelpItemId_RandomVanish, Match3.Define.HelpItemId_RandomVanish);
 				StartMain(game);
 				Assert.True(Player.Send("Scene_Match3_Main/UI", "OnClickRandomVanish"));
 				Settle(game);
@@ -326,6 +333,25 @@ namespace Talrora.Tests
 				game.RunUntil(() => Match3.GameData.GetVanishedNum(2) >= 3, 5f, "the chain");
 				Assert.Equal(2, Match3.GameData.Combo);
 				Assert.Equal(30u + 60u, Match3.GameData.Score);
+			}
+		}
+
+		[Fact]
+		public void ARandomVanishTakesEveryDropOfOneColourAndScoresAsALineOfThree()
+		{
+			using (TestGame game = new TestGame())
+			{
+				Mio(game, Match3.Define.HelpItemId_RandomVanish);
+				StartMain(game);
+				SetBoard("1.2.....", "........", "...1....", "........", "..2.....", "........", ".....1..", ".....211");
+				Dictionary<(int, int), int> before = Cells().ToDictionary(c => c, c => Kind(c.Item1, c.Item2));
+
+				Assert.True(Player.Send("Scene_Match3_Main/UI", "OnClickRandomVanish"));
+				List<(int, int)> gone = Vanishing(game);
+				int kind = before[gone[0]];
+				Assert.Equal(Cells().Where(c => before[c] == kind), gone);
+				Assert.Equal((30u, 1), (Match3.GameData.Score, Match3.GameData.Combo));
+				Assert.Equal((uint)gone.Count, Match3.GameData.GetVanishedNum(kind));
 			}
 		}
 	}
