@@ -123,7 +123,10 @@ namespace Game
 					.Prefab("SubWindowBuildingPrefab", typeof(SubWindowBuilding)).Prefab("SubWindowStorePrefab", typeof(SubWindowStore))
 					.Prefab("SubWindowSowingPrefab", typeof(SubWindowSowing)).Prefab("SubWindowCharacterPrefab", typeof(SubWindowCharacter)),
 				new SceneRoot("BannerObject", typeof(BannerManager))
-					.Link("mCockpit", "Cockpit").Link("cockpitGo", "Cockpit").Link("mMenus", "Menus").Link("mainMenus", "Menus"));
+					.Link("mCockpit", "Cockpit").Link("cockpitGo", "Cockpit").Link("mMenus", "Menus").Link("mainMenus", "Menus"),
+				// The market's beginner tab, which Market.Start finds by name (GameObject.Find) in the scene.
+				new SceneRoot("ButtonTab18", typeof(UIImageButton)),
+				new SceneRoot("ButtonTab18/Background", typeof(UISprite)));
 		}
 
 		/// <summary>The match-3 board: the game's root with its dialogs' prefabs, the UI (counters, gauges, boxes) and the drops under it.</summary>

@@ -1,6 +1,8 @@
 using System;
+using System.Linq;
 using System.Text;
 using Ionic.Zlib;
+using Talrora;
 using UnityEngine;
 using Xunit;
 
@@ -110,6 +112,268 @@ namespace Talrora.Tests
 				game.WaitScene("Scene_Title");
 				Assert.Equal("1 3", game.Server.Read(1001u, p => p.login_bonus_count + " " + p.ticket));
 			}
+		}
+
+		const uint Hana = 1001;
+
+		/// <summary>J24: the market (main menu) lists each tab from tm_npc_shop_list in view order with prices, ticket prices
+		/// and level locks; a locked item does nothing; an affordable one hands over to the put menu, nothing sent yet.</summary>
+		[Fact]
+		public void J24_TheMarketListsEachTabWithPricesAndLocksAndBuyingHandsOverToThePutMenu()
+		{
+			using (TestGame game = new TestGame())
+			{
+				OpenMarket(game);
+				int calls = game.Server.Calls.Length;
+				string screen = Player.Screen();
+				Assert.Contains("labelMoney [UISysFontLabel.Text=\"1500\"]", screen);
+				Assert.Single(Market.itemObject);
+				Assert.Contains("Level [UISysFontLabel.Text=\"Lv.10で解放\"]", screen);
+				Assert.Contains("coin [UISprite.spriteName=\"icon001\"]", screen);
+				TapItem(Market.GetItemObjectFromID(0x100003));
+				Assert.Null(GameObject.Find("Menus/putPrefab(Clone)"));
+
+				Assert.True(Player.Send("Menus/marketPrefab(Clone)", "SelectTabDecoration"));
+				Player.RunFrames(2);
+				Assert.Equal(new[] { 0x100001, 0x100002, 0x100004 }, Market.itemObject.Select(o => o.GetComponent<MarketItem>().itemID));
+				Assert.Equal(new[] { "100", "300", "10" }, Market.itemObject.Select(o => o.transform.Find("Root/money").GetComponent<UISysFontLabel>().Text));
+				Assert.Contains("Label_itemname [UISysFontLabel.Text=\"花壇\"]", Player.Screen());
+
+				TapItem(Market.GetItemObjectFromID(0x100002));
+				Assert.NotNull(GameObject.Find("Menus/putPrefab(Clone)"));
+				Assert.Null(GameObject.Find("Menus/marketPrefab(Clone)"));
+				Assert.Equal(calls, game.Server.Calls.Length);
+			}
+		}
+
+		/// <summary>J24: too few coins offers the coin tab, too few tickets for an exchange offers the ticket tab (declined
+		/// here): refused on the client, nothing reaches the server.</summary>
+		[Fact]
+		public void J24_TooFewCoinsOrTicketsIsRefusedBeforeAnyRequest()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.Server.Read(Hana, p => p.money = 200);
+				OpenMarket(game);
+				int calls = game.Server.Calls.Length;
+				Assert.True(Player.Send("Menus/marketPrefab(Clone)", "SelectTabDecoration"));
+				Player.RunFrames(2);
+				TapItem(Market.GetItemObjectFromID(0x100002));
+				Assert.Contains("マーケット 004", Player.Screen());
+				Assert.True(Player.Tap("YesButtonMessage"));
+				Player.RunFrames(2);
+				Assert.Equal(new[] { "1", "5", "10" }, Market.itemObject.Select(o => o.transform.Find("Root/money").GetComponent<UISysFontLabel>().Text));
+
+				TapItem(Market.itemObject[2]);
+				Assert.Contains("マーケット 005", Player.Screen());
+				Assert.True(Player.Tap("NoButtonMessage"));
+				Player.RunFrames(2);
+				Assert.Equal("Scene_GameMain", Application.loadedLevelName);
+				Assert.Equal(calls, game.Server.Calls.Length);
+			}
+		}
+
+		/// <summary>J24: the coin exchange takes the tickets and gives the coins on the HUD and at the server (REQ_PAYMENT_CHANGE),
+		/// whose answer the end-of-service check refuses: back to the title.</summary>
+		[Fact]
+		public void J24_TheCoinExchangeReachesTheServerAndItsAnswerIsRefused()
+		{
+			using (TestGame game = new TestGame())
+			{
+				OpenMarket(game);
+				Assert.True(Player.Send("Menus/marketPrefab(Clone)", "_SelectTabCoin"));
+				Player.RunFrames(2);
+				TapItem(Market.itemObject[0]);
+				Assert.True(Player.Tap("YesButtonMessage"));
+				Player.Frame();
+				string screen = Player.Screen();
+				Assert.Contains("labelMoney [UISysFontLabel.Text=\"2500\"]", screen);
+				Assert.Contains("labelTicket [UISysFontLabel.Text=\"3\"]", screen);
+				game.WaitScene("Scene_Title");
+				Assert.Equal("2500 3", game.Server.Read(Hana, p => p.money + " " + p.ticket));
+				Assert.Contains(game.Server.Calls, c => c.StartsWith("payment_change ") && c.Contains("item_template_id=7340033"));
+			}
+		}
+
+		/// <summary>J25: the ticket tab pushes Scene_MarketTicket, whose product list request (REQ_GET_APPLE_SHOP_LIST) reaches
+		/// the server and is refused: back to the title, no product listed, no purchase started, no ticket added.</summary>
+		[Fact]
+		public void J25_TheTicketTabsProductListReachesTheServerAndIsRefused()
+		{
+			using (TestGame game = new TestGame())
+			{
+				OpenMarket(game);
+				int purchases = StoreKitBinding.PurchaseRequests.Count;
+				Assert.True(Player.Send("Menus/marketPrefab(Clone)", "_SelectTabTicket"));
+				game.WaitScene("Scene_MarketTicket");
+				game.WaitScene("Scene_Title");
+				Assert.Contains(game.Server.Calls, c => c.StartsWith("get_apple_shop_list "));
+				Assert.DoesNotContain(game.Server.Calls, c => c.StartsWith("ios_payment_start "));
+				Assert.Equal(purchases, StoreKitBinding.PurchaseRequests.Count);
+				Assert.Equal(4u, game.Server.Read(Hana, p => p.ticket));
+				Market.SetTab(Market.Tab.Special);
+			}
+		}
+
+		/// <summary>J26: the banner's free-ticket link counts the reward check at the server (REQ_ADD_REWARD_CHECK_COUNT); the
+		/// refused answer sends the client to the title instead of the offer page.</summary>
+		[Fact]
+		public void J26_TheRewardCheckReachesTheServer()
+		{
+			using (TestGame game = new TestGame())
+			{
+				EnterTown(game);
+				Assert.True(Player.Send("WebViewObject", "CallFromJS", "BannerReward"));
+				game.WaitScene("Scene_Title");
+				Assert.Equal(1, game.Server.Read(Hana, p => p.reward_check_count));
+			}
+		}
+
+		/// <summary>J27: with no new-present flag the box opens empty without a request; the history tab lists this device's
+		/// log, which keeps only presents from players; back shows the cockpit again.</summary>
+		[Fact]
+		public void J27_ThePresentBoxAndItsHistoryTab()
+		{
+			using (TestGame game = new TestGame())
+			{
+				EnterTown(game);
+				PresentGet.AddPresentLog(new Talrora.Net.present_info { type = 1, target_player_id = 1002, target_name = "Ren", get_money = 100, get_time = 1700000000 });
+				PresentGet.AddPresentLog(new Talrora.Net.present_info { type = 4, get_ticket = 2, get_time = 1700000000 });
+				int calls = game.Server.Calls.Length;
+				Assert.True(Player.Send("Menus", "OnClickPresent"));
+				Player.Frame();
+				string screen = Player.Screen();
+				Assert.Contains("labelTitle [UISysFontLabel.Text=\"プレゼント 005\"]", screen);
+				Assert.Contains("labelNothing [UISysFontLabel.Text=\"プレゼント 015\"]", screen);
+				Assert.Null(GameObject.Find("Cockpit"));
+
+				Assert.True(Player.Send("Menus/PresentGetPrefab(Clone)", "OnClickChangeType"));
+				screen = Player.Screen();
+				Assert.Contains("labelTitle [UISysFontLabel.Text=\"プレゼント 012\"]", screen);
+				Assert.Single(SaveDataManager.SaveData.presentLog.GetList());
+				Assert.NotNull(GameObject.Find("Item0"));
+				Assert.Null(GameObject.Find("Item1"));
+
+				Assert.True(Player.Send("Menus/PresentGetPrefab(Clone)", "OnClickBack"));
+				Player.Frame();
+				Assert.NotNull(GameObject.Find("Cockpit"));
+				Assert.Equal(calls, game.Server.Calls.Length);
+			}
+		}
+
+		/// <summary>J27: with the new-present flag the box asks for the list (REQ_GET_PRESENT_LIST), whose answer the check
+		/// refuses: back to the title, the presents untouched at the server (receiving one needs that answer).</summary>
+		[Fact]
+		public void J27_ThePresentListRequestReachesTheServerAndIsRefused()
+		{
+			using (TestGame game = new TestGame())
+			{
+				EnterTown(game);
+				SaveDataManager.SaveData.updateFlag.Present = true;
+				Assert.True(Player.Send("Menus", "OnClickPresent"));
+				game.WaitScene("Scene_Title");
+				Assert.Contains(game.Server.Calls, c => c.StartsWith("get_present_list "));
+				Assert.Equal(3, game.Server.Read(Hana, p => p.presents.Count));
+			}
+		}
+
+		/// <summary>J12: the main menu's news opens Scene_News; not shared today, the SNS icons stay lit and the share text
+		/// request (REQ_GET_TWEET_TIME_TEXT) reaches the server, refused: back to the title.</summary>
+		[Fact]
+		public void J12_TheNewsAsksForTheShareTextWhenNotSharedToday()
+		{
+			using (TestGame game = new TestGame())
+			{
+				EnterTown(game);
+				Assert.True(Player.Send("Menus", "OnClickNews"));
+				game.WaitScene("Scene_News");
+				Player.Frame();
+				Assert.DoesNotContain("_Dis\"", Player.Screen());
+				game.WaitScene("Scene_Title");
+				Assert.Contains(game.Server.Calls, c => c.StartsWith("get_tweet_time_text ") && c.Contains("language_id=" + (int)NCLanguage.Japanese));
+			}
+		}
+
+		/// <summary>J12: all three shares done today: the icons are greyed and no share text is asked for.</summary>
+		[Fact]
+		public void J12_SharedTodayGreysTheIconsAndSendsNothing()
+		{
+			using (TestGame game = new TestGame())
+			{
+				int now = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+				game.Server.Read(Hana, p => p.tweet_time = p.feed_time = p.line_time = now);
+				EnterTown(game);
+				int calls = game.Server.Calls.Length;
+				Assert.True(Player.Send("Menus", "OnClickNews"));
+				game.WaitScene("Scene_News");
+				Player.Wait(1f);
+				string screen = Player.Screen();
+				Assert.Contains("spriteTwitter [UISprite.spriteName=\"Icon_Twitter_Dis\"]", screen);
+				Assert.Contains("spriteFacebook [UISprite.spriteName=\"Icon_Facebook_Dis\"]", screen);
+				Assert.Contains("spriteLine [UISprite.spriteName=\"Icon_Line_Dis\"]", screen);
+				Assert.Equal("Scene_News", Application.loadedLevelName);
+				Assert.Equal(calls, game.Server.Calls.Length);
+			}
+		}
+
+		/// <summary>J14: the banner page is shown over the cockpit; its links reach the main menu: the present box, the market
+		/// on the tab of a banner's item, and the login stamp card through the market.</summary>
+		[Fact]
+		public void J14_TheBannerShowsItsPageAndItsLinksReachTheMainMenu()
+		{
+			using (TestGame game = new TestGame())
+			{
+				EnterTown(game);
+				WebViewObject web = GameObject.Find("Cockpit/WebViewObject").GetComponent<WebViewObject>();
+				Assert.Equal("https://info.banner-host.example/1.0.0/ios/banner/banner.html", web.Url);
+				Assert.True(web.Visible);
+
+				Assert.True(Player.Send("WebViewObject", "CallFromJS", "BannerPresent"));
+				Player.Frame();
+				Assert.NotNull(GameObject.Find("Menus/PresentGetPrefab(Clone)"));
+				Assert.True(Player.Send("Menus/PresentGetPrefab(Clone)", "OnClickBack"));
+				Player.Frame();
+
+				Assert.True(Player.Send("Cockpit/WebViewObject", "CallFromJS", "ItemID:00110002"));
+				Player.Frame();
+				game.RunUntil(() => UICamera.allowInput, 10f, "the market");
+				Assert.Equal(new[] { 0x110000, 0x110002 }, Market.itemObject.Select(o => o.GetComponent<MarketItem>().itemID));
+				Assert.True(Player.Send("Menus/marketPrefab(Clone)", "ButtonReturn"));
+				Player.Frame();
+
+				Assert.True(Player.Send("Cockpit/WebViewObject", "CallFromJS", "BannerLoginBonus"));
+				game.WaitScene("Scene_LoginStamp");
+			}
+		}
+
+		/// <summary>Hana's town with the market open on its special tab (the tab a market opens on unless the player left it elsewhere).</summary>
+		private static void OpenMarket(TestGame game)
+		{
+			EnterTown(game);
+			Market.SetTab(Market.Tab.Special);
+			Assert.True(Player.Send("Menus", "OnClickMarket"));
+			Player.Frame();
+			game.RunUntil(() => UICamera.allowInput, 10f, "the market");
+		}
+
+		/// <summary>Taps a list item's button (its Root) as NGUI would; the items share one name, so the object is given.</summary>
+		private static void TapItem(GameObject item)
+		{
+			Assert.True(UICamera.allowInput);
+			item.transform.Find("Root").gameObject.SendMessage("OnClick");
+			Player.Frame();
+		}
+
+		/// <summary>Hana's town entered behind the end-of-service checks, her story chapter seen; the cockpit stays disabled
+		/// before its Start (its update-flag request would meet the check and end the scene).</summary>
+		private static void EnterTown(TestGame game)
+		{
+			game.EnterWithGameData("uuid-hana", "Scene_GameMain");
+			SaveDataManager.SaveData.questList.SetShowProduction(GameDataManager.QuestList.GetMainQuestId());
+			((Cockpit)UnityEngine.Object.FindObjectOfType(typeof(Cockpit))).enabled = false;
+			bool loaded = false;
+			GameMainManager.SharedInstance.ObjectLoadedEvent += () => loaded = true;
+			game.RunUntil(() => loaded && UICamera.allowInput, 30f, "the town's objects");
 		}
 
 		/// <summary>Behind the end-of-service check: the download, then that scene pushed over the title.</summary>
