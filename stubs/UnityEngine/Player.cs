@@ -204,7 +204,7 @@ namespace UnityEngine
 			return true;
 		}
 
-		/// <summary>Clicks the object as NGUI's UICamera would: OnClick to it, unless input is not allowed.</summary>
+		/// <summary>Clicks the object as NGUI's UICamera would: OnPress(true), OnPress(false), then OnClick to it, unless input is not allowed.</summary>
 		public static bool Tap(string nameOrPath)
 		{
 			GameObject go = PlayerLoop.FindGameObject(nameOrPath, false);
@@ -212,6 +212,8 @@ namespace UnityEngine
 			{
 				return false;
 			}
+			go.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
 			return true;
 		}
