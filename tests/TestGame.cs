@@ -2,6 +2,7 @@ extern alias GameServerStub;
 
 using System;
 using System.IO;
+using System.Reflection;
 using Talrora;
 using UnityEngine;
 using Xunit;
@@ -37,8 +38,14 @@ namespace Talrora.Tests
 			// A fresh process: no answer of an earlier test's login (session id, player id) is left in the client.
 			Talrora.Net.Cache.TalroraNetCache.SharedInstance.Clear();
 			Talrora.Net.ReqApiBase.CurrentPlayerID = 0;
-			GameDataManager.SetLoginPlayer(null);
-			GameDataManager.SetLoginPlayer(null);
+			// Nor an earlier test's game data: GameDataManager keeps it in statics, which a fresh process starts without.
+			foreach (PropertyInfo data in typeof(GameDataManager).GetProperties(BindingFlags.Static | BindingFlags.Public))
+			{
+				if (!data.PropertyType.IsValueType && data.SetMethod != null)
+				{
+					data.SetValue(null, null);
+				}
+			}
 			// Nor an earlier test's save data (the last world chosen...): SaveDataManager keeps it in a static.
 			SaveDataManager.Init(0);
 		}
