@@ -222,7 +222,7 @@ namespace Talrora.Tests
 		{
 			using (TestGame game = new TestGame())
 			{
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				Assert.True(Player.Send("WebViewObject", "CallFromJS", "BannerReward"));
 				game.WaitScene("Scene_Title");
 				Assert.Equal(1, game.Server.Read(Hana, p => p.reward_check_count));
@@ -236,7 +236,7 @@ namespace Talrora.Tests
 		{
 			using (TestGame game = new TestGame())
 			{
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				PresentGet.AddPresentLog(new Talrora.Net.present_info { type = 1, target_player_id = 1002, target_name = "Ren", get_money = 100, get_time = 1700000000 });
 				PresentGet.AddPresentLog(new Talrora.Net.present_info { type = 4, get_ticket = 2, get_time = 1700000000 });
 				int calls = game.Server.Calls.Length;
@@ -268,7 +268,7 @@ namespace Talrora.Tests
 		{
 			using (TestGame game = new TestGame())
 			{
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				SaveDataManager.SaveData.updateFlag.Present = true;
 				Assert.True(Player.Send("Menus", "OnClickPresent"));
 				game.WaitScene("Scene_Title");
@@ -284,7 +284,7 @@ namespace Talrora.Tests
 		{
 			using (TestGame game = new TestGame())
 			{
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				Assert.True(Player.Send("Menus", "OnClickNews"));
 				game.WaitScene("Scene_News");
 				Player.Frame();
@@ -302,7 +302,7 @@ namespace Talrora.Tests
 			{
 				int now = (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
 				game.Server.Read(Hana, p => p.tweet_time = p.feed_time = p.line_time = now);
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				int calls = game.Server.Calls.Length;
 				Assert.True(Player.Send("Menus", "OnClickNews"));
 				game.WaitScene("Scene_News");
@@ -323,7 +323,7 @@ namespace Talrora.Tests
 		{
 			using (TestGame game = new TestGame())
 			{
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				WebViewObject web = GameObject.Find("Cockpit/WebViewObject").GetComponent<WebViewObject>();
 				Assert.Equal("https://info.banner-host.example/1.0.0/ios/banner/banner.html", web.Url);
 				Assert.True(web.Visible);
@@ -349,7 +349,7 @@ namespace Talrora.Tests
 		/// <summary>Hana's town with the market open on its special tab (the tab a market opens on unless the player left it elsewhere).</summary>
 		private static void OpenMarket(TestGame game)
 		{
-			EnterTown(game);
+			game.EnterTown("uuid-hana");
 			Market.SetTab(Market.Tab.Special);
 			Assert.True(Player.Send("Menus", "OnClickMarket"));
 			Player.Frame();
@@ -362,18 +362,6 @@ namespace Talrora.Tests
 			Assert.True(UICamera.allowInput);
 			item.transform.Find("Root").gameObject.SendMessage("OnClick");
 			Player.Frame();
-		}
-
-		/// <summary>Hana's town entered behind the end-of-service checks, her story chapter seen; the cockpit stays disabled
-		/// before its Start (its update-flag request would meet the check and end the scene).</summary>
-		private static void EnterTown(TestGame game)
-		{
-			game.EnterWithGameData("uuid-hana", "Scene_GameMain");
-			SaveDataManager.SaveData.questList.SetShowProduction(GameDataManager.QuestList.GetMainQuestId());
-			((Cockpit)UnityEngine.Object.FindObjectOfType(typeof(Cockpit))).enabled = false;
-			bool loaded = false;
-			GameMainManager.SharedInstance.ObjectLoadedEvent += () => loaded = true;
-			game.RunUntil(() => loaded && UICamera.allowInput, 30f, "the town's objects");
 		}
 
 		/// <summary>Behind the end-of-service check: the download, then that scene pushed over the title.</summary>
