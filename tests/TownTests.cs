@@ -14,18 +14,6 @@ namespace Talrora.Tests
 	{
 		const uint Hana = 1001;
 
-		/// <summary>Hana's town with her story chapter already seen on this device; the cockpit stays disabled before its
-		/// Start (its update-flag request would end the scene) unless the test runs it.</summary>
-		static void EnterTown(TestGame game)
-		{
-			game.EnterWithGameData("uuid-hana", "Scene_GameMain");
-			SaveDataManager.SaveData.questList.SetShowProduction(GameDataManager.QuestList.GetMainQuestId());
-			Cockpit().enabled = false;
-			bool loaded = false;
-			GameMainManager.SharedInstance.ObjectLoadedEvent += () => loaded = true;
-			game.RunUntil(() => loaded && UICamera.allowInput, 30f, "the town's objects");
-		}
-
 		static Cockpit Cockpit()
 		{
 			return (Cockpit)Object.FindObjectOfType(typeof(Cockpit));
@@ -34,13 +22,6 @@ namespace Talrora.Tests
 		static MapObject Placed(int templateId, MapObjectPutList.State state)
 		{
 			return Map.GetMapObjectFromID(templateId).First(o => o.state == state);
-		}
-
-		/// <summary>A put-menu button: its UIClickEvent answers a press and release, as NGUI delivers a tap.</summary>
-		static void Press(string button)
-		{
-			Assert.True(Player.Send(button, "OnPress", "true"));
-			Assert.True(Player.Send(button, "OnPress", "false"));
 		}
 
 		static string Label(string name)
@@ -58,7 +39,7 @@ namespace Talrora.Tests
 		{
 			using (TestGame game = new TestGame())
 			{
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				Assert.Equal(game.Server.Read(Hana, p => p.objects.Count), GameObject.Find("Scene_GameMain/Map").transform.childCount);
 				Assert.Equal(Money(game).ToString(), Label("PlayerInfo/labelMoney"));
 				Assert.Equal(game.Server.Read(Hana, p => (int)p.town_level).ToString(), Label("PlayerInfo/labelLevel"));
@@ -82,7 +63,7 @@ namespace Talrora.Tests
 		{
 			using (TestGame game = new TestGame())
 			{
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				long before = Money(game);
 				int proceeds = MapObjectInfo.GetItemFromID(0x120000).get_money;
 				Assert.True(Player.Tap("00120000/balloon/ballonShopSalesPrefab(Clone)"));
@@ -98,7 +79,7 @@ namespace Talrora.Tests
 		{
 			using (TestGame game = new TestGame())
 			{
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				long before = Money(game);
 				MapObject planter = Placed(0x110001, MapObjectPutList.State.BlowFlower);
 				Assert.True(Player.Send("Scene_GameMain/Map/00110001", "SelectObject"));
@@ -116,14 +97,14 @@ namespace Talrora.Tests
 		{
 			using (TestGame game = new TestGame())
 			{
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				long before = Money(game);
 				int objects = game.Server.Read(Hana, p => p.objects.Count);
 				PutMenuController.SetPutItemID(0x100002);
 				Assert.True(Player.Send("Menus", "GoPutMenu"));
 				Player.Frame();
 				PutMenuController.itemGrid = new Map.Grid(20, 20);
-				Press("decidePrefab(Clone)");
+				Assert.True(Player.Tap("decidePrefab(Clone)"));
 				Assert.Equal((before - 300).ToString(), Label("PlayerInfo/labelMoney"));
 				Assert.Equal(0x100002, Map.GetMapObjectFromGrid(new Map.Grid(20, 20)).id);
 				game.WaitScene("Scene_Title");
@@ -139,15 +120,15 @@ namespace Talrora.Tests
 			using (TestGame game = new TestGame())
 			{
 				game.Server.Read(Hana, p => p.money = 100);
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				PutMenuController.SetPutItemID(0x100002);
 				Assert.True(Player.Send("Menus", "GoPutMenu"));
 				Player.Frame();
 				PutMenuController.itemGrid = Map.GetMapObjectFromID(0x100001)[0].mapGrid;
-				Press("decidePrefab(Clone)");
+				Assert.True(Player.Tap("decidePrefab(Clone)"));
 				Assert.Contains("putPrefab(Clone)", Player.Screen());
 				PutMenuController.itemGrid = new Map.Grid(20, 20);
-				Press("decidePrefab(Clone)");
+				Assert.True(Player.Tap("decidePrefab(Clone)"));
 				Assert.Contains(Localization.instance.Get("MARKET_004_2"), Player.Screen());
 				Assert.Null(Map.GetMapObjectFromGrid(new Map.Grid(20, 20)));
 				Player.Wait(2f);
@@ -156,15 +137,89 @@ namespace Talrora.Tests
 			}
 		}
 
+		/// <summary>The put menu in move mode for the first placed object of that template, as TouchWorld's long press opens it.</summary>
+		static MapObject MoveMenu(int templateId)
+		{
+			MapObject placed = Map.GetMapObjectFromID(templateId)[0];
+			PutMenuController.SetMoveMapObject(placed.putData);
+			Assert.True(Player.Send("Menus", "GoPutMenu"));
+			Player.Frame();
+			return placed;
+		}
+
+		/// <summary>The main menu's storage box, on its normal tab (old items go at the frame's end).</summary>
+		static void StorageBoxNormalTab()
+		{
+			Assert.True(Player.Send("Menus", "OnClickStorageBox"));
+			Player.Frame();
+			Assert.True(Player.Send("storageBoxPrefab(Clone)", "OnSelectTabNormal"));
+			Player.Frame();
+		}
+
+		[Fact]
+		public void J16_MovingAndTurningAPlacedObjectSendsItsNewCellAndWay()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.EnterTown("uuid-hana");
+				MapObject fence = MoveMenu(0x100001);
+				int from = fence.itemIndex;
+				PutMenuController.itemGrid = new Map.Grid(20, 20);
+				Assert.True(Player.Tap("rotatePrefab(Clone)"));
+				int to = PutMenuController.ItemIndex();
+				Assert.True(Player.Tap("decidePrefab(Clone)"));
+				Assert.Same(fence, Map.GetMapObjectFromIndex(to));
+				Assert.Equal(1, fence.rotate);
+				game.WaitScene("Scene_Title");
+				Assert.Null(game.Server.Read(Hana, p => p.ObjectAt(from)));
+				Assert.Equal((short)1, game.Server.Read(Hana, p => p.ObjectAt(to).way_type));
+			}
+		}
+
+		[Fact]
+		public void J16_TakingAnObjectOutOfStoragePlacesItAndTheServerCountsOneLess()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.EnterTown("uuid-hana");
+				StorageBoxNormalTab();
+				Assert.True(Player.Tap("itemPrefab(Clone)"));
+				Player.Frame();
+				PutMenuController.itemGrid = new Map.Grid(20, 20);
+				Assert.True(Player.Tap("decidePrefab(Clone)"));
+				Assert.Equal(0x100002, Map.GetMapObjectFromGrid(new Map.Grid(20, 20)).id);
+				Assert.Equal(1, MapObjectWarehouseList.GetItemFromID(0x100002).item_count);
+				Assert.NotNull(GameObject.Find("putPrefab(Clone)"));
+				game.WaitScene("Scene_Title");
+				Assert.Equal(1, game.Server.Read(Hana, p => p.back_objects.First(b => b.item_template_id == 0x100002).count));
+				Assert.Equal(0x100002u, game.Server.Read(Hana, p => p.ObjectAt(PutMenuController.ItemIndex()).item_template_id));
+			}
+		}
+
+		[Fact]
+		public void J16_SellingAPlacedObjectAfterTheRemoveWindowsYesTakesItOffBothSides()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.EnterTown("uuid-hana");
+				int at = MoveMenu(0x100001).itemIndex;
+				Assert.True(Player.Tap("removePrefab(Clone)"));
+				Assert.True(Player.Tap("removeWindowPrefab(Clone)/Button_decide"));
+				Player.Frame();
+				Assert.Empty(Map.GetMapObjectFromID(0x100001));
+				Assert.Null(GameObject.Find("putPrefab(Clone)"));
+				game.WaitScene("Scene_Title");
+				Assert.Null(game.Server.Read(Hana, p => p.ObjectAt(at)));
+			}
+		}
+
 		[Fact]
 		public void J23_TheStorageBoxListsStoredObjectsByTabOpensMultiSelectAndAStoredObjectReachesIt()
 		{
 			using (TestGame game = new TestGame())
 			{
-				EnterTown(game);
-				Assert.True(Player.Send("Menus", "OnClickStorageBox"));
-				Player.Frame();
-				Assert.True(Player.Send("storageBoxPrefab(Clone)", "OnSelectTabNormal"));
+				game.EnterTown("uuid-hana");
+				StorageBoxNormalTab();
 				StorageBoxItem[] items = GameObject.Find("storageBoxPrefab(Clone)").GetComponentsInChildren<StorageBoxItem>();
 				Assert.Equal(new[] { "2" }, items.Select(i => i.labelTitle.Text).ToArray());
 				Assert.True(Player.Send("storageBoxPrefab(Clone)", "OnSelectTabShop"));
@@ -181,7 +236,7 @@ namespace Talrora.Tests
 				PutMenuController.SetMoveMapObject(Map.GetMapObjectFromID(0x130001)[0].putData);
 				Assert.True(Player.Send("Menus", "GoPutMenu"));
 				Player.Frame();
-				Press("warehousePrefab(Clone)");
+				Assert.True(Player.Tap("warehousePrefab(Clone)"));
 				Assert.Single(Map.GetMapObjectFromID(0x130001));
 				Assert.Equal(1, MapObjectWarehouseList.GetItemFromID(0x130001).item_count);
 				game.WaitScene("Scene_Title");
