@@ -53,12 +53,18 @@ namespace Talrora.Tests
 		/// Start (its update-flag request would meet the check and end the scene); runs until the town's objects are loaded.</summary>
 		public static void EnterTown(this TestGame game, string uuid)
 		{
-			game.EnterWithGameData(uuid, "Scene_GameMain");
-			SaveDataManager.SaveData.questList.SetShowProduction(GameDataManager.QuestList.GetMainQuestId());
-			((Cockpit)Object.FindObjectOfType(typeof(Cockpit))).enabled = false;
+			game.EnterTownScene(uuid);
 			bool loaded = false;
 			GameMainManager.SharedInstance.ObjectLoadedEvent += () => loaded = true;
 			game.RunUntil(() => loaded && UICamera.allowInput, 30f, "the town's objects");
+		}
+
+		/// <summary>EnterTown's scene as it loads, before its objects are loaded (an object may send a request as it loads).</summary>
+		public static void EnterTownScene(this TestGame game, string uuid)
+		{
+			game.EnterWithGameData(uuid, "Scene_GameMain");
+			SaveDataManager.SaveData.questList.SetShowProduction(GameDataManager.QuestList.GetMainQuestId());
+			((Cockpit)Object.FindObjectOfType(typeof(Cockpit))).enabled = false;
 		}
 
 		/// <summary>The server's answer to that request, signed as the client signs it, read by the client's TalroraNetResponse.</summary>

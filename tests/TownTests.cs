@@ -92,6 +92,44 @@ namespace Talrora.Tests
 			}
 		}
 
+		/// <summary>The server's object of that template, its timers moved back by its growing (and withering) time: its time is up.</summary>
+		static void TimeUp(TestGame game, uint templateId)
+		{
+			game.Server.Read(Hana, p => p.objects.Where(o => o.item_template_id == templateId).Sum(o => o.start_time -= o.end_time + o.dead_time));
+		}
+
+		[Fact]
+		public void J15_AWitheredFlowerIsDumpedByATapAndThePlanterEmptiesOnBothSides()
+		{
+			using (TestGame game = new TestGame())
+			{
+				TimeUp(game, 0x110002);
+				game.EnterTown("uuid-hana");
+				MapObject planter = Map.GetMapObjectFromID(0x110002)[0];
+				game.RunUntil(() => planter.state == MapObjectPutList.State.DeadFlower, 5f, "the flower to wither");
+				Assert.True(Player.Send("Scene_GameMain/Map/00110002", "SelectObject"));
+				Assert.Equal(MapObjectPutList.State.WaitFlower, planter.state);
+				game.WaitScene("Scene_Title");
+				Assert.Equal((0u, (byte)0), game.Server.Read(Hana, p => p.objects.Where(o => o.item_template_id == 0x110002).Select(o => (o.seed_id, o.status)).First()));
+				Assert.Equal(1u, game.Server.Read(Hana, p => p.Total("dump_dead_count")));
+			}
+		}
+
+		[Fact]
+		public void J15_ABuildingWhoseTimeIsUpFinishesByItselfIntoAShopAndTheServerGivesItsExp()
+		{
+			using (TestGame game = new TestGame())
+			{
+				TimeUp(game, 0x120002);
+				uint exp = game.Server.Read(Hana, p => p.experience);
+				game.EnterTownScene("uuid-hana");
+				game.RunUntil(() => Map.GetMapObjectFromID(0x120002).Any(o => o.state == MapObjectPutList.State.ShopSale), 5f, "the shop built");
+				game.WaitScene("Scene_Title");
+				Assert.Equal((byte)0, game.Server.Read(Hana, p => p.objects.First(o => o.item_template_id == 0x120002).status));
+				Assert.Equal(exp + (uint)MapObjectInfo.GetItemFromID(0x120002).BuildXP, game.Server.Read(Hana, p => p.experience));
+			}
+		}
+
 		[Fact]
 		public void J16_BuyingPutsTheObjectOnAFreeCellForItsCoins()
 		{
