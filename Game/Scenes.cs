@@ -58,7 +58,7 @@ namespace Game
 				new SceneRoot("Scene_FriendTown", typeof(FriendTown), typeof(GameMainManager)).Prefab("friendPresentPrefab", typeof(FriendSendPresent)),
 				new SceneRoot("Scene_FriendTown/Map", typeof(Map)).Layer(9),
 				new SceneRoot("Camera (Game)", typeof(Camera), typeof(UICamera), typeof(CameraController)).Layer(9)
-					.Set("distance", 568f).Set("nearDistance", 284f).Set("farDistance", 852f),
+					.Set("orthographic", true).Set("cullingMask", 1 << 9).Set("distance", 568f).Set("nearDistance", 284f).Set("farDistance", 852f),
 				new SceneRoot("FriendWatering", typeof(FriendWatering), typeof(BoxCollider)).Layer(9)
 					.Prefab("magicWateringCan", typeof(FriendMagicWateringCan)));
 		}
@@ -90,7 +90,8 @@ namespace Game
 				new SceneRoot("Scene_GameMain", typeof(GameMainManager)),
 				new SceneRoot("Scene_GameMain/Map", typeof(Map)).Layer(9)
 					.Prefab("worldSelectPrefab", typeof(WorldSelect)).PrefabArray("worldSelectPrefab", "transWorlds", "World00", "World01", "World02", "World03"),
-				new SceneRoot("Camera (Game)", typeof(Camera), typeof(UICamera), typeof(CameraController)).Layer(9),
+				new SceneRoot("Camera (Game)", typeof(Camera), typeof(UICamera), typeof(CameraController)).Layer(9)
+					.Set("orthographic", true).Set("cullingMask", 1 << 9).Set("distance", 568f).Set("nearDistance", 284f).Set("farDistance", 852f),
 				new SceneRoot("TouchWorld", typeof(TouchWorld), typeof(BoxCollider)).Layer(9),
 				new SceneRoot("BallonManager", typeof(BallonManager)),
 				new SceneRoot("CharaManager", typeof(CharaManager)),

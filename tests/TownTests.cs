@@ -281,5 +281,31 @@ namespace Talrora.Tests
 				Assert.Equal(1, game.Server.Read(Hana, p => p.back_objects.First(b => b.item_template_id == 0x130001).count));
 			}
 		}
+
+		[Fact]
+		public void J23_TheMultiSelectBoxStoresEachObjectTappedOnTheMap()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.EnterTown("uuid-hana");
+				Assert.True(Player.Send("Menus", "OnClickStorageBox"));
+				Player.Frame();
+				Assert.True(Player.Send("storageBoxPrefab(Clone)", "OnClickMultiSelect"));
+				Player.Frame();
+				Camera camera = GameObject.Find("Camera (Game)").GetComponent<Camera>();
+				foreach (int id in new[] { 0x100001, 0x110000 })
+				{
+					Vector3 screen = camera.WorldToScreenPoint(Map.GetMapObjectFromID(id)[0].transform.position);
+					UICamera.lastTouchPosition = new Vector2(screen.x, screen.y);
+					Assert.True(Player.Tap("storageBoxMultiSelectPrefab(Clone)"));
+					Player.Frame();
+					Assert.Empty(Map.GetMapObjectFromID(id));
+					Assert.Equal(1, MapObjectWarehouseList.GetItemFromID(id).item_count);
+				}
+				game.WaitScene("Scene_Title");
+				Assert.Equal(new[] { 1, 1 }, game.Server.Read(Hana, p => p.back_objects.Where(b => b.item_template_id == 0x100001 || b.item_template_id == 0x110000).Select(b => b.count).ToArray()));
+				Assert.False(game.Server.Read(Hana, p => p.objects.Any(o => o.item_template_id == 0x100001 || o.item_template_id == 0x110000)));
+			}
+		}
 	}
 }

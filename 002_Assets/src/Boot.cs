@@ -24,7 +24,8 @@ public class Boot : MonoBehaviour
 
 			GameObject uiCamera = new GameObject("UICamera");
 			DontDestroyOnLoad(uiCamera);
-			uiCamera.AddComponent<Camera>();
+			// NGUI's UI camera draws the UI layer (0) only: the town's game camera is the one found for the map's layer.
+			uiCamera.AddComponent<Camera>().cullingMask = 1 << 0;
 			uiCamera.AddComponent<UICamera>();
 			uiCamera.AddComponent<MCCameraResizer2D>();
 		}

@@ -864,6 +864,10 @@ namespace UnityEngine
 			{
 				Component owner;
 				FieldInfo f = SceneField(go, value.Key, out owner);
+				if (f is null && SetSetting(go, value.Key, value.Value))
+				{
+					continue;
+				}
 				if (f is null)
 				{
 					Debug.LogError("Scene " + loadedLevelName + ": no field " + root.name + "." + value.Key);
@@ -883,6 +887,21 @@ namespace UnityEngine
 				}
 				SetArray(asset, array.Key[1], Array.ConvertAll(array.Value, n => Placeholders.MakeChild(asset.transform, n).owner), root.name + "." + array.Key[0]);
 			}
+		}
+
+		/// <summary>An engine component's setting the scene held (Camera.orthographic, cullingMask...), a property here; false if none.</summary>
+		static bool SetSetting(GameObject go, string name, object value)
+		{
+			foreach (Component c in go.components)
+			{
+				PropertyInfo p = c.GetType().GetProperty(name);
+				if (p is not null && p.CanWrite)
+				{
+					p.SetValue(c, Convert.ChangeType(value, p.PropertyType));
+					return true;
+				}
+			}
+			return false;
 		}
 
 		/// <summary>Sets an array field of the object's scripts to these objects (or their components of the element type).</summary>

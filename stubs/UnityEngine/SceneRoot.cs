@@ -51,7 +51,7 @@ namespace UnityEngine
 			return this;
 		}
 
-		/// <summary>A plain field of its scripts (a number, a text) holds the value the scene file held.</summary>
+		/// <summary>A plain field of its scripts (a number, a text), or an engine component's setting (Camera.orthographic), holds the value the scene file held.</summary>
 		public SceneRoot Set(string field, object value)
 		{
 			values.Add(new KeyValuePair<string, object>(field, value));
