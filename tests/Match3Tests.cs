@@ -45,6 +45,8 @@ namespace Talrora.Tests
 			Assert.True(SaveDataManager.SaveData.match3.IsFinishedTutorial);
 			// The scene's NGUI camera is orthographic (touches map onto the board through it).
 			Match3_Main.SharedInstance.uiCamera.camera.orthographic = true;
+			// the kitty walks on the same Random at its own frames: kept out, so the seeded refills are the same each run
+			Drops.kitty.gameObject.SetActive(false);
 			Random.InitState(11);
 		}
 

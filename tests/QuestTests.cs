@@ -187,7 +187,8 @@ namespace Talrora.Tests
 				Assert.Equal(1, GameDataManager.LoginPlayer.tutorial_count);
 				game.RunUntil(() => game.Server.Read(1004, p => p.tutorial_count) == 1, 10f, "REQ_ADD_TUTORIAL_COUNT at the server");
 				// The count's answer is refused by the end-of-service check; the next count waits on a harvest, after a sowing
-				// (REQ_BUY_SEED) whose answer the check refuses too.
+				// (REQ_BUY_SEED) whose answer the check refuses too. The refusal's fade reaches the title, though the tutorial's fades follow it.
+				game.WaitScene("Scene_Title");
 			}
 		}
 

@@ -13,6 +13,10 @@ namespace Talrora.Net
 	/// </summary>
 	public class AssetBundleManager : AbstractAssetManager
 	{
+		/// <summary>The objects a character's prefab holds, one per animation (the names CharaAnimeManager plays).</summary>
+		private static readonly string[] CharaAnimes = { "b_idle00_r", "b_idle00_l", "f_idle00_r", "f_idle00_l", "b_walk00_r", "b_walk00_l",
+			"f_walk00_r", "f_walk00_l", "f_act00_r", "f_act00_l", "f_water00_r", "f_water00_l", "f_seed00_r", "f_seed00_l" };
+
 		private bool downloadOnLoad;
 		private Dictionary<string, UnityEngine.Object> loaded = new Dictionary<string, UnityEngine.Object>();
 
@@ -82,6 +86,13 @@ namespace Talrora.Net
 		{
 			string assetName = Path.GetFileNameWithoutExtension(fileName);
 			GameObject asset = Resources.Load(assetName) as GameObject;
+			if (this.VersionType == VersionType.chara)
+			{
+				foreach (string anime in CharaAnimes)
+				{
+					asset.transform.Find(anime);
+				}
+			}
 			if (assetName == typeof(Localization).Name)
 			{
 				asset.GetComponent<Localization>().languages = this.LoadTextAssets();

@@ -19,6 +19,8 @@ public class Fade : MonoBehaviour
 	/// </summary>
 	public float Alpha { get; private set; }
 
+	private int latest;
+
 	private void Awake()
 	{
 		SharedInstance = this;
@@ -29,8 +31,7 @@ public class Fade : MonoBehaviour
 	/// </summary>
 	public void Out(float time, Action callback = null)
 	{
-		StopAllCoroutines();
-		StartCoroutine(FadeTo(1f, time, callback));
+		StartCoroutine(FadeTo(1f, time, callback, ++latest));
 	}
 
 	/// <summary>
@@ -38,19 +39,27 @@ public class Fade : MonoBehaviour
 	/// </summary>
 	public void In(float time, Action callback = null)
 	{
-		StopAllCoroutines();
-		StartCoroutine(FadeTo(0f, time, callback));
+		StartCoroutine(FadeTo(0f, time, callback, ++latest));
 	}
 
-	private IEnumerator FadeTo(float to, float time, Action callback)
+	/// <summary>
+	/// 最後に始めたフェードが濃さを決める (先のフェードも時間が来れば callback を呼ぶ)
+	/// </summary>
+	private IEnumerator FadeTo(float to, float time, Action callback, int fade)
 	{
 		float from = Alpha;
 		for (float t = 0f; t < time; t += Time.deltaTime)
 		{
-			Alpha = Mathf.Lerp(from, to, t / time);
+			if (fade == latest)
+			{
+				Alpha = Mathf.Lerp(from, to, t / time);
+			}
 			yield return null;
 		}
-		Alpha = to;
+		if (fade == latest)
+		{
+			Alpha = to;
+		}
 		if (callback != null)
 		{
 			callback();

@@ -195,11 +195,6 @@ namespace GameServer
 				p.last_tweet_count, p.last_feed_count, p.last_line_count, flag);
 		}
 
-		public static object[] LoginBonusList(PlayerState p)
-		{
-			return Block(ServerClassCode.roc_loginbonus_list, p.login_bonus_id);
-		}
-
 		public static object[] UpdateFlagInfo(PlayerState p)
 		{
 			return Block(ServerClassCode.roc_update_flag_info, (uint)(p.presents.Count > 0 ? 1 : 0),

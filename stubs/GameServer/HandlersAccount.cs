@@ -125,7 +125,7 @@ namespace GameServer
 				c.Player.tutorial_count++;
 				return c.Ok(Blocks.LoginPlayer(c.Player));
 			};
-			h["get_login_bonus_info"] = c => c.Ok(Blocks.LoginBonusInfo(c.Player, 0), Blocks.LoginBonusList(c.Player));
+			h["get_login_bonus_info"] = c => c.Ok(Blocks.LoginBonusInfo(c.Player, 0));
 			h["check_login_bonus"] = c =>
 			{
 				var p = c.Player;
@@ -144,7 +144,7 @@ namespace GameServer
 					flag = 1;
 					StampReward(c, p);
 				}
-				return c.Ok(Blocks.LoginBonusInfo(p, flag), Blocks.LoginBonusList(p), Blocks.PresentList(p));
+				return c.Ok(Blocks.LoginBonusInfo(p, flag), Blocks.PresentList(p));
 			};
 			h["payment_login_bonus"] = c =>
 			{
