@@ -33,6 +33,7 @@ namespace Game
 			GameMain();
 			// The OK dialogs' prefabs hold no kitty animation (that closes a seed or harvest pop-up by itself): they wait for their button.
 			Player.RegisterEmptyField(typeof(PopUpWindowOk), "Kitty_Anime");
+			Player.RegisterPlaceholderChild("LP00", PlaceEntrance);
 			Player.RegisterScene("Scene_Match3_Title", new SceneRoot("Scene_Match3_Title", typeof(Match3_Title), typeof(Loading_Minigame)), new SceneRoot("LoadingChara", typeof(LoadingChara)));
 			Match3Main();
 			Scene("Scene_Match3_Result", typeof(Match3_Result));
@@ -42,6 +43,27 @@ namespace Game
 			Scene("Scene_Levelup", typeof(Levelup));
 			AirshipScene();
 			Friends();
+		}
+
+		/// <summary>A map object's entrance (LP00, MapObject.GetEntrancePosition), which its model holds in front of it: at the
+		/// cell off the front corner of its cells, where characters come out of it and stop at it (the model is mirrored in x).</summary>
+		private static void PlaceEntrance(Transform point)
+		{
+			// GetComponents: a placeholder model would be given a blank MapObject by GetComponent.
+			Transform t = point;
+			while (t != null && t.gameObject.GetComponents<MapObject>().Length == 0)
+			{
+				t = t.parent;
+			}
+			if (t == null)
+			{
+				return;
+			}
+			MapObject mapObject = t.gameObject.GetComponents<MapObject>()[0];
+			MapObjectInfo.Item info = mapObject.templateData;
+			bool turned = mapObject.rotate != 0;
+			Vector3 front = Map.GridSizeToOffset(turned ? info.GridHeight : info.GridWidth, turned ? info.GridWidth : info.GridHeight) + Map.GridSizeToOffset(1, 1);
+			point.localPosition = new Vector3(-front.x, front.y, 0f);
 		}
 
 		/// <summary>The friend screens: the list (with its search, history and town-card prefabs), the invitation, the friend's

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Talrora;
@@ -339,18 +340,21 @@ namespace Talrora.Tests
 			}
 		}
 
+		/// <summary>The town, until its kitty has come out of the house.</summary>
+		static CharacterObject Kitty(TestGame game)
+		{
+			EnterTown(game);
+			CharacterObject kitty = null;
+			game.RunUntil(() => (kitty = CharaManager.SharedInstance.GetCharaObjFromId(0x600001)) != null && kitty.IsInit, 30f, "the kitty");
+			return kitty;
+		}
+
 		[Fact]
 		public void J22_TheKittyComesOutOfTheHouseAndATapOnItsBalloonGivesTheBonusAndItsWords()
 		{
 			using (TestGame game = new TestGame())
 			{
-				EnterTown(game);
-				CharacterObject kitty = null;
-				game.RunUntil(() => (kitty = CharaManager.SharedInstance.GetCharaObjFromId(0x600001)) != null && kitty.IsInit, 30f, "the kitty");
-				// At the house's entrance, idling; (its walk needs the house model's LP00 entrance outside the house's cells: the
-				// placeholder model has none, so the kitty starts inside them and RouteSearch finds no way out, see the report).
-				Assert.Equal(CharaAnimeManager.AnimeNo.IDLE_FRONT_R, kitty.GetComponent<CharaAnimeManager>().CurrentAnimeNo);
-
+				CharacterObject kitty = Kitty(game);
 				kitty.gameObject.SendMessage("BalloonCreate");
 				Player.Frame();
 				Assert.True(Player.Tap("ballonCharacterPrefab(Clone)/balloon"));
@@ -364,6 +368,38 @@ namespace Talrora.Tests
 				Refused(game, "character_tap_bonus");
 				Assert.Equal(1510u, Money(game));
 				Assert.Equal(1, game.Server.Calls.Count(c => c.StartsWith("character_tap_bonus ")));
+			}
+		}
+
+		[Fact]
+		public void J22_TheKittyWalksOutOfTheHouseAlongRouteSearchsPathAroundObjectsToWaterTheGrowingFlower()
+		{
+			using (TestGame game = new TestGame())
+			{
+				CharacterObject kitty = Kitty(game);
+				CharaAnimeManager anime = kitty.GetComponent<CharaAnimeManager>();
+				MapObject planter = Map.GetMapObjectFromID(0x110002).Single();
+				List<Map.Grid> cells = new List<Map.Grid>();
+				HashSet<CharaAnimeManager.AnimeNo> animes = new HashSet<CharaAnimeManager.AnimeNo>();
+				Map.Grid entrance = null;
+				game.RunUntil(() =>
+				{
+					if (cells.Count == 0 || !cells[cells.Count - 1].IsEqual(kitty.MapGrid))
+					{
+						cells.Add(kitty.MapGrid);
+					}
+					animes.Add(anime.CurrentAnimeNo);
+					// RouteSearch's worker thread takes real time, as frames do on the device
+					Thread.Sleep(kitty.State == CharaData.State.Search ? 5 : 0);
+					Map.WorldToGrid(planter.GetEntrancePosition(), out entrance);
+					return kitty.State == CharaData.State.Watering && kitty.MapGrid.IsEqual(entrance);
+				}, 300f, "the kitty at the growing planter");
+				// from the cell off the house's front corner (the house takes 2-4, 2-4), by way of a random cell while the planter's model
+				// loads, to the growing planter's entrance (the cell off its front corner), a cell at a time
+				Assert.True(entrance.IsEqual(new Map.Grid(3, 10)));
+				AssertSteps(cells.ToArray(), 5, 5, 3, 10);
+				Assert.All(cells, c => Assert.Equal(0, Map.GetCell(c.x, c.y).flag & Map.FlagId.Stop));
+				Assert.Contains(animes, a => a.ToString().StartsWith("WALK_"));
 			}
 		}
 

@@ -38,11 +38,24 @@ namespace UnityEngine
 			return go;
 		}
 
+		/// <summary>Where the project's models hold a named point (the host's rules): placed as the child is made.</summary>
+		static readonly Dictionary<string, Action<Transform>> childRules = new Dictionary<string, Action<Transform>>();
+
+		public static void PlaceChild(string name, Action<Transform> place)
+		{
+			childRules[name] = place;
+		}
+
 		/// <summary>A placeholder child under a placeholder (what transform.Find looks for).</summary>
 		public static Transform MakeChild(Transform parent, string name)
 		{
 			GameObject go = Make(name, parent.owner.isAsset, parent.owner.placeholderDepth);
 			go.transform.SetParent(parent, false);
+			Action<Transform> place;
+			if (childRules.TryGetValue(name, out place))
+			{
+				place(go.transform);
+			}
 			return go.transform;
 		}
 

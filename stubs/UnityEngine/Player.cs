@@ -28,6 +28,12 @@ namespace UnityEngine
 			Placeholders.LeaveEmpty(script, field);
 		}
 
+		/// <summary>A named point of the project's models (a placeholder child made on Find) is placed where the models held it.</summary>
+		public static void RegisterPlaceholderChild(string name, Action<Transform> place)
+		{
+			Placeholders.PlaceChild(name, place);
+		}
+
 		/// <summary>Resets and loads the first scene.</summary>
 		public static void Start(string firstScene)
 		{
