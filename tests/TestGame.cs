@@ -102,33 +102,6 @@ namespace Talrora.Tests
 			Assert.True(Player.Send("Scene_Title", "ClickStart"));
 		}
 
-		/// <summary>ClickStartAs, then waits for the next scene (Scene_LoadingGameData for a seeded player, Scene_NickName for a new one).
-		/// While the service's end time has passed, ReqApiBase.DidLoad refuses the login's answer outside Scene_Loading and
-		/// goes back to the title, so this fails.</summary>
-		public void LoginAs(string uuid, string nextScene = "Scene_LoadingGameData")
-		{
-			ClickStartAs(uuid);
-			WaitScene(nextScene);
-		}
-
-		/// <summary>Download, login and game data for that seeded player, until Scene_GameMain's objects are loaded and input
-		/// is allowed (fails while the end-of-service check refuses the login: see LoginAs).</summary>
-		public void ToGameMain(string uuid)
-		{
-			DownloadBehindCheck();
-			LoginAs(uuid);
-			WaitGameMain();
-		}
-
-		/// <summary>Runs until Scene_GameMain has loaded its objects and allows input.</summary>
-		public void WaitGameMain(float seconds = 60f)
-		{
-			RunUntil(() => Application.loadedLevelName == "Scene_GameMain" && GameMainManager.SharedInstance != null, seconds, "Scene_GameMain");
-			bool objectsLoaded = false;
-			GameMainManager.SharedInstance.ObjectLoadedEvent += () => objectsLoaded = true;
-			RunUntil(() => objectsLoaded && UICamera.allowInput, seconds, "Scene_GameMain's objects and input");
-		}
-
 		public void Dispose()
 		{
 			Player.Reset();
