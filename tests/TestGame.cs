@@ -48,6 +48,8 @@ namespace Talrora.Tests
 			}
 			// Nor an earlier test's save data (the last world chosen...): SaveDataManager keeps it in a static.
 			SaveDataManager.Init(0);
+			// Nor a map model load left pending by an earlier game (its asset manager reset with the player): it never calls back.
+			MapObject.loadingFlag = false;
 		}
 
 		/// <summary>Runs frames until the condition holds; fails the test after that much game time.</summary>

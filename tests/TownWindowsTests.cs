@@ -19,19 +19,6 @@ namespace Talrora.Tests
 		const uint Mio = 1003;
 		const int House = 0x140000, Shop = 0x120000, Building = 0x120002, Bloomed = 0x110001, Empty = 0x110000, Growing = 0x110002;
 
-		/// <summary>The player's town, its objects loaded; the cockpit stays disabled before its Start (its request would end the scene).</summary>
-		static void EnterTown(TestGame game, string uuid = "uuid-hana")
-		{
-			// A model load left pending by an earlier game of this process (its asset manager reset with the player) never calls back.
-			MapObject.loadingFlag = false;
-			game.EnterWithGameData(uuid, "Scene_GameMain");
-			SaveDataManager.SaveData.questList.SetShowProduction(GameDataManager.QuestList.GetMainQuestId());
-			((Cockpit)UnityEngine.Object.FindObjectOfType(typeof(Cockpit))).enabled = false;
-			bool loaded = false;
-			GameMainManager.SharedInstance.ObjectLoadedEvent += () => loaded = true;
-			game.RunUntil(() => loaded && UICamera.allowInput, 30f, "the town's objects");
-		}
-
 		/// <summary>Taps the map object (MapObject.SelectObject, as TouchWorld does) and returns the window it opens.</summary>
 		static T Open<T>(int templateId, string prefab) where T : Component
 		{
@@ -94,7 +81,7 @@ namespace Talrora.Tests
 		{
 			using (TestGame game = new TestGame())
 			{
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				SubWindowBuilding window = Open<SubWindowBuilding>(Building, "SubWindowBuildingPrefab");
 				MapObject building = Map.GetMapObjectFromID(Building).Single();
 				Assert.Equal(MapObjectPutList.State.Building, building.state);
@@ -111,7 +98,7 @@ namespace Talrora.Tests
 				Assert.Equal(0, Object(game, Hana, Building).status);
 
 				// Read back: the shop is built and sells; with no ticket left the flower's rush (3) is refused before any request.
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				Assert.Equal(MapObjectPutList.State.ShopSale, Map.GetMapObjectFromID(Building).Single().state);
 				Assert.Equal("0", GameObject.Find("PlayerInfo/labelTicket").GetComponent<UISysFontLabel>().Text);
 				SubWindowGrowFlower flower = Open<SubWindowGrowFlower>(Growing, "SubWindowGrowFlowerPrefab");
@@ -127,12 +114,12 @@ namespace Talrora.Tests
 			using (TestGame game = new TestGame())
 			{
 				// The proceeds are ready: a tap collects them and the next sale starts.
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				Map.GetMapObjectFromID(Shop).Single().SelectObject();
 				Refused(game, "receive_proceeds");
 				Assert.Equal(1550u, Money(game));
 
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				SubWindowStore window = Open<SubWindowStore>(Shop, "SubWindowStorePrefab");
 				MapObject shop = Map.GetMapObjectFromID(Shop).Single();
 				Assert.Equal(SubWindow.TimeToString(shop.GetTimeLeft()), window.labelTime.Text);
@@ -147,10 +134,10 @@ namespace Talrora.Tests
 				Assert.True(Object(game, Hana, Shop).end <= Now());
 
 				// Rank-up with coins: the window in the next sale.
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				Map.GetMapObjectFromID(Shop).Single().SelectObject();
 				Refused(game, "receive_proceeds");
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				window = Open<SubWindowStore>(Shop, "SubWindowStorePrefab");
 				Assert.True(Player.Send(window.name, "OnClickRankup"));
 				Player.Frame();
@@ -168,7 +155,7 @@ namespace Talrora.Tests
 					o.start_time = Now();
 					return p.ticket = 5;
 				});
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				window = Open<SubWindowStore>(0x120001, "SubWindowStorePrefab");
 				Assert.Equal("5", window.labelLvupCoin.Text);
 				Assert.False(window.goLvupIcon000.activeSelf);
@@ -186,7 +173,7 @@ namespace Talrora.Tests
 		{
 			using (TestGame game = new TestGame())
 			{
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				SubWindowSowing window = Open<SubWindowSowing>(Empty, "SubWindowSowingPrefab");
 				Assert.Equal(4, window.grid.transform.childCount);
 				GameObject coinSeed = window.GetItemObjectFromID(0x200001);
@@ -199,10 +186,10 @@ namespace Talrora.Tests
 				Assert.InRange(Object(game, Hana, Empty).end - Now(), 55, 60);
 
 				// The bloomed planter harvested, then sown with the ticket seed and the magic watering can (half of the boosted time).
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				Map.GetMapObjectFromID(Bloomed).Single().SelectObject();
 				Refused(game, "harvest_flower");
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				window = Open<SubWindowSowing>(Bloomed, "SubWindowSowingPrefab");
 				GameObject ticketSeed = window.GetItemObjectFromID(0x200003);
 				string baseTime = ticketSeed.transform.Find("Panel/label/label_time").GetComponent<UISysFontLabel>().Text;
@@ -222,7 +209,7 @@ namespace Talrora.Tests
 		{
 			using (TestGame game = new TestGame())
 			{
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				SubWindowGrowFlower window = Open<SubWindowGrowFlower>(Growing, "SubWindowGrowFlowerPrefab");
 				MapObject flower = Map.GetMapObjectFromID(Growing).Single();
 				Assert.Equal(Localization.instance.Get("ITEM_NAME_00200003"), window.labelTitle.Text);
@@ -238,7 +225,7 @@ namespace Talrora.Tests
 				Assert.True(Object(game, Hana, Growing).end <= Now());
 
 				// Both flowers have bloomed: harvest all; the building's rush (4) is now refused for too few tickets.
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				Assert.Equal(2, Map.GetMapObjectFromTypeAndState(MapObjectInfo.Type.Planter, MapObjectPutList.State.BlowFlower).Length);
 				Assert.True(Player.Send("Menus", "OnClickSeedAll2"));
 				Player.Frame();
@@ -249,7 +236,7 @@ namespace Talrora.Tests
 				Assert.Equal(0, Object(game, Hana, Growing).status);
 				Assert.Equal(0, Object(game, Hana, Bloomed).status);
 
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				SubWindowBuilding building = Open<SubWindowBuilding>(Building, "SubWindowBuildingPrefab");
 				int calls = game.Server.Calls.Length;
 				Assert.True(Player.Send(building.name, "OnEndTime"));
@@ -262,7 +249,7 @@ namespace Talrora.Tests
 		{
 			using (TestGame game = new TestGame())
 			{
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				SubWindowHouse window = Open<SubWindowHouse>(House, "SubWindowHousePrefab");
 				// The default roof, the owned one she wears, and the shop's ticket roof (level 6).
 				Assert.Equal(new[] { 0, 0x150001, 0x150002 }, window.grid.GetComponentsInChildren<SubWindowHouseItem>().Select(i => i.itemID));
@@ -272,7 +259,7 @@ namespace Talrora.Tests
 
 				// The test's input: Hana at level 6 with 10 tickets.
 				game.Server.Read(Hana, p => { p.town_level = 6; return p.ticket = 10; });
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				Assert.Equal(0u, Map.GetMapObjectFromID(House).Single().putData.decorationId);
 				window = Open<SubWindowHouse>(House, "SubWindowHousePrefab");
 				Press(window.grid.GetComponentsInChildren<SubWindowHouseItem>()[2].gameObject);
@@ -289,7 +276,7 @@ namespace Talrora.Tests
 			using (TestGame game = new TestGame())
 			{
 				// Mio (300 coins) asks for 0x150001 (1000 coins): the server refuses and keeps her coins and roof.
-				EnterTown(game, "uuid-mio");
+				game.EnterTown("uuid-mio");
 				SubWindowHouse window = Open<SubWindowHouse>(House, "SubWindowHousePrefab");
 				Press(window.grid.GetComponentsInChildren<SubWindowHouseItem>().Single(i => i.itemID == 0x150001).gameObject);
 				Assert.Contains(Localization.instance.Get("ROOFDECO_004"), Player.Screen());
@@ -300,7 +287,7 @@ namespace Talrora.Tests
 
 				// The test's input: Mio with 1500 coins.
 				game.Server.Read(Mio, p => p.money = 1500);
-				EnterTown(game, "uuid-mio");
+				game.EnterTown("uuid-mio");
 				window = Open<SubWindowHouse>(House, "SubWindowHousePrefab");
 				Press(window.grid.GetComponentsInChildren<SubWindowHouseItem>().Single(i => i.itemID == 0x150001).gameObject);
 				Assert.True(Player.Tap("YesButtonMessage"));
@@ -316,10 +303,10 @@ namespace Talrora.Tests
 		{
 			using (TestGame game = new TestGame())
 			{
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				Map.GetMapObjectFromID(Bloomed).Single().SelectObject();
 				Refused(game, "harvest_flower");
-				EnterTown(game);
+				game.EnterTown("uuid-hana");
 				Assert.True(Player.Send("Menus", "OnClickSeedAll"));
 				Player.Frame();
 				SubWindowSowing window = GameObject.Find("Menus/SubWindowSowingPrefab(Clone)").GetComponent<SubWindowSowing>();
@@ -343,7 +330,7 @@ namespace Talrora.Tests
 		/// <summary>The town, until its kitty has come out of the house.</summary>
 		static CharacterObject Kitty(TestGame game)
 		{
-			EnterTown(game);
+			game.EnterTown("uuid-hana");
 			CharacterObject kitty = null;
 			game.RunUntil(() => (kitty = CharaManager.SharedInstance.GetCharaObjFromId(0x600001)) != null && kitty.IsInit, 30f, "the kitty");
 			return kitty;
