@@ -409,8 +409,8 @@ namespace Talrora.Tests
 		private static string DialogText(TestGame game)
 		{
 			game.RunUntil(() => GameObject.Find("Popup_Ok(Clone)") != null, 120f, "the dialog");
-			// Its Start (next frame) allows input for its button.
-			Player.Frame();
+			// Its Start (next frame) allows input for its button; a fade still running may hold it a little longer.
+			game.RunUntil(() => UICamera.allowInput, 10f, "the dialog's input");
 			return GameObject.Find("Popup_Ok(Clone)/Message").GetComponent<UISysFontLabel>().Text;
 		}
 	}
