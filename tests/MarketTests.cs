@@ -81,7 +81,6 @@ namespace Talrora.Tests
 		{
 			using (TestGame game = new TestGame())
 			{
-				game.DownloadBehindCheck();
 				game.EnterWithGameData("uuid-hana", "Scene_Levelup");
 				Player.Wait(1f);
 				string screen = Player.Screen();
@@ -99,7 +98,6 @@ namespace Talrora.Tests
 		{
 			using (TestGame game = new TestGame())
 			{
-				game.DownloadBehindCheck();
 				game.EnterWithGameData("uuid-hana", "Scene_LoginStamp");
 				Player.Wait(3f);
 				string screen = Player.Screen();
