@@ -108,11 +108,39 @@ namespace Talrora.Tests
 				Player.Frame();
 				Assert.True(Player.Tap("YesButtonMessage"));
 				game.WaitScene("Scene_Title");
-				Assert.Equal("1 3", game.Server.Read(1001u, p => p.login_bonus_count + " " + p.ticket));
+				Assert.Equal("2 3", game.Server.Read(1001u, p => p.login_bonus_count + " " + p.ticket));
+			}
+		}
+
+		/// <summary>J28: entering the town on a new day (Ren's last stamp was yesterday) stamps the day at the server
+		/// (REQ_CHECK_LOGIN_BONUS, the last of the login's requests) and opens the card on today's stamp and its reward;
+		/// entering again the same day opens no card.</summary>
+		[Fact]
+		public void J28_ANewDaysLoginOpensTheCardOnTodaysStampAndTheSameDayNone()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.EnterTownScene("uuid-ren");
+				// The test's input: this device showed the card's information on Ren's earlier days.
+				SaveDataManager.SaveData.lastLoginBonusId = 1;
+				game.WaitScene("Scene_LoginStamp");
+				game.RunUntil(() => GameObject.Find("itemGetWindowPrefab(Clone)") != null, 10f, "today's stamp");
+				Player.Frame();
+				string screen = Player.Screen();
+				Assert.Contains("itemPrefab(02)\n      labelDays [UISysFontLabel.Text=\"3\"]\n      spriteBg [UISprite.spriteName=\"LoginStamp_06a\"]\n"
+					+ "      spriteThumbnail [UISprite.spriteName=\"icon000_Big\"]\n      goStamp\n    itemPrefab(03)", screen);
+				Assert.Contains("labelDescription [UISysFontLabel.Text=\"ログインスタンプ 019 プレゼント 004 {0} {1} 300\"]", screen);
+				Assert.Equal("3 300", game.Server.Read(Ren, p => p.login_bonus_count + " " + p.presents.Single().get_money));
+
+				game.EnterTown("uuid-ren");
+				Player.Wait(1f);
+				Assert.Equal("Scene_GameMain", Application.loadedLevelName);
+				Assert.Equal("3 1", game.Server.Read(Ren, p => p.login_bonus_count + " " + p.presents.Count));
 			}
 		}
 
 		const uint Hana = 1001;
+		const uint Ren = 1002;
 
 		/// <summary>J24: the market (main menu) lists each tab from tm_npc_shop_list in view order with prices, ticket prices
 		/// and level locks; a locked item does nothing; an affordable one hands over to the put menu, nothing sent yet.</summary>

@@ -29,7 +29,7 @@ public class RequestHelper : MonoBehaviour
         TalroraNetCommand.REQ_GET_FRIEND_ACTION_LIST,     // roc_friend_action_list
         TalroraNetCommand.REQ_GET_PLANTER_LIST,           // roc_planter_list
         TalroraNetCommand.REQ_GET_MINIGAME_INFO,          // roc_minigame_list
-        TalroraNetCommand.REQ_GET_LOGIN_BONUS_INFO,       // roc_login_bonus_info
+        TalroraNetCommand.REQ_CHECK_LOGIN_BONUS,          // roc_login_bonus_info
     };
 
 
@@ -72,7 +72,7 @@ public class RequestHelper : MonoBehaviour
         foreach (var cmd in commands)
         {
             // チュートリアルが進んでいなければこのコマンドは取得しない
-            if (cmd == TalroraNetCommand.REQ_GET_LOGIN_BONUS_INFO &&
+            if (cmd == TalroraNetCommand.REQ_CHECK_LOGIN_BONUS &&
                 Talrora.GameDataManager.LoginPlayer != null &&
                 Talrora.GameDataManager.LoginPlayer.tutorial_count < 7)
             {

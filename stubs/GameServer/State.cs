@@ -292,7 +292,7 @@ namespace GameServer
 		}
 
 		/// <summary>The seed file's players, present codes and ticket products; an object's start_time below 0 counts seconds
-		/// before the server started (a timer under way).</summary>
+		/// before the server started (a timer under way), as does a player's login_bonus_get_time (the last stamp).</summary>
 		public static GameState Load(string seedPath)
 		{
 			var state = new GameState();
@@ -304,6 +304,10 @@ namespace GameServer
 					foreach (var o in player.objects.Where(o => o.start_time < 0))
 					{
 						o.start_time += Call.Now;
+					}
+					if (player.login_bonus_get_time < 0)
+					{
+						player.login_bonus_get_time += Call.Now;
 					}
 					state.Players[player.player_id] = player;
 				}
