@@ -28,7 +28,15 @@ namespace Game
 			Player.RegisterScene("Scene_Quest", new SceneRoot("Scene_Quest", typeof(Quest)), new SceneRoot("Listitem", typeof(UIPanel)),
 				new SceneRoot("Quest_All_Tab", typeof(UIImageButton)), new SceneRoot("Quest_Normal_Tab", typeof(UIImageButton)),
 				new SceneRoot("Quest_Event_Tab", typeof(UIImageButton)), new SceneRoot("Quest_Pro_Tab", typeof(UIImageButton)));
-			Player.RegisterScene("Scene_MainQuest", new SceneRoot("Scene_MainQuest", typeof(MainQuest)), new SceneRoot("Camera (Default)", typeof(Camera)));
+			// The story scene: its chapters (quest/*.txt), the message window's prefab (its balloon and typed label) and the door that Exit opens.
+			Player.RegisterScene("Scene_MainQuest",
+				new SceneRoot("Scene_MainQuest", typeof(MainQuest)).Set("questText", QuestTexts()).LinkArray("messagePrefab", "messagePrefab"),
+				new SceneRoot("Scene_MainQuest/QuestEv", typeof(Animation)),
+				new SceneRoot("messagePrefab").Asset(),
+				new SceneRoot("messagePrefab/anm", typeof(Animation)),
+				new SceneRoot("messagePrefab/anm/Moko4"),
+				new SceneRoot("messagePrefab/anm/Moko4/Label_QuestEv", typeof(UISysFontLabel), typeof(TypewriterEffectSys)),
+				new SceneRoot("Camera (Default)", typeof(Camera)));
 			Scene("Scene_Gacha", typeof(Gacha));
 			GameMain();
 			// The OK dialogs' prefabs hold no kitty animation (that closes a seed or harvest pop-up by itself): they wait for their button.
@@ -43,6 +51,13 @@ namespace Game
 			Scene("Scene_Levelup", typeof(Levelup));
 			AirshipScene();
 			Friends();
+		}
+
+		/// <summary>The main-quest chapters that ship beside the program (quest/*.txt), each named by its path ("00000001").</summary>
+		private static TextAsset[] QuestTexts()
+		{
+			string[] files = System.IO.Directory.GetFiles(System.IO.Path.Combine(System.AppContext.BaseDirectory, "quest"), "*.txt");
+			return System.Array.ConvertAll(files, f => new TextAsset(System.IO.File.ReadAllBytes(f)) { name = System.IO.Path.GetFileNameWithoutExtension(f) });
 		}
 
 		/// <summary>A map object's entrance (LP00, MapObject.GetEntrancePosition), which its model holds in front of it: at the

@@ -49,8 +49,8 @@ namespace Talrora.Tests
 			game.WaitScene(scene);
 		}
 
-		/// <summary>The player's town with the story chapter already seen on this device; the cockpit stays disabled before its
-		/// Start (its update-flag request would meet the check and end the scene); runs until the town's objects are loaded.</summary>
+		/// <summary>The player's town with the story chapters (main quest, match-3 intro) already seen on this device; the cockpit
+		/// stays disabled before its Start (its update-flag request would meet the check and end the scene); runs until the town's objects are loaded.</summary>
 		public static void EnterTown(this TestGame game, string uuid)
 		{
 			game.EnterTownScene(uuid);
@@ -64,6 +64,7 @@ namespace Talrora.Tests
 		{
 			game.EnterWithGameData(uuid, "Scene_GameMain");
 			SaveDataManager.SaveData.questList.SetShowProduction(GameDataManager.QuestList.GetMainQuestId());
+			SaveDataManager.SaveData.questList.SetShowProduction(80 * 0x10000);
 			((Cockpit)Object.FindObjectOfType(typeof(Cockpit))).enabled = false;
 		}
 

@@ -19,10 +19,10 @@ namespace Talrora.Tests
 				game.BootToTitle();
 				game.RunUntil(() => UICamera.allowInput, 10f, "the title's input");
 				SaveDataManager.Init(1001);
-				Assert.True(MainQuest.IsShow(1));
+				Assert.True(MainQuest.IsShow(3));
 				Assert.False(MainQuest.IsShow(0));
 
-				MainQuest.Go(1, "Scene_Option");
+				MainQuest.Go(3, "Scene_Option");
 				Hashtable options = null;
 				game.RunUntil(() =>
 				{
@@ -32,10 +32,30 @@ namespace Talrora.Tests
 					}
 					return Application.loadedLevelName == "Scene_Option";
 				}, 30f, "Scene_MainQuest, then Scene_Option");
-				Assert.Equal("00000001", options["Path"]);
+				Assert.Equal("00000003", options["Path"]);
 				Assert.Equal("Scene_Option", options["NextScene"]);
-				Assert.False(MainQuest.IsShow(1));
-				Assert.True(SaveDataManager.Load(1001) && SaveDataManager.SaveData.questList.IsShowProduction(1));
+				Assert.False(MainQuest.IsShow(3));
+				Assert.True(SaveDataManager.Load(1001) && SaveDataManager.SaveData.questList.IsShowProduction(3));
+			}
+		}
+
+		[Fact]
+		public void J30_TheMainQuestChapterShowsItsLinesTapByTapAndAtItsEndGoesOnToTheNextScene()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.EnterTown("uuid-hana");
+				MainQuest.Go("Scene_Quest");
+				string label = "Label_QuestEv [UISysFontLabel.Text=\"";
+				foreach (string line in new string[] { "町がにぎやかになってきたね。", "毎日町に遊びに来てね。", "3回ログインするとごほうびがもらえるよ！" })
+				{
+					// a tap while the line types shows all of it, the next goes on
+					game.RunUntil(() => Player.Screen().Contains(label + line[0]), 10f, line);
+					Assert.True(Player.Tap("messagePrefab(Clone)"));
+					Assert.Contains(label + line + "\"]", Player.Screen());
+					Assert.True(Player.Tap("messagePrefab(Clone)"));
+				}
+				game.WaitScene("Scene_Quest");
 			}
 		}
 

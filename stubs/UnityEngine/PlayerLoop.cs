@@ -797,6 +797,7 @@ namespace UnityEngine
 			{
 				SceneLinks(b.Key, b.Value);
 			}
+			built.FindAll(b => b.Key.asset).ForEach(b => SetAssetTree(b.Value.transform, true));
 			foreach (Component c in made)
 			{
 				foreach (Transform t in c.owner.transform.AllInTree())

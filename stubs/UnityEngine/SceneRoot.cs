@@ -11,6 +11,7 @@ namespace UnityEngine
 		public readonly Type[] scripts;
 		public int layer;
 		public bool active = true;
+		public bool asset;
 		internal readonly List<KeyValuePair<string, string>> links = new List<KeyValuePair<string, string>>();
 		internal readonly List<KeyValuePair<string, Type[]>> prefabs = new List<KeyValuePair<string, Type[]>>();
 		internal readonly List<KeyValuePair<string, string[]>> arrayLinks = new List<KeyValuePair<string, string[]>>();
@@ -34,6 +35,13 @@ namespace UnityEngine
 		public SceneRoot Inactive()
 		{
 			active = false;
+			return this;
+		}
+
+		/// <summary>The object is a prefab: once the scene's references are set, it leaves the scene for the assets, with its children.</summary>
+		public SceneRoot Asset()
+		{
+			asset = true;
 			return this;
 		}
 
