@@ -40,12 +40,14 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J30_TheMainQuestChapterShowsItsLinesTapByTapAndAtItsEndGoesOnToTheNextScene()
+		public void J30_TheTownOpensItsMainQuestChapterWhoseLinesShowTapByTapAndAtItsEndGoesOnToTheQuestList()
 		{
 			using (TestGame game = new TestGame())
 			{
-				game.EnterTown("uuid-hana");
-				MainQuest.Go("Scene_Quest");
+				// the town, its chapter not yet seen on this device: MainMenuController opens it as the town comes up
+				game.EnterWithGameData("uuid-hana");
+				((Cockpit)Object.FindObjectOfType(typeof(Cockpit))).enabled = false;
+				game.WaitScene("Scene_MainQuest");
 				string label = "Label_QuestEv [UISysFontLabel.Text=\"";
 				foreach (string line in new string[] { "町がにぎやかになってきたね。", "毎日町に遊びに来てね。", "3回ログインするとごほうびがもらえるよ！" })
 				{
