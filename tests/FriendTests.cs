@@ -79,7 +79,7 @@ namespace Talrora.Tests
 				Player.Frame();
 				Assert.Equal("1/50", GameObject.Find("labelFriendNum").GetComponent<UISysFontLabel>().Text);
 				Assert.Equal(string.Empty, Card("Ren").labelRequest.Text);
-				Assert.Equal(Localization.instance.Get("FRIENDLIST_026"), Card("Mio").labelRequest.Text);
+				Assert.Equal("申請が届いています", Card("Mio").labelRequest.Text);
 				Assert.True(GameObject.Find("Scene_FriendList").GetComponent<FriendList>().goButtonSearch.activeSelf);
 
 				Card("Mio").gameObject.SendMessage("OnClickRequest");
@@ -100,7 +100,7 @@ namespace Talrora.Tests
 				game.EnterWithGameData("uuid-mio", "Scene_FriendList");
 				Player.Frame();
 				Assert.False(GameObject.Find("Scene_FriendList").GetComponent<FriendList>().goButtonSearch.activeSelf);
-				Assert.Equal(Localization.instance.Get("FRIENDLIST_025"), Card("Hana").labelRequest.Text);
+				Assert.Equal("申請中", Card("Hana").labelRequest.Text);
 				Card("Hana").gameObject.SendMessage("OnClickRequest");
 				Player.Frame();
 				Assert.True(Player.Tap("Popup_YesNo(Clone)/YesButtonMessage"));
@@ -123,7 +123,7 @@ namespace Talrora.Tests
 				search.labelInviteCode.Text = string.Empty;
 				search.gameObject.SendMessage("OnClickOK");
 				Player.Frame();
-				Assert.Contains(Localization.instance.Get("FRIENDLIST_028"), Player.Screen());
+				Assert.Contains("招待IDを入力してください。", Player.Screen());
 				Assert.True(Player.Tap("Popup_Ok(Clone)/ButtonMessage"));
 				Assert.Equal(0, CallCount(game, "get_player_invite_code"));
 
@@ -169,11 +169,11 @@ namespace Talrora.Tests
 				game.RunUntil(() => GameObject.Find("TALRORATwitter") == null && GameObject.Find("SystematicLoading") == null, 10f, "Twitter's sign-in");
 				invitation.OnClickGameCenter();
 				Player.Frame();
-				Assert.Contains(Localization.instance.Get("FRIENDLIST_014"), Player.Screen());
+				Assert.Contains("Game Centerにログインしていません。\nログインしてから再度お試しください。", Player.Screen());
 				Assert.True(Player.Tap("Popup_Ok(Clone)/ButtonMessage"));
 				invitation.OnClickMail();
 				Player.Wait(1f);
-				Assert.DoesNotContain(Localization.instance.Get("FRIENDLIST_016"), Player.Screen());
+				Assert.DoesNotContain("Twitterで招待をツイートしました。", Player.Screen());
 				Assert.Equal("Scene_FriendInvitation", Application.loadedLevelName);
 				Assert.Equal(calls, game.Server.Calls.Length);
 			}
@@ -236,7 +236,7 @@ namespace Talrora.Tests
 				FriendSendPresentItem ticketItem = GameObject.Find("Scene_FriendTown").GetComponentsInChildren<FriendSendPresentItem>().Single(i => i.label.Text == "3");
 				ticketItem.gameObject.SendMessage("OnClickItem");
 				Player.Frame();
-				Assert.Contains(Localization.instance.Get("FRIENDTOWN_005"), Player.Screen());
+				Assert.Contains("チケットが足りません。", Player.Screen());
 				Assert.True(Player.Tap("Popup_Ok(Clone)/ButtonMessage"));
 				Player.Wait(1f);
 				Assert.Equal("Scene_FriendTown", Application.loadedLevelName);
@@ -305,7 +305,7 @@ namespace Talrora.Tests
 				EnterFriendTown(game, "uuid-hana", Sora);
 				Assert.True(Player.Send("Scene_FriendTown", "OnClickFriendRequest"));
 				Player.Frame();
-				Assert.Contains(Localization.instance.Get("FRIENDTOWN_012"), Player.Screen());
+				Assert.Contains("フレンドがいっぱいです。", Player.Screen());
 				Assert.True(Player.Tap("Popup_Ok(Clone)/ButtonMessage"));
 				Player.Wait(1f);
 				Assert.Equal("Scene_FriendTown", Application.loadedLevelName);
@@ -323,10 +323,10 @@ namespace Talrora.Tests
 				int calls = game.Server.Calls.Length;
 				Assert.True(Player.Send("Scene_FriendList", "OnClickGameCenter"));
 				Player.Frame();
-				Assert.Contains(Localization.instance.Get("FRIENDLIST_014"), Player.Screen());
+				Assert.Contains("Game Centerにログインしていません。\nログインしてから再度お試しください。", Player.Screen());
 				Assert.True(Player.Tap("Popup_Ok(Clone)/ButtonMessage"));
 				game.RunUntil(() => GameObject.Find("TALRORAGameCenter") == null, 5f, "the Game Center request's end");
-				Assert.DoesNotContain(Localization.instance.Get("FRIENDLIST_011"), Player.Screen());
+				Assert.DoesNotContain("フレンドリストを更新しました。", Player.Screen());
 				Assert.True(UICamera.allowInput);
 				Player.Wait(1f);
 				Assert.Equal("Scene_FriendList", Application.loadedLevelName);

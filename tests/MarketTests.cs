@@ -157,13 +157,13 @@ namespace Talrora.Tests
 				Assert.True(Player.Send("Menus/marketPrefab(Clone)", "SelectTabDecoration"));
 				Player.RunFrames(2);
 				TapItem(Market.GetItemObjectFromID(0x100002));
-				Assert.Contains("マーケット 004", Player.Screen());
+				Assert.Contains("コインが足りません。\nコインを購入しますか？", Player.Screen());
 				Assert.True(Player.Tap("YesButtonMessage"));
 				Player.RunFrames(2);
 				Assert.Equal(new[] { "1", "5", "10" }, Market.itemObject.Select(o => o.transform.Find("Root/money").GetComponent<UISysFontLabel>().Text));
 
 				TapItem(Market.itemObject[2]);
-				Assert.Contains("マーケット 005", Player.Screen());
+				Assert.Contains("チケットが足りません。\nチケットを購入しますか？", Player.Screen());
 				Assert.True(Player.Tap("NoButtonMessage"));
 				Player.RunFrames(2);
 				Assert.Equal("Scene_GameMain", Application.loadedLevelName);
@@ -241,13 +241,13 @@ namespace Talrora.Tests
 				Assert.True(Player.Send("Menus", "OnClickPresent"));
 				Player.Frame();
 				string screen = Player.Screen();
-				Assert.Contains("labelTitle [UISysFontLabel.Text=\"プレゼント 005\"]", screen);
-				Assert.Contains("labelNothing [UISysFontLabel.Text=\"プレゼント 015\"]", screen);
+				Assert.Contains("labelTitle [UISysFontLabel.Text=\"プレゼント\"]", screen);
+				Assert.Contains("labelNothing [UISysFontLabel.Text=\"受け取れるプレゼントはありません。\"]", screen);
 				Assert.Null(GameObject.Find("Cockpit"));
 
 				Assert.True(Player.Send("Menus/PresentGetPrefab(Clone)", "OnClickChangeType"));
 				screen = Player.Screen();
-				Assert.Contains("labelTitle [UISysFontLabel.Text=\"プレゼント 012\"]", screen);
+				Assert.Contains("labelTitle [UISysFontLabel.Text=\"受け取り履歴\"]", screen);
 				Assert.Single(SaveDataManager.SaveData.presentLog.GetList());
 				Assert.NotNull(GameObject.Find("Item0"));
 				Assert.Null(GameObject.Find("Item1"));

@@ -154,11 +154,11 @@ namespace Talrora.Tests
 			{
 				EnterGacha(game, "uuid-mio");
 				Enter("GachaListBox_000");
-				Assert.Contains("マーケット 016", Player.Screen());
+				Assert.Contains("コインが足りません。\nマーケットへ行きますか？", Player.Screen());
 				Assert.True(Player.Tap("Popup_YesNo(Clone)/NoButtonMessage"));
 
 				Enter("GachaListBox_001");
-				Assert.Contains("マーケット 005", Player.Screen());
+				Assert.Contains("チケットが足りません。\nチケットを購入しますか？", Player.Screen());
 				Assert.True(Player.Tap("Popup_YesNo(Clone)/NoButtonMessage"));
 				Player.Wait(1f);
 				Assert.Equal("Scene_Gacha", Application.loadedLevelName);

@@ -48,7 +48,7 @@ namespace Talrora.Tests
 		static void TooFewTickets(TestGame game, int callsBefore)
 		{
 			Player.Frame();
-			Assert.Contains(Localization.instance.Get("MARKET_005"), Player.Screen());
+			Assert.Contains("チケットが足りません。\nチケットを購入しますか？", Player.Screen());
 			Assert.Equal(callsBefore, game.Server.Calls.Length);
 			Assert.Equal("Scene_GameMain", Application.loadedLevelName);
 		}
@@ -91,7 +91,7 @@ namespace Talrora.Tests
 
 				Assert.True(Player.Send(window.name, "OnEndTime"));
 				Player.Frame();
-				Assert.Contains(Localization.instance.Get("GARDENING_003"), Player.Screen());
+				Assert.Contains("チケットを使いますか？", Player.Screen());
 				Assert.True(Player.Tap("YesButtonMessage"));
 				Refused(game, "payment_end_set_object");
 				Assert.Equal(0u, Tickets(game));
@@ -279,7 +279,7 @@ namespace Talrora.Tests
 				game.EnterTown("uuid-mio");
 				SubWindowHouse window = Open<SubWindowHouse>(House, "SubWindowHousePrefab");
 				Press(window.grid.GetComponentsInChildren<SubWindowHouseItem>().Single(i => i.itemID == 0x150001).gameObject);
-				Assert.Contains(Localization.instance.Get("ROOFDECO_004"), Player.Screen());
+				Assert.Contains("この屋根をコインで購入しますか？", Player.Screen());
 				Assert.True(Player.Tap("YesButtonMessage"));
 				Refused(game, "buy_decoration");
 				Assert.Equal(300u, Money(game, Mio));

@@ -79,10 +79,10 @@ namespace Talrora.Tests
 			using (TestGame game = new TestGame())
 			{
 				OpenWorldSelect(game, p => p.town_level = 6);
-				foreach (var refusal in new (int world, string key)[] { (1, "FRIENDTOWN_006"), (2, "FRIENDTOWN_005"), (3, "WORLD_SELECT_003") })
+				foreach (var refusal in new (int world, string text)[] { (1, "コインが足りません。"), (2, "チケットが足りません。"), (3, Localization.instance.Get("WORLD_SELECT_003")) })
 				{
 					Press(refusal.world);
-					Assert.Contains(Localization.instance.Get(refusal.key), Player.Screen());
+					Assert.Contains(refusal.text, Player.Screen());
 					Assert.True(Player.Tap("Popup_Ok(Clone)/ButtonMessage"));
 					Player.Frame();
 				}
@@ -196,7 +196,7 @@ namespace Talrora.Tests
 				game.RunUntil(() => GameObject.Find("screenShotPrefab(Clone)/sec2") != null, 5f, "the result section");
 				Assert.Null(GameObject.Find("snsPostConfilmPrefab(Clone)"));
 				Assert.Equal(0, SaveDataManager.SaveData.pictureUploadCount);
-				game.RunUntil(() => Player.Screen().Contains(Localization.instance.Get("PHOTO_002")), 5f, "the refused post's message");
+				game.RunUntil(() => Player.Screen().Contains("写真を投稿できませんでした。"), 5f, "the refused post's message");
 
 				// The sections' out-animations end: the refused post goes back to the post section, then to the camera, then to the town.
 				Assert.True(Player.Send("screenShotPrefab(Clone)/sec2", "OutAnimationFinished"));
