@@ -112,7 +112,7 @@ namespace Talrora.Tests
 				EnterGacha(game, "uuid-hana");
 				Player.Frame();
 				Assert.Equal("1000", GameObject.Find("GachaListBox_000").GetComponent<GachaListBox>().labelNum.Text);
-				Assert.Equal("ガチャ 015 3", GameObject.Find("GachaListBox_001").GetComponent<GachaListBox>().labelNum.Text);
+				Assert.Equal("初回3", GameObject.Find("GachaListBox_001").GetComponent<GachaListBox>().labelNum.Text);
 				Assert.Null(GameObject.Find("GachaListBox_002"));
 
 				Assert.True(Player.Send("GachaListBox_000", "OnClick"));

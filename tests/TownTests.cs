@@ -167,7 +167,7 @@ namespace Talrora.Tests
 				Assert.Contains("putPrefab(Clone)", Player.Screen());
 				PutMenuController.itemGrid = new Map.Grid(20, 20);
 				Assert.True(Player.Tap("decidePrefab(Clone)"));
-				Assert.Contains(Localization.instance.Get("MARKET_004_2"), Player.Screen());
+				Assert.Contains("=\"コインが足りません。\"]", Player.Screen());
 				Assert.Null(Map.GetMapObjectFromGrid(new Map.Grid(20, 20)));
 				Player.Wait(2f);
 				Assert.Equal("Scene_GameMain", Application.loadedLevelName);
