@@ -134,7 +134,7 @@ namespace Talrora.Tests
 				EnterGacha(game, "uuid-hana");
 				Player.Frame();
 				Assert.Equal("1000", GameObject.Find("GachaListBox_000").GetComponent<GachaListBox>().labelNum.Text);
-				Assert.Equal("ガチャ 015 3", GameObject.Find("GachaListBox_001").GetComponent<GachaListBox>().labelNum.Text);
+				Assert.Equal("初回3", GameObject.Find("GachaListBox_001").GetComponent<GachaListBox>().labelNum.Text);
 				Assert.Null(GameObject.Find("GachaListBox_002"));
 
 				Assert.True(Player.Send("GachaListBox_000", "OnClick"));
@@ -176,11 +176,11 @@ namespace Talrora.Tests
 			{
 				EnterGacha(game, "uuid-mio");
 				Enter("GachaListBox_000");
-				Assert.Contains("マーケット 016", Player.Screen());
+				Assert.Contains("コインが足りません。\nマーケットへ行きますか？", Player.Screen());
 				Assert.True(Player.Tap("Popup_YesNo(Clone)/NoButtonMessage"));
 
 				Enter("GachaListBox_001");
-				Assert.Contains("マーケット 005", Player.Screen());
+				Assert.Contains("チケットが足りません。\nチケットを購入しますか？", Player.Screen());
 				Assert.True(Player.Tap("Popup_YesNo(Clone)/NoButtonMessage"));
 				Player.Wait(1f);
 				Assert.Equal("Scene_Gacha", Application.loadedLevelName);
