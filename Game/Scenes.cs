@@ -10,7 +10,9 @@ namespace Game
 	{
 		public static void Register()
 		{
-			Scene("Scene_Boot", typeof(Boot));
+			// The first scene's Localization holds the shipped language files, as NGUI's does in the game (Boot loads the device's).
+			Player.RegisterScene("Scene_Boot", new SceneRoot("Scene_Boot", typeof(Boot)), new SceneRoot("_Localization", typeof(Localization))
+				.Set("languages", Talrora.Net.AssetBundleManager.LoadTextAssets(System.IO.Directory.GetFiles(System.IO.Path.Combine(System.AppContext.BaseDirectory, "localize")))));
 			Scene("Scene_Loading", typeof(Loading));
 			// The title: the terms-of-use popup (its text, page number and scroll) and the present-code screen's prefab.
 			Player.RegisterScene("Scene_Title",

@@ -349,8 +349,9 @@ namespace Talrora.Tests
 
 				Assert.True(Player.Send("ApplicatinEventsBridge", "PushLocalNotification"));
 				LocalNotification[] scheduled = NotificationServices.scheduledLocalNotifications;
-				Assert.Equal(new[] { "NOTIFICATION_000", "NOTIFICATION_001", "NOTIFICATION_003", "NOTIFICATION_003", "NOTIFICATION_003", "NOTIFICATION_003", "NOTIFICATION_003" }
-					.Select(k => Localization.instance.Get(k)), scheduled.Select(n => n.alertBody));
+				Assert.Equal(new[] { "お花が咲きました！", "建物が完成しました！見に来てね。" }.Concat(Enumerable.Repeat("町のみんなが待っています。", 5)),
+					scheduled.Select(n => n.alertBody));
+				Assert.All(scheduled, n => Assert.Equal("遊ぶ", n.alertAction));
 				Assert.InRange((scheduled[0].fireDate - System.DateTime.Now).TotalSeconds, 400, 600);
 				Assert.InRange((scheduled[6].fireDate - System.DateTime.Now).TotalDays, 13.9, 14.1);
 

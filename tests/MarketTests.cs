@@ -75,6 +75,20 @@ namespace Talrora.Tests
 			}
 		}
 
+		/// <summary>J25, the store's half: a paid ticket whose receipt id was not cached starts one at the server for the item
+		/// that the seed's product id ends in (hex); the answer meets the end-of-service check.</summary>
+		[Fact]
+		public void APaidTicketWithNoCachedReceiptStartsOneForTheItemItsProductIdNames()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.EnterWithGameData("uuid-hana", "Scene_Title");
+				StoreKitBinding.SimulatePaidTransactionForTests(game.Server.State.TicketShop[1].apple_id);
+				game.RunUntil(() => game.Server.Calls.Any(c => c.StartsWith("ios_payment_start ")), 10f, "the payment start");
+				Assert.Equal(0x500002, game.Server.Read(1001u, p => p.last_receipt_template));
+			}
+		}
+
 		/// <summary>J33: Scene_Levelup lists what the town's level unlocks (tm_unlock_trigger_info), named from the language text.</summary>
 		[Fact]
 		public void LevelupListsTheLevelsUnlocks()

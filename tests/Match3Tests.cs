@@ -178,6 +178,7 @@ namespace Talrora.Tests
 				Assert.True(Match3_Main.SharedInstance.IsPause);
 				Assert.True(Player.Send("pausePrefab(Clone)", "OnClickMarket"));
 				Player.Frame();
+				Assert.Contains("\"時間が30秒増えます。\"", Player.Screen());
 				Assert.True(Player.Tap("marketPrefab(Clone)/grid/cardPrefab(Clone)"));
 				Player.Frame();
 				Assert.Contains("\"" + Localization.instance.Get("CONNECTION_ERROR_00B") + "\"", Player.Screen());

@@ -154,7 +154,7 @@ namespace Talrora.Tests
 				ReqApiBase failed = TalroraNetCommand.REQ_GET_OBJECT_LIST.ToRequest();
 				failed.Connect((bool isError, TalroraNetResponse res) => error = isError);
 				PopUpWindowOk popUp = WaitPopUp<PopUpWindowOk>(game);
-				Assert.Equal("CONNECTION_ERROR_000", popUp.Message.Text);
+				Assert.Equal("通信エラーが発生しました。", popUp.Message.Text);
 				Assert.True(Player.Tap("Popup_Ok(Clone)/ButtonMessage"));
 				Assert.True(error);
 				Assert.True(failed.IsError);
@@ -163,7 +163,7 @@ namespace Talrora.Tests
 				retried.IsRetry = true;
 				retried.Connect((bool isError, TalroraNetResponse res) => error = isError);
 				PopUpWindowYesNo ask = WaitPopUp<PopUpWindowYesNo>(game);
-				Assert.Equal("CONNECTION_ERROR_019", ask.Message.Text);
+				Assert.Equal("データが見つかりませんでした。", ask.Message.Text);
 				game.Server.Down = false;
 				Assert.True(Player.Tap("Popup_YesNo(Clone)/YesButtonMessage"));
 				game.RunUntil(() => error == false, 10f, "the resent request");

@@ -16,8 +16,10 @@ namespace Talrora.Tests
 	/// </summary>
 	public class StartTests
 	{
+		/// <summary>Before any download, Boot's Localization holds the shipped texts in the device's language: the start button
+		/// opens the end-of-service notice, the options show their labels.</summary>
 		[Fact]
-		public void BootKeepsThePersistentObjectsAndTheClosedServiceEndsAtTheTitle()
+		public void BootKeepsThePersistentObjectsAndTheClosedServiceEndsAtTheTitleWithTheShippedTexts()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -25,6 +27,15 @@ namespace Talrora.Tests
 				Assert.NotNull(GameObject.Find("TalroraApp"));
 				Assert.True(TalroraApp.SharedInstance.IsInitialized);
 				Assert.Null(GameObject.Find("Scene_Loading"));
+
+				game.RunUntil(() => GameObject.Find("Announcement") != null && UICamera.allowInput, 10f, "the title's fade-in");
+				Assert.True(Player.Send("Scene_Title", "OnClickStart"));
+				Assert.Equal("https://appinfo.newsportal.example/close/", Player.OpenedURLs.Last());
+				Assert.True(Player.Send("Scene_Title", "OnClickOption"));
+				game.WaitScene("Scene_Option");
+				game.RunUntil(() => UICamera.allowInput, 10f, "the options");
+				Option option = (Option)Object.FindObjectOfType(typeof(Option));
+				Assert.Equal(("Twitter連携", "データの再ダウンロード"), (option.labelTwitter.Text, option.labelRedownload.Text));
 			}
 		}
 
@@ -52,7 +63,7 @@ namespace Talrora.Tests
 				int port = new System.Uri(game.Server.BaseUrl).Port;
 				game.Server.Dispose();
 				SendDownload(game);
-				Assert.Equal("CONNECTION_ERROR_003\n(404)", DialogText(game));
+				Assert.Equal("データの取得に失敗しました。\n再度お試しください。\n(404)", DialogText(game));
 				Assert.Equal("Scene_Loading", Application.loadedLevelName);
 
 				using (GameServerStub::GameServer.Server back = GameServerStub::GameServer.Server.Start(port, Path.Combine(TestGame.RepoRoot, "data")))
@@ -83,7 +94,7 @@ namespace Talrora.Tests
 				{
 					System.Environment.SetEnvironmentVariable("TALRORA_SERVER", api.BaseUrl);
 					SendDownload(game);
-					Assert.Equal("CONNECTION_ERROR_002\n(1)", DialogText(game));
+					Assert.Equal("サーバーに接続できませんでした。\n通信環境の良い所で再度お試しください。\n(1)", DialogText(game));
 				}
 				Directory.Delete(data, true);
 			}
@@ -96,7 +107,7 @@ namespace Talrora.Tests
 			{
 				game.Server.Maintenance = true;
 				SendDownload(game);
-				Match shown = Regex.Match(DialogText(game), @"^CONNECTION_ERROR_011\n\n(.+)~(.+)$");
+				Match shown = Regex.Match(DialogText(game), @"^下記の時間はメンテナンス中です。\n終了後に再度お試しください。\n\n(.+)~(.+)$");
 				Assert.True(shown.Success, DialogText(game));
 				System.TimeSpan length = System.DateTime.Parse(shown.Groups[2].Value) - System.DateTime.Parse(shown.Groups[1].Value);
 				Assert.Equal(70, length.TotalMinutes);
@@ -133,20 +144,20 @@ namespace Talrora.Tests
 				{
 					game.DownloadBehindCheck();
 					game.RunUntil(() => UICamera.allowInput, 10f, "the terms");
-					Assert.Equal(Localization.instance.Get("TITLE_010"), GameObject.Find("Scene_Title/Kiyaku/UISysFontLabel").GetComponent<UISysFontLabel>().Text);
+					Assert.StartsWith("Terms of Service\n\n1. These terms apply", GameObject.Find("Scene_Title/Kiyaku/UISysFontLabel").GetComponent<UISysFontLabel>().Text);
 					Assert.True(Player.Send("Scene_Title", "PaginateForward"));
 					Assert.Equal("2/3", GameObject.Find("Pagination").GetComponent<UISysFontLabel>().Text);
 
 					Assert.True(Player.Send("Scene_Title", "Kiyaku_No"));
 					Player.Frame();
 					Assert.Null(GameObject.Find("Scene_Title/Kiyaku"));
-					Assert.Equal(Localization.instance.Get("TITLE_013"), GameObject.Find("Popup_YesNo(Clone)/Message").GetComponent<UISysFontLabel>().Text);
+					Assert.Equal("You cannot play without agreeing to the terms of service.\nLeave without agreeing?", GameObject.Find("Popup_YesNo(Clone)/Message").GetComponent<UISysFontLabel>().Text);
 					Assert.True(Player.Tap("Popup_YesNo(Clone)/NoButtonMessage"));
 					Player.Frame();
 					Assert.NotNull(GameObject.Find("Scene_Title/Kiyaku"));
 
 					Assert.True(Player.Send("Scene_Title", "Kiyaku_Ok"));
-					Assert.Equal(Localization.instance.Get("TITLE_007"), PlayerPrefs.GetString("Kiyaku_OK"));
+					Assert.Equal("I agree", PlayerPrefs.GetString("Kiyaku_OK"));
 					WebViewObject web = (WebViewObject)Object.FindObjectOfType(typeof(WebViewObject));
 					Assert.Equal(game.Server.BaseUrl + "/site/web/menu.php", web.Url.Split('?')[0]);
 
@@ -270,7 +281,7 @@ namespace Talrora.Tests
 					web.CallFromJS(game.Server.BaseUrl + "/site/web/present_code.php");
 					PresentCode screen = (PresentCode)Object.FindObjectOfType(typeof(PresentCode));
 					Assert.True(Player.Send(screen.gameObject.name, "OnClickOK"));
-					Assert.Equal(Localization.instance.Get("PRESENTCODE_005"), DialogText(game));
+					Assert.Equal("Please enter a valid present code.", DialogText(game));
 					Assert.True(Player.Tap("Popup_Ok(Clone)/ButtonMessage"));
 
 					// REQ_CHECK_PLAYER_GID_UUID: refused, yet read on (DidLoad parses after the check): the screen takes Hana's id

@@ -348,9 +348,8 @@ namespace Talrora.Tests
 				Player.Frame();
 				SubWindowCharacter window = GameObject.Find("Menus/SubWindowCharacterPrefab(Clone)").GetComponent<SubWindowCharacter>();
 				Player.Frame();
-				Assert.Equal(Localization.instance.Get("CHARA_NAME_00600001"), window.labelCharaName.Text);
-				int comment = Map.prettyValue[0] >= 10 ? 2 : 1;
-				Assert.Equal(Localization.instance.Get("CHARA_TEXT_" + comment.ToString("X8")), window.labelCharaText.Text);
+				Assert.Equal("キジトラ", window.labelCharaName.Text);
+				Assert.Equal("町がすっかりかわいくなったね！ここが大好き。", window.labelCharaText.Text);
 				Assert.Equal(1, SaveDataManager.SaveData.charaList.GetTapCount(0x600001));
 				Refused(game, "character_tap_bonus");
 				Assert.Equal(1510u, Money(game));

@@ -65,6 +65,7 @@ namespace Talrora.Tests
 				Assert.Equal(Text("MARKET_006", 9), Label(3, "labelLevel"));
 
 				Press(1);
+				Assert.Contains("\"花の丘への町の拡張を始めますか？\"", Player.Screen());
 				Assert.True(Player.Tap("Popup_YesNo(Clone)/YesButtonMessage"));
 				game.RunUntil(() => game.Server.Read(Hana, p => p.now_sizeup_pos) == 1, 10f, "REQ_BUY_SIZEUP_TOWN at the server");
 				Assert.Equal(2000u, game.Server.Read(Hana, p => p.money));

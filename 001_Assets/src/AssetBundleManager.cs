@@ -95,17 +95,17 @@ namespace Talrora.Net
 			}
 			if (assetName == typeof(Localization).Name)
 			{
-				asset.GetComponent<Localization>().languages = this.LoadTextAssets();
+				asset.GetComponent<Localization>().languages = LoadTextAssets(this.GetLocalFiles());
 			}
 			this.loaded[fileName] = asset;
 			return asset;
 		}
 
-		/// <summary>The bundle's text files, each a TextAsset named after its file (Japanese.txt: "Japanese").</summary>
-		private TextAsset[] LoadTextAssets()
+		/// <summary>The text files among these, each a TextAsset named after its file (Japanese.txt: "Japanese").</summary>
+		public static TextAsset[] LoadTextAssets(string[] paths)
 		{
 			List<TextAsset> texts = new List<TextAsset>();
-			foreach (string path in this.GetLocalFiles())
+			foreach (string path in paths)
 			{
 				if (Path.GetExtension(path) == ".txt")
 				{

@@ -21,6 +21,7 @@ public class Boot : MonoBehaviour
 			app.AddComponent<ReceiptIDCacheManager>();
 			app.AddComponent<StoreKitEventListener>();
 			new GameObject("ApplicatinEventsBridge").AddComponent<ApplicatinEventsBridge>();
+			LocalizationHelper.SetDeviceLanguage();
 
 			GameObject uiCamera = new GameObject("UICamera");
 			DontDestroyOnLoad(uiCamera);
