@@ -10,7 +10,9 @@ namespace Game
 	{
 		public static void Register()
 		{
-			Scene("Scene_Boot", typeof(Boot));
+			// The first scene's Localization holds the shipped language files, as NGUI's does in the game (Boot loads the device's).
+			Player.RegisterScene("Scene_Boot", new SceneRoot("Scene_Boot", typeof(Boot)), new SceneRoot("_Localization", typeof(Localization))
+				.Set("languages", ShippedTexts("localize")));
 			Scene("Scene_Loading", typeof(Loading));
 			// The title: the terms-of-use popup (its text, page number and scroll) and the present-code screen's prefab.
 			Player.RegisterScene("Scene_Title",
@@ -30,7 +32,7 @@ namespace Game
 				new SceneRoot("Quest_Event_Tab", typeof(UIImageButton)), new SceneRoot("Quest_Pro_Tab", typeof(UIImageButton)));
 			// The story scene: its chapters (quest/*.txt), the message window's prefab (its balloon and typed label) and the door that Exit opens.
 			Player.RegisterScene("Scene_MainQuest",
-				new SceneRoot("Scene_MainQuest", typeof(MainQuest)).Set("questText", QuestTexts()).LinkArray("messagePrefab", "messagePrefab"),
+				new SceneRoot("Scene_MainQuest", typeof(MainQuest)).Set("questText", ShippedTexts("quest")).LinkArray("messagePrefab", "messagePrefab"),
 				new SceneRoot("Scene_MainQuest/QuestEv", typeof(Animation)),
 				new SceneRoot("messagePrefab").Asset(),
 				new SceneRoot("messagePrefab/anm", typeof(Animation)),
@@ -53,11 +55,11 @@ namespace Game
 			Friends();
 		}
 
-		/// <summary>The main-quest chapters that ship beside the program (quest/*.txt), each named by its path ("00000001").</summary>
-		private static TextAsset[] QuestTexts()
+		/// <summary>The text files that ship beside the program in that folder (quest: the main-quest chapters, each named by its
+		/// path "00000001"; localize: the languages), as the game's build holds its text assets.</summary>
+		private static TextAsset[] ShippedTexts(string folder)
 		{
-			string[] files = System.IO.Directory.GetFiles(System.IO.Path.Combine(System.AppContext.BaseDirectory, "quest"), "*.txt");
-			return System.Array.ConvertAll(files, f => new TextAsset(System.IO.File.ReadAllBytes(f)) { name = System.IO.Path.GetFileNameWithoutExtension(f) });
+			return Talrora.Net.AssetBundleManager.LoadTextAssets(System.IO.Directory.GetFiles(System.IO.Path.Combine(System.AppContext.BaseDirectory, folder)));
 		}
 
 		/// <summary>A map object's entrance (LP00, MapObject.GetEntrancePosition), which its model holds in front of it: at the

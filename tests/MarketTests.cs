@@ -75,6 +75,20 @@ namespace Talrora.Tests
 			}
 		}
 
+		/// <summary>J25, the store's half: a paid ticket whose receipt id was not cached starts one at the server for the item
+		/// that the seed's product id ends in (hex); the answer meets the end-of-service check.</summary>
+		[Fact]
+		public void APaidTicketWithNoCachedReceiptStartsOneForTheItemItsProductIdNames()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.EnterWithGameData("uuid-hana", "Scene_Title");
+				StoreKitBinding.SimulatePaidTransactionForTests(game.Server.State.TicketShop[1].apple_id);
+				game.RunUntil(() => game.Server.Calls.Any(c => c.StartsWith("ios_payment_start ")), 10f, "the payment start");
+				Assert.Equal(0x500002, game.Server.Read(1001u, p => p.last_receipt_template));
+			}
+		}
+
 		/// <summary>J33: Scene_Levelup lists what the town's level unlocks (tm_unlock_trigger_info), named from the language text.</summary>
 		[Fact]
 		public void LevelupListsTheLevelsUnlocks()
@@ -129,7 +143,7 @@ namespace Talrora.Tests
 				string screen = Player.Screen();
 				Assert.Contains("itemPrefab(02)\n      labelDays [UISysFontLabel.Text=\"3\"]\n      spriteBg [UISprite.spriteName=\"LoginStamp_06a\"]\n"
 					+ "      spriteThumbnail [UISprite.spriteName=\"icon000_Big\"]\n      goStamp\n    itemPrefab(03)", screen);
-				Assert.Contains("labelDescription [UISysFontLabel.Text=\"ログインスタンプ 019 プレゼント 004 {0} {1} 300\"]", screen);
+				Assert.Contains("labelDescription [UISysFontLabel.Text=\"コイン×300を手に入れました！\"]", screen);
 				Assert.Equal("3 300", game.Server.Read(Ren, p => p.login_bonus_count + " " + p.presents.Single().get_money));
 
 				game.EnterTown("uuid-ren");
