@@ -19,7 +19,7 @@ namespace Game
 				new SceneRoot("Scene_Title/Kiyaku/UISysFontLabel", typeof(UISysFontLabel)),
 				new SceneRoot("Scene_Title/Kiyaku/Pagination", typeof(UISysFontLabel)),
 				new SceneRoot("Scene_Title/Kiyaku/Message_Scroll", typeof(UIDraggablePanel)));
-			Scene("Scene_Option", typeof(Option));
+			Options();
 			Player.RegisterScene("Scene_NickName", new SceneRoot("Scene_NickName", typeof(Scene_NickName))
 				.Prefab("nickNamePrefab", typeof(NickNameController)).Prefab("nickNameCodePrefab", typeof(NickNameController)));
 			Scene("Scene_LoadingGameData", typeof(Loading_GameData));
@@ -64,6 +64,19 @@ namespace Game
 			bool turned = mapObject.rotate != 0;
 			Vector3 front = Map.GridSizeToOffset(turned ? info.GridHeight : info.GridWidth, turned ? info.GridWidth : info.GridHeight) + Map.GridSizeToOffset(1, 1);
 			point.localPosition = new Vector3(-front.x, front.y, 0f);
+		}
+
+		/// <summary>The options: each checkbox tells Option of its state by its handler (OnActivateSound...), which shows it in the label.</summary>
+		private static void Options()
+		{
+			SceneRoot option = new SceneRoot("Scene_Option", typeof(Option));
+			System.Collections.Generic.List<SceneRoot> roots = new System.Collections.Generic.List<SceneRoot> { option };
+			foreach (string name in new string[] { "Sound", "Se", "PushNotif", "LocalNotif", "Facebook", "Twitter" })
+			{
+				option.Link("checkbox" + name, "Scene_Option/Checkbox_" + name);
+				roots.Add(new SceneRoot("Scene_Option/Checkbox_" + name, typeof(UICheckbox)).Link("eventReceiver", "Scene_Option").Set("functionName", "OnActivate" + name));
+			}
+			Player.RegisterScene("Scene_Option", roots.ToArray());
 		}
 
 		/// <summary>The friend screens: the list (with its search, history and town-card prefabs), the invitation, the friend's

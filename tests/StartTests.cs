@@ -159,7 +159,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void OptionsKeepSoundAndSeInThePrefsAndTheRedownloadDeletesTheData()
+		public void TappedOptionCheckboxesKeepTheirStateInThePrefsAndLabelsAndTheRedownloadDeletesTheData()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -171,12 +171,17 @@ namespace Talrora.Tests
 				Option option = (Option)Object.FindObjectOfType(typeof(Option));
 				Assert.False(option.checkboxFacebook.isChecked || option.checkboxFacebook.enabled);
 				Assert.False(option.checkboxTwitter.isChecked || option.checkboxTwitter.enabled);
+				Assert.Equal("BGM ON|SE ON|通知 ON|連携中", OptionLabels(option));
 
-				Assert.True(Player.Send("Scene_Option", "OnActivateSound", "false"));
-				Assert.True(Player.Send("Scene_Option", "OnActivateSe", "false"));
-				Assert.Equal(1, PlayerPrefs.GetInt("BgmDisable"));
+				foreach (string checkbox in new string[] { "Sound", "Se", "PushNotif", "LocalNotif", "Facebook" })
+				{
+					Assert.True(Player.Tap("Checkbox_" + checkbox));
+				}
+				Assert.Equal("1 1 1", PlayerPrefs.GetInt("BgmDisable") + " " + PlayerPrefs.GetInt("PushNotifDisable") + " " + PlayerPrefs.GetInt("NortificationDisable"));
+				Assert.Equal("BGM OFF|SE OFF|通知 OFF|未連携", OptionLabels(option));
 				Assert.True(SoundPlayer.SharedInstance.BgmObject.AudioSource.mute);
 				Assert.Equal(0f, NGUITools.soundVolume);
+				Assert.False(option.checkboxFacebook.isChecked);
 
 				Assert.True(Player.Send("Scene_Option", "OnBack"));
 				game.WaitScene("Scene_Title");
@@ -184,9 +189,11 @@ namespace Talrora.Tests
 				game.RunUntil(() => UICamera.allowInput, 10f, "the title");
 				Assert.True(Player.Send("Scene_Title", "OnClickOption"));
 				game.WaitScene("Scene_Option");
+				Player.Frame();
 				option = (Option)Object.FindObjectOfType(typeof(Option));
 				Assert.False(option.checkboxSound.isChecked);
 				Assert.False(option.checkboxSe.isChecked);
+				Assert.Equal("BGM OFF|SE OFF|通知 OFF|未連携", OptionLabels(option));
 
 				string version = TalroraApp.SharedInstance.VersionManager.VersionPath;
 				Assert.True(File.Exists(version));
@@ -197,6 +204,12 @@ namespace Talrora.Tests
 				Assert.False(File.Exists(version));
 				Assert.Empty(Directory.GetFiles(ClientDefine.LocalMapAssetBundleDirectory));
 			}
+		}
+
+		/// <summary>The options' sound, SE, push and local notification labels.</summary>
+		static string OptionLabels(Option option)
+		{
+			return string.Join("|", option.labelSound.Text, option.labelSe.Text, option.labelPushNotif.Text, option.labelLocalNotif.Text);
 		}
 
 		[Fact]
