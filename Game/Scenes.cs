@@ -149,7 +149,10 @@ namespace Game
 				new SceneRoot("Cockpit/button_TicketHarvest", typeof(UIButtonMessage), typeof(Animation)),
 				new SceneRoot("Cockpit/button_TicketHarvest/Background", typeof(UISprite)),
 				new SceneRoot("Cockpit/button_TicketHarvest/Unlock"),
+				// Photo mode's Back (section 0) and Close (section 2) icons: their section's out-animation, at its end OutAnimationFinished.
 				new SceneRoot("Menus", typeof(MainMenuController)).Prefab("screenShotPrefab", typeof(ScreenShotController))
+					.PrefabPart("screenShotPrefab", new SceneRoot("sec0", typeof(ScreenShot_Sec0))).PrefabPart("screenShotPrefab", PhotoOutIcon(0, "iconBackGo"))
+					.PrefabPart("screenShotPrefab", new SceneRoot("sec2", typeof(ScreenShot_Sec2))).PrefabPart("screenShotPrefab", PhotoOutIcon(2, "iconCancelGo"))
 					.Link("cockpitGo", "Cockpit").Link("worldRootGo", "Scene_GameMain/Map")
 					.Prefab("putPrefab", typeof(PutMenuController)).Prefab("storageBoxPrefab", typeof(StorageBox))
 					.Prefab("storageBoxMultiSelectPrefab", typeof(StorageBoxMultiBox)).Prefab("marketPrefab", typeof(Market))
@@ -163,6 +166,13 @@ namespace Game
 				// The market's beginner tab, which Market.Start finds by name (GameObject.Find) in the scene.
 				new SceneRoot("ButtonTab18", typeof(UIImageButton)),
 				new SceneRoot("ButtonTab18/Background", typeof(UISprite)));
+		}
+
+		/// <summary>A photo-mode section's icon that plays the section's out-animation and tells the section when it ends.</summary>
+		private static SceneRoot PhotoOutIcon(int section, string icon)
+		{
+			return new SceneRoot("sec" + section + "/" + icon, typeof(UIButtonPlayAnimation)).Link("target", "sec" + section).Link("eventReceiver", "sec" + section)
+				.Set("clipName", "ScSho_" + (section + 1) + "Out").Set("callWhenFinished", "OutAnimationFinished");
 		}
 
 		/// <summary>The match-3 board: the game's root with its dialogs' prefabs, the UI (counters, gauges, boxes) and the drops under it.</summary>

@@ -18,6 +18,7 @@ namespace Talrora.Tests
 	{
 		const uint Hana = 1001;
 		const string Worlds = "worldSelectPrefab(Clone)/World0";
+		const string Photo = "screenShotPrefab(Clone)";
 
 		/// <summary>Hana's town (her state changed first at the server) and the world select opened from her airship.</summary>
 		static void OpenWorldSelect(TestGame game, Action<PlayerState> state)
@@ -172,41 +173,52 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J38_PhotoModeHidesTheHudTakesThePictureAndThePostIsRefusedWithoutASignIn()
+		public void J38_PhotoModeTakesThePictureThePostIsRefusedWithoutASignInAndBackAndCloseReturnToTheTown()
 		{
 			using (TestGame game = new TestGame())
 			{
 				OpenWorldSelect(game, p => { });
 				Assert.True(Player.Send("worldSelectPrefab(Clone)", "OnClickBack"));
-				Assert.True(Player.Send("Menus", "OnClickMarket"));
-				Player.Frame();
-				Assert.True(Player.Send("marketPrefab(Clone)", "OnClickCamera"));
-				Player.Frame();
-				Assert.Null(GameObject.Find("Cockpit"));
-				Assert.NotNull(GameObject.Find("screenShotPrefab(Clone)/sec0"));
+				Action openPhotoMode = () =>
+				{
+					Assert.True(Player.Send("Menus", "OnClickMarket"));
+					Player.Frame();
+					game.RunUntil(() => UICamera.allowInput, 5f, "the market");
+					Assert.True(Player.Send("marketPrefab(Clone)", "OnClickCamera"));
+					Player.Frame();
+					Assert.Null(GameObject.Find("Cockpit"));
+				};
+				// A picture taken and posted to Twitter, the post's dialog answered by that button, up to the result's message.
+				Action<string, string> post = (button, message) =>
+				{
+					openPhotoMode();
+					Assert.True(Player.Tap(Photo + "/sec0/iconScShoGo"));
+					game.RunUntil(() => GameObject.Find(Photo + "/sec1") != null, 5f, "the post section");
+					Assert.True(Player.Send(Photo + "/sec1", "OnClickTwitter"));
+					Player.Frame();
+					Assert.True(Player.Send("snsPostConfilmPrefab(Clone)", button));
+					game.RunUntil(() => Player.Screen().Contains(message), 5f, message);
+					Assert.Null(GameObject.Find("snsPostConfilmPrefab(Clone)"));
+				};
+				Action closed = () =>
+				{
+					game.RunUntil(() => GameObject.Find(Photo) == null, 5f, "the town");
+					Assert.NotNull(GameObject.Find("Cockpit"));
+				};
+				openPhotoMode();
+				Assert.True(Player.Tap(Photo + "/sec0/iconBackGo"));
+				closed();
 
-				Assert.True(Player.Send("screenShotPrefab(Clone)/sec0", "OnClickCapture"));
-				game.RunUntil(() => GameObject.Find("screenShotPrefab(Clone)/sec1") != null, 5f, "the post section");
-				string picture = Path.Combine(Application.persistentDataPath, "ss.png");
-				Assert.Contains(picture, PhotoAlbumPlugin.SavedPaths);
+				post("OnClickCancel", "写真 003");
+				Assert.Contains(Path.Combine(Application.persistentDataPath, "ss.png"), PhotoAlbumPlugin.SavedPaths);
+				Assert.True(Player.Tap(Photo + "/sec2/iconCancelGo"));
+				closed();
 
-				Assert.True(Player.Send("screenShotPrefab(Clone)/sec1", "OnClickTwitter"));
-				Player.Frame();
-				Assert.True(Player.Send("snsPostConfilmPrefab(Clone)", "OnClickOk"));
-				game.RunUntil(() => GameObject.Find("screenShotPrefab(Clone)/sec2") != null, 5f, "the result section");
-				Assert.Null(GameObject.Find("snsPostConfilmPrefab(Clone)"));
+				// The refused post: nothing counted, and Close goes back to the post section.
+				post("OnClickOk", "写真 002");
 				Assert.Equal(0, SaveDataManager.SaveData.pictureUploadCount);
-				game.RunUntil(() => Player.Screen().Contains(Localization.instance.Get("PHOTO_002")), 5f, "the refused post's message");
-
-				// The sections' out-animations end: the refused post goes back to the post section, then to the camera, then to the town.
-				Assert.True(Player.Send("screenShotPrefab(Clone)/sec2", "OutAnimationFinished"));
-				Assert.NotNull(GameObject.Find("screenShotPrefab(Clone)/sec1"));
-				Assert.True(Player.Send("screenShotPrefab(Clone)/sec1", "OnClickCancel"));
-				Assert.True(Player.Send("screenShotPrefab(Clone)/sec1", "OutAnimationFinished"));
-				Assert.True(Player.Send("screenShotPrefab(Clone)/sec0", "OutAnimationFinished"));
-				Player.Frame();
-				Assert.Null(GameObject.Find("screenShotPrefab(Clone)"));
-				Assert.NotNull(GameObject.Find("Cockpit"));
+				Assert.True(Player.Tap(Photo + "/sec2/iconCancelGo"));
+				game.RunUntil(() => GameObject.Find(Photo + "/sec1") != null, 5f, "the post section again");
 			}
 		}
 	}

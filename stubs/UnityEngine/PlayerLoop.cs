@@ -795,7 +795,7 @@ namespace UnityEngine
 			}
 			foreach (KeyValuePair<SceneRoot, GameObject> b in built)
 			{
-				SceneLinks(b.Key, b.Value);
+				SceneLinks(b.Key, b.Value, p => FindGameObject(p, true));
 			}
 			foreach (Component c in made)
 			{
@@ -813,14 +813,14 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Sets the references the scene file held: fields linked to scene objects, prefab fields to prefabs holding their scripts.</summary>
-		static void SceneLinks(SceneRoot root, GameObject go)
+		/// <summary>Sets the references the scene file held: fields linked to scene objects (found by find), prefab fields to prefabs holding their scripts and parts.</summary>
+		static void SceneLinks(SceneRoot root, GameObject go, Func<string, GameObject> find)
 		{
 			foreach (KeyValuePair<string, string> link in root.links)
 			{
 				Component owner;
 				FieldInfo f = SceneField(go, link.Key, out owner);
-				GameObject target = FindGameObject(link.Value, true);
+				GameObject target = find(link.Value);
 				if (f is null || target is null)
 				{
 					Debug.LogError("Scene " + loadedLevelName + ": can't link " + root.name + "." + link.Key + " to " + link.Value);
@@ -857,7 +857,7 @@ namespace UnityEngine
 			}
 			foreach (KeyValuePair<string, string[]> link in root.arrayLinks)
 			{
-				GameObject[] targets = Array.ConvertAll(link.Value, p => FindGameObject(p, true));
+				GameObject[] targets = Array.ConvertAll(link.Value, p => find(p));
 				SetArray(go, link.Key, targets, root.name);
 			}
 			foreach (KeyValuePair<string, object> value in root.values)
@@ -877,16 +877,40 @@ namespace UnityEngine
 			}
 			foreach (KeyValuePair<string[], string[]> array in root.prefabArrays)
 			{
-				Component owner;
-				FieldInfo f = SceneField(go, array.Key[0], out owner);
-				GameObject asset = f is null ? null : f.GetValue(owner) as GameObject;
-				if (asset is null || !asset.isAsset)
+				GameObject asset = PrefabAsset(root, go, array.Key[0]);
+				if (asset is not null)
 				{
-					Debug.LogError("Scene " + loadedLevelName + ": no prefab field " + root.name + "." + array.Key[0]);
+					SetArray(asset, array.Key[1], Array.ConvertAll(array.Value, n => Placeholders.MakeChild(asset.transform, n).owner), root.name + "." + array.Key[0]);
+				}
+			}
+			foreach (KeyValuePair<string, SceneRoot> part in root.prefabParts)
+			{
+				GameObject asset = PrefabAsset(root, go, part.Key);
+				Transform made = asset is null ? null : asset.transform.Find(part.Value.name);
+				if (made is null)
+				{
 					continue;
 				}
-				SetArray(asset, array.Key[1], Array.ConvertAll(array.Value, n => Placeholders.MakeChild(asset.transform, n).owner), root.name + "." + array.Key[0]);
+				foreach (Type t in part.Value.scripts)
+				{
+					CreateComponent(made.owner, t, true);
+				}
+				SceneLinks(part.Value, made.owner, p => asset.transform.Find(p)?.owner);
 			}
+		}
+
+		/// <summary>The prefab that a prefab field of the object's scripts refers to; null (logged) if none.</summary>
+		static GameObject PrefabAsset(SceneRoot root, GameObject go, string field)
+		{
+			Component owner;
+			FieldInfo f = SceneField(go, field, out owner);
+			GameObject asset = f is null ? null : f.GetValue(owner) as GameObject;
+			if (asset is null || !asset.isAsset)
+			{
+				Debug.LogError("Scene " + loadedLevelName + ": no prefab field " + root.name + "." + field);
+				return null;
+			}
+			return asset;
 		}
 
 		/// <summary>An engine component's setting the scene held (Camera.orthographic, cullingMask...), a property here; false if none.</summary>

@@ -16,6 +16,7 @@ namespace UnityEngine
 		internal readonly List<KeyValuePair<string, string[]>> arrayLinks = new List<KeyValuePair<string, string[]>>();
 		internal readonly List<KeyValuePair<string, object>> values = new List<KeyValuePair<string, object>>();
 		internal readonly List<KeyValuePair<string[], string[]>> prefabArrays = new List<KeyValuePair<string[], string[]>>();
+		internal readonly List<KeyValuePair<string, SceneRoot>> prefabParts = new List<KeyValuePair<string, SceneRoot>>();
 
 		public SceneRoot(string name, params Type[] scripts)
 		{
@@ -62,6 +63,14 @@ namespace UnityEngine
 		public SceneRoot PrefabArray(string prefabField, string arrayField, params string[] childNames)
 		{
 			prefabArrays.Add(new KeyValuePair<string[], string[]>(new string[] { prefabField, arrayField }, childNames));
+			return this;
+		}
+
+		/// <summary>An object inside a prefab of its scripts: the part's name is its path under the prefab's root, and its links'
+		/// paths are too.</summary>
+		public SceneRoot PrefabPart(string prefabField, SceneRoot part)
+		{
+			prefabParts.Add(new KeyValuePair<string, SceneRoot>(prefabField, part));
 			return this;
 		}
 
