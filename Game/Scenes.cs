@@ -21,7 +21,7 @@ namespace Game
 				new SceneRoot("Scene_Title/Kiyaku/UISysFontLabel", typeof(UISysFontLabel)),
 				new SceneRoot("Scene_Title/Kiyaku/Pagination", typeof(UISysFontLabel)),
 				new SceneRoot("Scene_Title/Kiyaku/Message_Scroll", typeof(UIDraggablePanel)));
-			Scene("Scene_Option", typeof(Option));
+			Options();
 			Player.RegisterScene("Scene_NickName", new SceneRoot("Scene_NickName", typeof(Scene_NickName))
 				.Prefab("nickNamePrefab", typeof(NickNameController)).Prefab("nickNameCodePrefab", typeof(NickNameController)));
 			Scene("Scene_LoadingGameData", typeof(Loading_GameData));
@@ -81,6 +81,19 @@ namespace Game
 			bool turned = mapObject.rotate != 0;
 			Vector3 front = Map.GridSizeToOffset(turned ? info.GridHeight : info.GridWidth, turned ? info.GridWidth : info.GridHeight) + Map.GridSizeToOffset(1, 1);
 			point.localPosition = new Vector3(-front.x, front.y, 0f);
+		}
+
+		/// <summary>The options: each checkbox tells Option of its state by its handler (OnActivateSound...), which shows it in the label.</summary>
+		private static void Options()
+		{
+			SceneRoot option = new SceneRoot("Scene_Option", typeof(Option));
+			System.Collections.Generic.List<SceneRoot> roots = new System.Collections.Generic.List<SceneRoot> { option };
+			foreach (string name in new string[] { "Sound", "Se", "PushNotif", "LocalNotif", "Facebook", "Twitter" })
+			{
+				option.Link("checkbox" + name, "Scene_Option/Checkbox_" + name);
+				roots.Add(new SceneRoot("Scene_Option/Checkbox_" + name, typeof(UICheckbox)).Link("eventReceiver", "Scene_Option").Set("functionName", "OnActivate" + name));
+			}
+			Player.RegisterScene("Scene_Option", roots.ToArray());
 		}
 
 		/// <summary>The friend screens: the list (with its search, history and town-card prefabs), the invitation, the friend's
@@ -153,7 +166,10 @@ namespace Game
 				new SceneRoot("Cockpit/button_TicketHarvest", typeof(UIButtonMessage), typeof(Animation)),
 				new SceneRoot("Cockpit/button_TicketHarvest/Background", typeof(UISprite)),
 				new SceneRoot("Cockpit/button_TicketHarvest/Unlock"),
+				// Photo mode's Back (section 0) and Close (section 2) icons: their section's out-animation, at its end OutAnimationFinished.
 				new SceneRoot("Menus", typeof(MainMenuController)).Prefab("screenShotPrefab", typeof(ScreenShotController))
+					.PrefabPart("screenShotPrefab", new SceneRoot("sec0", typeof(ScreenShot_Sec0))).PrefabPart("screenShotPrefab", PhotoOutIcon(0, "iconBackGo"))
+					.PrefabPart("screenShotPrefab", new SceneRoot("sec2", typeof(ScreenShot_Sec2))).PrefabPart("screenShotPrefab", PhotoOutIcon(2, "iconCancelGo"))
 					.Link("cockpitGo", "Cockpit").Link("worldRootGo", "Scene_GameMain/Map")
 					.Prefab("putPrefab", typeof(PutMenuController)).Prefab("storageBoxPrefab", typeof(StorageBox))
 					.Prefab("storageBoxMultiSelectPrefab", typeof(StorageBoxMultiBox)).Prefab("marketPrefab", typeof(Market))
@@ -167,6 +183,13 @@ namespace Game
 				// The market's beginner tab, which Market.Start finds by name (GameObject.Find) in the scene.
 				new SceneRoot("ButtonTab18", typeof(UIImageButton)),
 				new SceneRoot("ButtonTab18/Background", typeof(UISprite)));
+		}
+
+		/// <summary>A photo-mode section's icon that plays the section's out-animation and tells the section when it ends.</summary>
+		private static SceneRoot PhotoOutIcon(int section, string icon)
+		{
+			return new SceneRoot("sec" + section + "/" + icon, typeof(UIButtonPlayAnimation)).Link("target", "sec" + section).Link("eventReceiver", "sec" + section)
+				.Set("clipName", "ScSho_" + (section + 1) + "Out").Set("callWhenFinished", "OutAnimationFinished");
 		}
 
 		/// <summary>The match-3 board: the game's root with its dialogs' prefabs, the UI (counters, gauges, boxes) and the drops under it.</summary>
