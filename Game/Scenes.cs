@@ -66,13 +66,15 @@ namespace Game
 			point.localPosition = new Vector3(-front.x, front.y, 0f);
 		}
 
-		/// <summary>The friend screens: the list (with its search, history and town-card prefabs), the invitation, the friend's
-		/// town loader, and the friend's town (its map on layer 9, the game camera and the touch that waters planters).</summary>
+		/// <summary>The friend screens: the list (with its search, history and town-card prefabs, its history button; the history closes
+		/// on a tap), the invitation, the friend's town loader, and the friend's town (its map on layer 9, the game camera and the touch
+		/// that waters planters).</summary>
 		private static void Friends()
 		{
 			Player.RegisterScene("Scene_FriendList", new SceneRoot("Scene_FriendList", typeof(FriendList))
 				.Prefab("listItemPrefab", typeof(FriendListTown)).Prefab("friendSearchPrefab", typeof(FriendSearchInviteCode))
-				.Prefab("friendHistoryPrefab", typeof(FriendHistory)));
+				.FriendHistoryPrefab(),
+				new SceneRoot("Scene_FriendList/ButtonHistory", typeof(UIButtonMessage)).Link("target", "Scene_FriendList").Set("functionName", "OnClickFriendHistory"));
 			Player.RegisterScene("Scene_FriendInvitation", new SceneRoot("Scene_FriendInvitation", typeof(FriendInvitationRoot))
 				.Prefab("prefabFriendList_Invitation", typeof(FriendInvitation)).Prefab("prefabFriendList_Invitation2", typeof(FriendInvitation)));
 			Scene("Scene_LoadingFriendGameData", typeof(Loading_FriendGameData));
@@ -83,6 +85,13 @@ namespace Game
 					.Set("orthographic", true).Set("cullingMask", 1 << 9).Set("distance", 568f).Set("nearDistance", 284f).Set("farDistance", 852f),
 				new SceneRoot("FriendWatering", typeof(FriendWatering), typeof(BoxCollider)).Layer(9)
 					.Prefab("magicWateringCan", typeof(FriendMagicWateringCan)));
+		}
+
+		/// <summary>The friend-history prefab, which closes on a tap: its UIButtonMessage, with no target, sends OnClickBack to itself.</summary>
+		private static SceneRoot FriendHistoryPrefab(this SceneRoot root)
+		{
+			return root.Prefab("friendHistoryPrefab", typeof(FriendHistory), typeof(UIButtonMessage))
+				.Set("friendHistoryPrefab.target", null).Set("friendHistoryPrefab.functionName", "OnClickBack");
 		}
 
 		/// <summary>The market on its ticket tab: the market with its item list, information frame and tab buttons.</summary>
@@ -140,8 +149,10 @@ namespace Game
 					.Link("cockpitGo", "Cockpit").Link("worldRootGo", "Scene_GameMain/Map")
 					.Prefab("putPrefab", typeof(PutMenuController)).Prefab("storageBoxPrefab", typeof(StorageBox))
 					.Prefab("storageBoxMultiSelectPrefab", typeof(StorageBoxMultiBox)).Prefab("marketPrefab", typeof(Market))
-					.Prefab("PresentGetPrefab", typeof(PresentGet)).Prefab("friendHistoryPrefab", typeof(FriendHistory))
+					.Prefab("PresentGetPrefab", typeof(PresentGet)).FriendHistoryPrefab()
 					.Prefab("BuildingScenePrefab", typeof(BuildingScene)).Prefab("SubWindowHousePrefab", typeof(SubWindowHouse))
+					.Prefab("SubWindowHousePrefab.itemPrefab", typeof(SubWindowHouseItem))
+					.PrefabArray("SubWindowHousePrefab.itemPrefab", "itemPrefab", "ItemSet", "ItemPos", "ItemBuy")
 					.Prefab("SubWindowGrowFlowerPrefab", typeof(SubWindowGrowFlower)).Prefab("tutorialPrefab", typeof(TutorialCompletion))
 					.Prefab("SubWindowBuildingPrefab", typeof(SubWindowBuilding)).Prefab("SubWindowStorePrefab", typeof(SubWindowStore))
 					.Prefab("SubWindowSowingPrefab", typeof(SubWindowSowing)).Prefab("SubWindowCharacterPrefab", typeof(SubWindowCharacter)),

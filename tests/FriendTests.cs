@@ -93,6 +93,33 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
+		public void J34_TheHistoryListsTheFriendsActionsNewestFirstAndClosesOnATap()
+		{
+			using (TestGame game = new TestGame())
+			{
+				// The test's input: Ren sent Hana a flower present a day and a half ago and watered her town two hours ago.
+				int now = GameServerStub::GameServer.Call.Now;
+				game.Server.Read(Hana, p =>
+				{
+					p.play_logs.Add(new GameServerStub::GameServer.PlayLog { player_id = Ren, target_player_id = Hana, type = 2, item_template_id = 0x800001, value = 1, time = now - 129600 });
+					p.play_logs.Add(new GameServerStub::GameServer.PlayLog { player_id = Ren, target_player_id = Hana, type = 1, item_template_id = 3, value = 1, time = now - 7300 });
+					return 0;
+				});
+				game.EnterWithGameData("uuid-hana", "Scene_FriendList");
+				game.RunUntil(() => UICamera.allowInput, 5f, "the list's fade-in");
+				Assert.True(Player.Tap("ButtonHistory"));
+				Player.Frame();
+				Assert.Contains("labelHistory [UISysFontLabel.Text=\"Ren プレゼント 002 プレゼント 021 {0} {1} 1 プレゼント 006 2\nRen プレゼント 014 お花のプレゼント プレゼント 008 1\"]", Player.Screen());
+				Assert.Equal(now - 7300, SaveDataManager.SaveData.lastGetFriendHistoryTime);
+
+				Assert.True(Player.Tap("friendHistoryPrefab(Clone)"));
+				Player.Frame();
+				Assert.Null(GameObject.Find("friendHistoryPrefab(Clone)"));
+				Assert.Equal("Scene_FriendList", Application.loadedLevelName);
+			}
+		}
+
+		[Fact]
 		public void J34_ASentRequestIsCancelledAtTheServerAndWithoutTheInviteFlagThereIsNoSearch()
 		{
 			using (TestGame game = new TestGame())

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Threading;
 using Talrora;
 using UnityEngine;
@@ -19,10 +20,12 @@ namespace Talrora.Tests
 		const uint Mio = 1003;
 		const int House = 0x140000, Shop = 0x120000, Building = 0x120002, Bloomed = 0x110001, Empty = 0x110000, Growing = 0x110002;
 
-		/// <summary>Taps the map object (MapObject.SelectObject, as TouchWorld does) and returns the window it opens.</summary>
+		/// <summary>Taps the map object (TouchWorld selects the object at the touch) and returns the window it opens.</summary>
 		static T Open<T>(int templateId, string prefab) where T : Component
 		{
-			Map.GetMapObjectFromID(templateId).Single().SelectObject();
+			Vector3 screen = GameObject.Find("Camera (Game)").GetComponent<Camera>().WorldToScreenPoint(Map.GetMapObjectFromID(templateId).Single().transform.position);
+			UICamera.lastTouchPosition = new Vector2(screen.x, screen.y);
+			Assert.True(Player.Tap("TouchWorld"));
 			Player.Frame();
 			GameObject window = GameObject.Find("Menus/" + prefab + "(Clone)");
 			Assert.NotNull(window);
@@ -251,8 +254,12 @@ namespace Talrora.Tests
 			{
 				game.EnterTown("uuid-hana");
 				SubWindowHouse window = Open<SubWindowHouse>(House, "SubWindowHousePrefab");
-				// The default roof, the owned one she wears, and the shop's ticket roof (level 6).
+				// The default roof, the owned one she wears, and the shop's ticket roof (level 6), each with its name; the ticket roof's price.
 				Assert.Equal(new[] { 0, 0x150001, 0x150002 }, window.grid.GetComponentsInChildren<SubWindowHouseItem>().Select(i => i.itemID));
+				Player.Frame();
+				string shown = Player.Screen();
+				Assert.Equal(new[] { "赤い屋根", "青い屋根", "金の屋根" }, Regex.Matches(shown, "label_roof_name \\[UISysFontLabel.Text=\"(.*)\"\\]").Select(m => m.Groups[1].Value));
+				Assert.Contains("label_price [UISysFontLabel.Text=\"10\"]", shown);
 				Press(window.grid.GetComponentsInChildren<SubWindowHouseItem>()[0].gameObject);
 				Refused(game, "change_decoration");
 				Assert.Equal(0u, Object(game, Hana, House).decoration_id);
@@ -271,19 +278,18 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void ARoofTooDearIsRefusedByTheServerAndBoughtWithCoinsOnceAffordable()
+		public void ARoofTooDearIsRefusedBeforeAnyRequestAndBoughtWithCoinsOnceAffordable()
 		{
 			using (TestGame game = new TestGame())
 			{
-				// Mio (300 coins) asks for 0x150001 (1000 coins): the server refuses and keeps her coins and roof.
+				// Mio (300 coins) asks for 0x150001 (1000 coins): the client refuses it with the too-few-coins notice and sends nothing.
 				game.EnterTown("uuid-mio");
 				SubWindowHouse window = Open<SubWindowHouse>(House, "SubWindowHousePrefab");
+				Player.Frame();
+				int calls = game.Server.Calls.Length;
 				Press(window.grid.GetComponentsInChildren<SubWindowHouseItem>().Single(i => i.itemID == 0x150001).gameObject);
-				Assert.Contains(Localization.instance.Get("ROOFDECO_004"), Player.Screen());
-				Assert.True(Player.Tap("YesButtonMessage"));
-				Refused(game, "buy_decoration");
-				Assert.Equal(300u, Money(game, Mio));
-				Assert.Equal(0u, Object(game, Mio, House).decoration_id);
+				Assert.Contains("マーケット 2", Player.Screen());
+				Assert.Equal(calls, game.Server.Calls.Length);
 
 				// The test's input: Mio with 1500 coins.
 				game.Server.Read(Mio, p => p.money = 1500);

@@ -839,9 +839,9 @@ namespace UnityEngine
 				Component owner;
 				FieldInfo f = SceneField(go, prefab.Key, out owner);
 				GameObject asset = f is null ? null : f.GetValue(owner) as GameObject;
-				if (asset is not null && !asset.isAsset && asset.placeholder && asset.transform.parentTransform == go.transform)
+				if (asset is not null && asset.placeholder && asset.transform.parentTransform == owner.owner.transform)
 				{
-					// A prefab field not named like one: its placeholder leaves the scene for the assets.
+					// A prefab field not named like one, or a prefab's prefab field: its placeholder leaves the scene (or the prefab) for the assets.
 					asset.transform.parent = null;
 					SetAssetTree(asset.transform, true);
 				}
@@ -923,8 +923,17 @@ namespace UnityEngine
 			f.SetValue(owner, value);
 		}
 
+		/// <summary>A field of the object's scripts; "prefabField.field" is a field of the scripts of the prefab that field holds.</summary>
 		static FieldInfo SceneField(GameObject go, string field, out Component owner)
 		{
+			int dot = field.IndexOf('.');
+			if (dot > 0)
+			{
+				FieldInfo outer = SceneField(go, field.Substring(0, dot), out owner);
+				GameObject prefab = outer is null ? null : outer.GetValue(owner) as GameObject;
+				owner = null;
+				return prefab is null ? null : SceneField(prefab, field.Substring(dot + 1), out owner);
+			}
 			foreach (Component c in go.components)
 			{
 				foreach (FieldInfo f in Placeholders.OwnFields(c.GetType()))

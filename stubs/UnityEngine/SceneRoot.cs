@@ -51,21 +51,21 @@ namespace UnityEngine
 			return this;
 		}
 
-		/// <summary>A plain field of its scripts (a number, a text), or an engine component's setting (Camera.orthographic), holds the value the scene file held.</summary>
+		/// <summary>A plain field of its scripts (a number, a text), or an engine component's setting (Camera.orthographic), holds the value the scene file held (a prefab's field: "prefabField.field").</summary>
 		public SceneRoot Set(string field, object value)
 		{
 			values.Add(new KeyValuePair<string, object>(field, value));
 			return this;
 		}
 
-		/// <summary>An array field of a prefab's scripts refers to the prefab's children of these names.</summary>
+		/// <summary>An array field of a prefab's scripts refers to the prefab's children of these names (a prefab inside a prefab: "prefabField.field").</summary>
 		public SceneRoot PrefabArray(string prefabField, string arrayField, params string[] childNames)
 		{
 			prefabArrays.Add(new KeyValuePair<string[], string[]>(new string[] { prefabField, arrayField }, childNames));
 			return this;
 		}
 
-		/// <summary>A prefab field of its scripts refers to a prefab that holds these scripts.</summary>
+		/// <summary>A prefab field of its scripts refers to a prefab that holds these scripts (a prefab's prefab field: "prefabField.field").</summary>
 		public SceneRoot Prefab(string field, params Type[] prefabScripts)
 		{
 			prefabs.Add(new KeyValuePair<string, Type[]>(field, prefabScripts ?? new Type[0]));
