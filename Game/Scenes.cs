@@ -14,9 +14,10 @@ namespace Game
 			Player.RegisterScene("Scene_Boot", new SceneRoot("Scene_Boot", typeof(Boot)), new SceneRoot("_Localization", typeof(Localization))
 				.Set("languages", ShippedTexts("localize")));
 			Scene("Scene_Loading", typeof(Loading));
-			// The title: the terms-of-use popup (its text, page number and scroll) and the present-code screen's prefab.
+			// The title: its start and option buttons, the terms-of-use popup (its text, page number and scroll) and the present-code screen's prefab.
 			Player.RegisterScene("Scene_Title",
 				new SceneRoot("Scene_Title", typeof(Title)).Link("popupKiyakuPrefab", "Scene_Title/Kiyaku").Prefab("presentCodePrefab", typeof(PresentCode)),
+				Button("Scene_Title/ButtonStart", "Scene_Title", "OnClickStart"), Button("Scene_Title/ButtonOption", "Scene_Title", "OnClickOption"),
 				new SceneRoot("Scene_Title/Kiyaku"),
 				new SceneRoot("Scene_Title/Kiyaku/UISysFontLabel", typeof(UISysFontLabel)),
 				new SceneRoot("Scene_Title/Kiyaku/Pagination", typeof(UISysFontLabel)),
@@ -49,7 +50,10 @@ namespace Game
 			Scene("Scene_Match3_Result", typeof(Match3_Result));
 			MarketTicket();
 			Scene("Scene_RewardAds", typeof(Scene_RewardAds));
-			Scene("Scene_LoginStamp", typeof(LoginStamp));
+			// The login stamp card: its back and ticket buttons, and the OK buttons of its information and reward windows.
+			Player.RegisterScene("Scene_LoginStamp", new SceneRoot("Scene_LoginStamp", typeof(LoginStamp)).Link("goButtonTickets", "Scene_LoginStamp/ButtonTicket")
+				.PrefabPart("informationPrefab", Button("ButtonOk", "", "OnClickOk")).PrefabPart("itemGetWindowPrefab", Button("ButtonOk", "", "OnClickOk")),
+				Button("Scene_LoginStamp/ButtonBack", "Scene_LoginStamp", "OnClickBack"), Button("Scene_LoginStamp/ButtonTicket", "Scene_LoginStamp", "OnClickTicket"));
 			Scene("Scene_Levelup", typeof(Levelup));
 			AirshipScene();
 			Friends();
@@ -83,11 +87,15 @@ namespace Game
 			point.localPosition = new Vector3(-front.x, front.y, 0f);
 		}
 
-		/// <summary>The options: each checkbox tells Option of its state by its handler (OnActivateSound...), which shows it in the label.</summary>
+		/// <summary>The options: each checkbox tells Option of its state by its handler (OnActivateSound...), which shows it in the label;
+		/// its back and re-download buttons.</summary>
 		private static void Options()
 		{
 			SceneRoot option = new SceneRoot("Scene_Option", typeof(Option));
-			System.Collections.Generic.List<SceneRoot> roots = new System.Collections.Generic.List<SceneRoot> { option };
+			System.Collections.Generic.List<SceneRoot> roots = new System.Collections.Generic.List<SceneRoot>
+			{
+				option, Button("Scene_Option/ButtonBack", "Scene_Option", "OnBack"), Button("Scene_Option/ButtonRedownload", "Scene_Option", "OnClickRedownload"),
+			};
 			foreach (string name in new string[] { "Sound", "Se", "PushNotif", "LocalNotif", "Facebook", "Twitter" })
 			{
 				option.Link("checkbox" + name, "Scene_Option/Checkbox_" + name);
@@ -104,7 +112,7 @@ namespace Game
 			Player.RegisterScene("Scene_FriendList", new SceneRoot("Scene_FriendList", typeof(FriendList))
 				.Prefab("listItemPrefab", typeof(FriendListTown)).Prefab("friendSearchPrefab", typeof(FriendSearchInviteCode))
 				.FriendHistoryPrefab(),
-				new SceneRoot("Scene_FriendList/ButtonHistory", typeof(UIButtonMessage)).Link("target", "Scene_FriendList").Set("functionName", "OnClickFriendHistory"));
+				Button("Scene_FriendList/ButtonHistory", "Scene_FriendList", "OnClickFriendHistory"));
 			Player.RegisterScene("Scene_FriendInvitation", new SceneRoot("Scene_FriendInvitation", typeof(FriendInvitationRoot))
 				.Prefab("prefabFriendList_Invitation", typeof(FriendInvitation)).Prefab("prefabFriendList_Invitation2", typeof(FriendInvitation)));
 			Scene("Scene_LoadingFriendGameData", typeof(Loading_FriendGameData));
@@ -231,6 +239,12 @@ namespace Game
 				new SceneRoot("Scene_Airship/Bg"),
 				new SceneRoot("Camera (Game)", typeof(Camera)).Layer(9),
 				new SceneRoot("AirshipUI", typeof(AirshipUI)));
+		}
+
+		/// <summary>A button (NGUI's UIButtonMessage) that sends its handler to the object at the target's path ("": a prefab's root).</summary>
+		private static SceneRoot Button(string path, string target, string functionName)
+		{
+			return new SceneRoot(path, typeof(UIButtonMessage)).Link("target", target).Set("functionName", functionName);
 		}
 
 		private static void Scene(string name, params System.Type[] rootScripts)

@@ -118,7 +118,7 @@ namespace Talrora.Tests
 				Assert.Contains("itemPrefab(06)", screen);
 				Assert.DoesNotContain("itemPrefab(07)", screen);
 				Assert.Contains("spriteThumbnail [UISprite.spriteName=\"00100008_th\"]", screen);
-				Assert.True(Player.Send("Scene_LoginStamp", "OnClickTicket"));
+				Assert.True(Player.Tap("ButtonTicket"));
 				Player.Frame();
 				Assert.True(Player.Tap("YesButtonMessage"));
 				game.WaitScene("Scene_Title");
@@ -135,9 +135,9 @@ namespace Talrora.Tests
 			using (TestGame game = new TestGame())
 			{
 				game.EnterTownScene("uuid-ren");
-				// The test's input: this device showed the card's information on Ren's earlier days.
-				SaveDataManager.SaveData.lastLoginBonusId = 1;
 				game.WaitScene("Scene_LoginStamp");
+				game.RunUntil(() => GameObject.Find("informationPrefab(Clone)") != null && UICamera.allowInput, 10f, "the card's information");
+				Assert.True(Player.Tap("informationPrefab(Clone)/ButtonOk"));
 				game.RunUntil(() => GameObject.Find("itemGetWindowPrefab(Clone)") != null, 10f, "today's stamp");
 				Player.Frame();
 				string screen = Player.Screen();
@@ -145,6 +145,10 @@ namespace Talrora.Tests
 					+ "      spriteThumbnail [UISprite.spriteName=\"icon000_Big\"]\n      goStamp\n    itemPrefab(03)", screen);
 				Assert.Contains("labelDescription [UISysFontLabel.Text=\"コイン×300を手に入れました！\"]", screen);
 				Assert.Equal("3 300", game.Server.Read(Ren, p => p.login_bonus_count + " " + p.presents.Single().get_money));
+				Assert.True(Player.Tap("itemGetWindowPrefab(Clone)/ButtonOk"));
+				game.RunUntil(() => GameObject.Find("itemGetWindowPrefab(Clone)") == null && UICamera.allowInput, 10f, "the card");
+				Assert.True(Player.Tap("ButtonBack"));
+				game.WaitScene("Scene_GameMain");
 
 				game.EnterTown("uuid-ren");
 				Player.Wait(1f);

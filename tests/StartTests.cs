@@ -29,9 +29,9 @@ namespace Talrora.Tests
 				Assert.Null(GameObject.Find("Scene_Loading"));
 
 				game.RunUntil(() => GameObject.Find("Announcement") != null && UICamera.allowInput, 10f, "the title's fade-in");
-				Assert.True(Player.Send("Scene_Title", "OnClickStart"));
+				Assert.True(Player.Tap("ButtonStart"));
 				Assert.Equal("https://appinfo.newsportal.example/close/", Player.OpenedURLs.Last());
-				Assert.True(Player.Send("Scene_Title", "OnClickOption"));
+				Assert.True(Player.Tap("ButtonOption"));
 				game.WaitScene("Scene_Option");
 				game.RunUntil(() => UICamera.allowInput, 10f, "the options");
 				Option option = (Option)Object.FindObjectOfType(typeof(Option));
@@ -176,7 +176,7 @@ namespace Talrora.Tests
 			{
 				game.DownloadBehindCheck();
 				game.RunUntil(() => UICamera.allowInput, 10f, "the title");
-				Assert.True(Player.Send("Scene_Title", "OnClickOption"));
+				Assert.True(Player.Tap("ButtonOption"));
 				game.WaitScene("Scene_Option");
 				game.RunUntil(() => UICamera.allowInput, 10f, "the options");
 				Option option = (Option)Object.FindObjectOfType(typeof(Option));
@@ -194,11 +194,11 @@ namespace Talrora.Tests
 				Assert.Equal(0f, NGUITools.soundVolume);
 				Assert.False(option.checkboxFacebook.isChecked);
 
-				Assert.True(Player.Send("Scene_Option", "OnBack"));
+				Assert.True(Player.Tap("ButtonBack"));
 				game.WaitScene("Scene_Title");
 				Assert.True(SoundPlayer.SharedInstance.BgmObject.AudioSource.mute);
 				game.RunUntil(() => UICamera.allowInput, 10f, "the title");
-				Assert.True(Player.Send("Scene_Title", "OnClickOption"));
+				Assert.True(Player.Tap("ButtonOption"));
 				game.WaitScene("Scene_Option");
 				Player.Frame();
 				option = (Option)Object.FindObjectOfType(typeof(Option));
@@ -208,7 +208,7 @@ namespace Talrora.Tests
 
 				string version = TalroraApp.SharedInstance.VersionManager.VersionPath;
 				Assert.True(File.Exists(version));
-				Assert.True(Player.Send("Scene_Option", "OnClickRedownload"));
+				Assert.True(Player.Tap("ButtonRedownload"));
 				Player.Frame();
 				Assert.True(Player.Tap("Popup_YesNo(Clone)/YesButtonMessage"));
 				game.WaitScene("Scene_Boot");
