@@ -14,14 +14,16 @@ namespace Game
 			Player.RegisterScene("Scene_Boot", new SceneRoot("Scene_Boot", typeof(Boot)), new SceneRoot("_Localization", typeof(Localization))
 				.Set("languages", ShippedTexts("localize")));
 			Scene("Scene_Loading", typeof(Loading));
-			// The title: its start and option buttons, the terms-of-use popup (its text, page number and scroll) and the present-code screen's prefab.
+			// The title: its start and option buttons, the terms-of-use popup (its text, page number, scroll and buttons) and the present-code screen's prefab.
 			Player.RegisterScene("Scene_Title",
 				new SceneRoot("Scene_Title", typeof(Title)).Link("popupKiyakuPrefab", "Scene_Title/Kiyaku").Prefab("presentCodePrefab", typeof(PresentCode)),
 				Button("Scene_Title/ButtonStart", "Scene_Title", "OnClickStart"), Button("Scene_Title/ButtonOption", "Scene_Title", "OnClickOption"),
 				new SceneRoot("Scene_Title/Kiyaku"),
 				new SceneRoot("Scene_Title/Kiyaku/UISysFontLabel", typeof(UISysFontLabel)),
 				new SceneRoot("Scene_Title/Kiyaku/Pagination", typeof(UISysFontLabel)),
-				new SceneRoot("Scene_Title/Kiyaku/Message_Scroll", typeof(UIDraggablePanel)));
+				new SceneRoot("Scene_Title/Kiyaku/Message_Scroll", typeof(UIDraggablePanel)),
+				Button("Scene_Title/Kiyaku/ButtonAgree", "Scene_Title", "Kiyaku_Ok"), Button("Scene_Title/Kiyaku/ButtonDisagree", "Scene_Title", "Kiyaku_No"),
+				Button("Scene_Title/Kiyaku/ButtonNext", "Scene_Title", "PaginateForward"), Button("Scene_Title/Kiyaku/ButtonPrevious", "Scene_Title", "PaginateBackward"));
 			Options();
 			Player.RegisterScene("Scene_NickName", new SceneRoot("Scene_NickName", typeof(Scene_NickName))
 				.Prefab("nickNamePrefab", typeof(NickNameController)).Prefab("nickNameCodePrefab", typeof(NickNameController)));

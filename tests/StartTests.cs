@@ -145,26 +145,30 @@ namespace Talrora.Tests
 					game.DownloadBehindCheck();
 					game.RunUntil(() => UICamera.allowInput, 10f, "the terms");
 					Assert.StartsWith("Terms of Service\n\n1. These terms apply", GameObject.Find("Scene_Title/Kiyaku/UISysFontLabel").GetComponent<UISysFontLabel>().Text);
-					Assert.True(Player.Send("Scene_Title", "PaginateForward"));
+					Assert.True(Player.Tap("Kiyaku/ButtonNext"));
 					Assert.Equal("2/3", GameObject.Find("Pagination").GetComponent<UISysFontLabel>().Text);
+					Assert.True(Player.Tap("Kiyaku/ButtonPrevious"));
+					Assert.Equal("1/3", GameObject.Find("Pagination").GetComponent<UISysFontLabel>().Text);
 
-					Assert.True(Player.Send("Scene_Title", "Kiyaku_No"));
+					Assert.True(Player.Tap("Kiyaku/ButtonDisagree"));
 					Player.Frame();
 					Assert.Null(GameObject.Find("Scene_Title/Kiyaku"));
 					Assert.Equal("You cannot play without agreeing to the terms of service.\nLeave without agreeing?", GameObject.Find("Popup_YesNo(Clone)/Message").GetComponent<UISysFontLabel>().Text);
 					Assert.True(Player.Tap("Popup_YesNo(Clone)/NoButtonMessage"));
 					Player.Frame();
 					Assert.NotNull(GameObject.Find("Scene_Title/Kiyaku"));
-
-					Assert.True(Player.Send("Scene_Title", "Kiyaku_Ok"));
-					Assert.Equal("I agree", PlayerPrefs.GetString("Kiyaku_OK"));
-					WebViewObject web = (WebViewObject)Object.FindObjectOfType(typeof(WebViewObject));
-					Assert.Equal(game.Server.BaseUrl + "/site/web/menu.php", web.Url.Split('?')[0]);
-
-					Assert.True(Player.Send("Scene_Title", "Kiyaku_No"));
+					Assert.True(Player.Tap("Kiyaku/ButtonDisagree"));
 					Player.Frame();
 					Assert.True(Player.Tap("Popup_YesNo(Clone)/YesButtonMessage"));
 					game.WaitScene("Scene_Boot");
+
+					// Back at the title (the end-of-service check sends the start there), the terms again.
+					game.WaitScene("Scene_Title");
+					game.RunUntil(() => UICamera.allowInput, 10f, "the terms");
+					Assert.True(Player.Tap("Kiyaku/ButtonAgree"));
+					Assert.Equal("I agree", PlayerPrefs.GetString("Kiyaku_OK"));
+					WebViewObject web = (WebViewObject)Object.FindObjectOfType(typeof(WebViewObject));
+					Assert.Equal(game.Server.BaseUrl + "/site/web/menu.php", web.Url.Split('?')[0]);
 				}
 			});
 		}
@@ -182,14 +186,14 @@ namespace Talrora.Tests
 				Option option = (Option)Object.FindObjectOfType(typeof(Option));
 				Assert.False(option.checkboxFacebook.isChecked || option.checkboxFacebook.enabled);
 				Assert.False(option.checkboxTwitter.isChecked || option.checkboxTwitter.enabled);
-				Assert.Equal("BGM ON|SE ON|通知 ON|連携中", OptionLabels(option));
+				Assert.Equal("BGM ON|SE ON|通知 ON|お知らせ ON", OptionLabels(option));
 
 				foreach (string checkbox in new string[] { "Sound", "Se", "PushNotif", "LocalNotif", "Facebook" })
 				{
 					Assert.True(Player.Tap("Checkbox_" + checkbox));
 				}
 				Assert.Equal("1 1 1", PlayerPrefs.GetInt("BgmDisable") + " " + PlayerPrefs.GetInt("PushNotifDisable") + " " + PlayerPrefs.GetInt("NortificationDisable"));
-				Assert.Equal("BGM OFF|SE OFF|通知 OFF|未連携", OptionLabels(option));
+				Assert.Equal("BGM OFF|SE OFF|通知 OFF|お知らせ OFF", OptionLabels(option));
 				Assert.True(SoundPlayer.SharedInstance.BgmObject.AudioSource.mute);
 				Assert.Equal(0f, NGUITools.soundVolume);
 				Assert.False(option.checkboxFacebook.isChecked);
@@ -204,7 +208,7 @@ namespace Talrora.Tests
 				option = (Option)Object.FindObjectOfType(typeof(Option));
 				Assert.False(option.checkboxSound.isChecked);
 				Assert.False(option.checkboxSe.isChecked);
-				Assert.Equal("BGM OFF|SE OFF|通知 OFF|未連携", OptionLabels(option));
+				Assert.Equal("BGM OFF|SE OFF|通知 OFF|お知らせ OFF", OptionLabels(option));
 
 				string version = TalroraApp.SharedInstance.VersionManager.VersionPath;
 				Assert.True(File.Exists(version));
@@ -288,7 +292,7 @@ namespace Talrora.Tests
 					// While the service is closed only the accepted terms open the web menu (Title.Start's own opening is behind the
 					// check), and the terms are shown outside Japanese.
 					game.RunUntil(() => UICamera.allowInput, 10f, "the terms");
-					Assert.True(Player.Send("Scene_Title", "Kiyaku_Ok"));
+					Assert.True(Player.Tap("Kiyaku/ButtonAgree"));
 					KeyChainBinding.SetItem(ClientDefine.UuidKey, "uuid-hana");
 					WebViewObject web = (WebViewObject)Object.FindObjectOfType(typeof(WebViewObject));
 					web.CallFromJS(game.Server.BaseUrl + "/site/web/present_code.php");
