@@ -13,24 +13,7 @@ namespace UnityEngine
 		readonly List<AnimationState> states = new List<AnimationState>();
 		AnimationClip defaultClip;
 
-		public AnimationClip clip
-		{
-			get { return defaultClip; }
-			set
-			{
-				defaultClip = value;
-				if (value != null && Find(value.name) == null)
-				{
-					AddClip(value, value.name);
-				}
-			}
-		}
-
 		public WrapMode wrapMode { get; set; }
-
-		public bool playAutomatically { get; set; } = true;
-
-		public bool animatePhysics { get; set; }
 
 		/// <summary>True while any state plays.</summary>
 		public bool isPlaying
@@ -54,18 +37,6 @@ namespace UnityEngine
 			get { return Find(name) ?? AddState(null, name); }
 		}
 
-		public int GetClipCount()
-		{
-			HoldStates();
-			return states.Count;
-		}
-
-		public AnimationClip GetClip(string name)
-		{
-			AnimationState s = Find(name);
-			return s != null ? s.clip : null;
-		}
-
 		public void AddClip(AnimationClip clip, string newName)
 		{
 			if (clip == null)
@@ -79,11 +50,6 @@ namespace UnityEngine
 			AddState(clip, newName);
 		}
 
-		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame)
-		{
-			AddClip(clip, newName);
-		}
-
 		public void RemoveClip(string clipName)
 		{
 			for (int i = heldNames.Count - 1; i >= 0; i--)
@@ -95,19 +61,6 @@ namespace UnityEngine
 				}
 			}
 			states.RemoveAll(s => s.name == clipName);
-		}
-
-		public void RemoveClip(AnimationClip clip)
-		{
-			for (int i = heldClips.Count - 1; i >= 0; i--)
-			{
-				if (heldClips[i] == clip)
-				{
-					heldNames.RemoveAt(i);
-					heldClips.RemoveAt(i);
-				}
-			}
-			states.RemoveAll(s => s.clip == clip);
 		}
 
 		/// <summary>Plays the default clip.</summary>
@@ -130,27 +83,6 @@ namespace UnityEngine
 			target.weight = 1f;
 			target.Start(target.speed < 0f ? target.length : 0f);
 			return true;
-		}
-
-		public bool CrossFade(string animation)
-		{
-			return Play(animation);
-		}
-
-		public bool CrossFade(string animation, float fadeLength)
-		{
-			return Play(animation);
-		}
-
-		/// <summary>Plays that state alongside the others, with the target weight.</summary>
-		public void Blend(string animation)
-		{
-			Blend(animation, 1f, 0.3f);
-		}
-
-		public void Blend(string animation, float targetWeight)
-		{
-			Blend(animation, targetWeight, 0.3f);
 		}
 
 		public void Blend(string animation, float targetWeight, float fadeLength)
@@ -181,37 +113,6 @@ namespace UnityEngine
 				s.enabled = false;
 				s.time = 0f;
 			}
-		}
-
-		public void Stop(string name)
-		{
-			AnimationState s = Find(name);
-			if (s != null)
-			{
-				s.enabled = false;
-				s.time = 0f;
-			}
-		}
-
-		public void Rewind()
-		{
-			foreach (AnimationState s in states)
-			{
-				s.time = 0f;
-			}
-		}
-
-		public void Rewind(string name)
-		{
-			AnimationState s = Find(name);
-			if (s != null)
-			{
-				s.time = 0f;
-			}
-		}
-
-		public void Sample()
-		{
 		}
 
 		public IEnumerator GetEnumerator()

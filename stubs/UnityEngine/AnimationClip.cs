@@ -6,11 +6,6 @@ namespace UnityEngine
 	{
 		float clipLength;
 
-		public AnimationClip()
-		{
-			frameRate = 60f;
-		}
-
 		/// <summary>Seconds the clip lasts (0 for a blank clip).</summary>
 		public float length
 		{
@@ -18,10 +13,6 @@ namespace UnityEngine
 			set { clipLength = value < 0f ? 0f : value; }
 		}
 
-		public float frameRate { get; set; }
-
 		public WrapMode wrapMode { get; set; }
-
-		public bool legacy { get; set; } = true;
 	}
 }

@@ -26,8 +26,6 @@ namespace UnityEngine
 
 		public string name { get; set; }
 
-		public int layer { get; set; }
-
 		public float weight { get; set; }
 
 		/// <summary>Seconds of the clip (0 when there is no clip).</summary>
@@ -68,12 +66,6 @@ namespace UnityEngine
 				baseTime = value;
 				baseClock = Time.time;
 			}
-		}
-
-		public float normalizedTime
-		{
-			get { return length > 0f ? time / length : 0f; }
-			set { time = value * length; }
 		}
 
 		public bool enabled

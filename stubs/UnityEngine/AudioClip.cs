@@ -12,19 +12,5 @@ namespace UnityEngine
 			get { return clipLength; }
 			set { clipLength = value < 0f ? 0f : value; }
 		}
-
-		public int frequency { get; set; } = 44100;
-
-		public int channels { get; set; } = 2;
-
-		public int samples
-		{
-			get { return (int)(clipLength * frequency); }
-		}
-
-		public bool isReadyToPlay
-		{
-			get { return true; }
-		}
 	}
 }

@@ -22,12 +22,6 @@ namespace UnityEngine
 
 		public bool playOnAwake { get; set; } = true;
 
-		public int priority { get; set; } = 128;
-
-		public bool ignoreListenerVolume { get; set; }
-
-		public bool ignoreListenerPause { get; set; }
-
 		/// <summary>True from Play until the clip's length has passed (a looping source until Stop).</summary>
 		public bool isPlaying
 		{
@@ -84,50 +78,6 @@ namespace UnityEngine
 			paused = false;
 			startOffset = 0f;
 			startClock = Time.time;
-		}
-
-		public void Play(ulong delay)
-		{
-			Play();
-		}
-
-		public void PlayDelayed(float delay)
-		{
-			Play();
-			startOffset = -delay;
-		}
-
-		public void PlayOneShot(AudioClip clip)
-		{
-		}
-
-		public void PlayOneShot(AudioClip clip, float volumeScale)
-		{
-		}
-
-		public void Stop()
-		{
-			playing = false;
-			paused = false;
-		}
-
-		public void Pause()
-		{
-			if (playing && !paused)
-			{
-				pausedTime = time;
-				paused = true;
-			}
-		}
-
-		public void UnPause()
-		{
-			if (playing && paused)
-			{
-				paused = false;
-				startOffset = pausedTime;
-				startClock = Time.time;
-			}
 		}
 	}
 }

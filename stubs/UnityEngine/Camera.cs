@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.Camera (keeps its settings; maps screen, viewport and world points; draws nothing).
-using System.Collections.Generic;
-
 namespace UnityEngine
 {
 	/// <summary>A camera: its settings are kept and the point conversions use its position, rotation and projection.</summary>
@@ -9,12 +7,6 @@ namespace UnityEngine
 		public float orthographicSize { get; set; } = 5f;
 
 		public bool orthographic { get; set; }
-
-		public float fieldOfView { get; set; } = 60f;
-
-		public float nearClipPlane { get; set; } = 0.3f;
-
-		public float farClipPlane { get; set; } = 1000f;
 
 		public float depth { get; set; }
 
@@ -33,16 +25,6 @@ namespace UnityEngine
 			set { rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); }
 		}
 
-		public int pixelWidth
-		{
-			get { return (int)pixelRect.width; }
-		}
-
-		public int pixelHeight
-		{
-			get { return (int)pixelRect.height; }
-		}
-
 		public float aspect
 		{
 			get
@@ -50,51 +32,6 @@ namespace UnityEngine
 				Rect p = pixelRect;
 				return p.height > 0f ? p.width / p.height : 1f;
 			}
-		}
-
-		/// <summary>The first enabled, active camera tagged "MainCamera".</summary>
-		public static Camera main
-		{
-			get
-			{
-				foreach (Camera c in allCameras)
-				{
-					if (c.tag == "MainCamera")
-					{
-						return c;
-					}
-				}
-				return null;
-			}
-		}
-
-		/// <summary>The camera drawing right now: none, since nothing is drawn.</summary>
-		public static Camera current
-		{
-			get { return null; }
-		}
-
-		/// <summary>The enabled cameras of active objects, by depth.</summary>
-		public static Camera[] allCameras
-		{
-			get
-			{
-				List<Camera> list = new List<Camera>();
-				foreach (Camera c in PlayerLoop.FindObjects(typeof(Camera)))
-				{
-					if (c.enabled && c.gameObject.activeInHierarchy)
-					{
-						list.Add(c);
-					}
-				}
-				list.Sort((a, b) => a.depth.CompareTo(b.depth));
-				return list.ToArray();
-			}
-		}
-
-		public static int allCamerasCount
-		{
-			get { return allCameras.Length; }
 		}
 
 		public Vector3 WorldToViewportPoint(Vector3 position)
@@ -137,14 +74,14 @@ namespace UnityEngine
 			return ViewportToWorldPoint(ScreenToViewportPoint(position));
 		}
 
-		/// <summary>Half the height of the visible area at that distance in front of the camera.</summary>
+		/// <summary>Half the height of the visible area at that distance in front of the camera (a perspective one sees Unity's default 60 degrees).</summary>
 		float HalfHeightAt(float distance)
 		{
 			if (orthographic)
 			{
 				return orthographicSize;
 			}
-			return Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad) * distance;
+			return Mathf.Tan(30f * Mathf.Deg2Rad) * distance;
 		}
 	}
 }

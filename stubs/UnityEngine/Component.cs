@@ -1,6 +1,4 @@
 // Stand-in for UnityEngine.Component: the part of a GameObject, with its GetComponent and SendMessage family.
-using System;
-
 namespace UnityEngine
 {
 	public class Component : Object
@@ -9,7 +7,6 @@ namespace UnityEngine
 		internal bool awoken;
 		internal bool started;
 		internal bool enableDelivered;
-		internal bool destroyPending;
 
 		public GameObject gameObject
 		{
@@ -37,12 +34,6 @@ namespace UnityEngine
 			}
 		}
 
-		public string tag
-		{
-			get { return owner.tag; }
-			set { owner.tag = value; }
-		}
-
 		public Animation animation
 		{
 			get { return owner.animation; }
@@ -63,24 +54,9 @@ namespace UnityEngine
 			return owner.GetComponent<T>();
 		}
 
-		public Component GetComponent(Type type)
-		{
-			return owner.GetComponent(type);
-		}
-
-		public Component GetComponent(string type)
-		{
-			return owner.GetComponent(type);
-		}
-
 		public T GetComponentInChildren<T>()
 		{
 			return owner.GetComponentInChildren<T>();
-		}
-
-		public Component GetComponentInChildren(Type type)
-		{
-			return owner.GetComponentInChildren(type);
 		}
 
 		public T[] GetComponents<T>()
@@ -88,59 +64,14 @@ namespace UnityEngine
 			return owner.GetComponents<T>();
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			return owner.GetComponents(type);
-		}
-
 		public T[] GetComponentsInChildren<T>()
 		{
 			return owner.GetComponentsInChildren<T>();
 		}
 
-		public T[] GetComponentsInChildren<T>(bool includeInactive)
-		{
-			return owner.GetComponentsInChildren<T>(includeInactive);
-		}
-
-		public Component[] GetComponentsInChildren(Type type)
-		{
-			return owner.GetComponentsInChildren(type);
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-		{
-			return owner.GetComponentsInChildren(type, includeInactive);
-		}
-
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			owner.SendMessage(methodName, value, options);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			owner.SendMessage(methodName, null, options);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			owner.BroadcastMessage(methodName, parameter, options);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			owner.BroadcastMessage(methodName, null, options);
-		}
-
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			owner.SendMessageUpwards(methodName, value, options);
-		}
-
-		public void SendMessageUpwards(string methodName, SendMessageOptions options)
-		{
-			owner.SendMessageUpwards(methodName, null, options);
 		}
 	}
 }

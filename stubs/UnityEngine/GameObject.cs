@@ -249,11 +249,6 @@ namespace UnityEngine
 			return Convert<T>(GetComponentsInChildren(typeof(T), includeInactive));
 		}
 
-		public Component[] GetComponentsInChildren(Type type)
-		{
-			return GetComponentsInChildren(type, false);
-		}
-
 		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
 		{
 			List<Component> list = new List<Component>();
@@ -290,46 +285,6 @@ namespace UnityEngine
 			Deliver(new Transform[] { transform }, "SendMessage", methodName, value, options);
 		}
 
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			SendMessage(methodName, null, options);
-		}
-
-		/// <summary>SendMessage to this object and all its active children.</summary>
-		public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			List<Transform> active = new List<Transform>();
-			foreach (Transform t in transform.AllInTree())
-			{
-				if (t.owner.activeInHierarchy)
-				{
-					active.Add(t);
-				}
-			}
-			Deliver(active, "BroadcastMessage", methodName, parameter, options);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			BroadcastMessage(methodName, null, options);
-		}
-
-		/// <summary>SendMessage to this object and each of its parents.</summary>
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			List<Transform> line = new List<Transform>();
-			for (Transform t = transform; t is not null; t = t.parentTransform)
-			{
-				line.Add(t);
-			}
-			Deliver(line, "SendMessageUpwards", methodName, value, options);
-		}
-
-		public void SendMessageUpwards(string methodName, SendMessageOptions options)
-		{
-			SendMessageUpwards(methodName, null, options);
-		}
-
 		static void Deliver(IEnumerable<Transform> targets, string how, string methodName, object value, SendMessageOptions options)
 		{
 			bool received = false;
@@ -347,19 +302,6 @@ namespace UnityEngine
 		public static GameObject Find(string name)
 		{
 			return PlayerLoop.FindGameObject(name, false);
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> list = new List<GameObject>();
-			foreach (GameObject go in PlayerLoop.SceneObjects())
-			{
-				if (go.activeInHierarchy && go.tagName == tag)
-				{
-					list.Add(go);
-				}
-			}
-			return list.ToArray();
 		}
 	}
 }

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.LocalNotification (an iOS local notification: its fields are kept).
 using System;
-using System.Collections;
 
 namespace UnityEngine
 {
@@ -9,21 +8,13 @@ namespace UnityEngine
 	{
 		public DateTime fireDate { get; set; }
 
-		public string timeZone { get; set; }
-
 		public string alertBody { get; set; }
 
 		public string alertAction { get; set; }
 
-		public bool hasAction { get; set; } = true;
-
-		public string alertLaunchImage { get; set; }
-
 		public int applicationIconBadgeNumber { get; set; }
 
 		public string soundName { get; set; }
-
-		public IDictionary userInfo { get; set; } = new Hashtable();
 
 		/// <summary>The name iOS gives its default notification sound.</summary>
 		public static string defaultSoundName

@@ -1,40 +1,10 @@
-// Stand-in for UnityEngine.MonoBehaviour: scripts, with Invoke and coroutines run by the player loop.
+// Stand-in for UnityEngine.MonoBehaviour: scripts, with coroutines run by the player loop.
 using System.Collections;
 
 namespace UnityEngine
 {
 	public class MonoBehaviour : Behaviour
 	{
-		public void Invoke(string methodName, float time)
-		{
-			PlayerLoop.AddInvoke(this, methodName, time, -1f);
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			PlayerLoop.AddInvoke(this, methodName, time, repeatRate);
-		}
-
-		public void CancelInvoke()
-		{
-			PlayerLoop.CancelInvoke(this, null);
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			PlayerLoop.CancelInvoke(this, methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return PlayerLoop.IsInvoking(this, null);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return PlayerLoop.IsInvoking(this, methodName);
-		}
-
 		/// <summary>Runs the routine up to its first yield now, the rest in the frames to come.</summary>
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
@@ -63,27 +33,9 @@ namespace UnityEngine
 			PlayerLoop.StopCoroutines(this, methodName, null);
 		}
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			PlayerLoop.StopCoroutines(this, null, routine);
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			if (routine != null)
-			{
-				routine.Stop();
-			}
-		}
-
 		public void StopAllCoroutines()
 		{
 			PlayerLoop.StopCoroutines(this, null, null);
-		}
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
 		}
 	}
 }

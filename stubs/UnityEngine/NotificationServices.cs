@@ -26,20 +26,9 @@ namespace UnityEngine
 			get { return scheduled.ToArray(); }
 		}
 
-		/// <summary>Notifications received (and not cleared).</summary>
-		public static LocalNotification[] localNotifications
-		{
-			get { return received.ToArray(); }
-		}
-
 		public static int localNotificationCount
 		{
 			get { return received.Count; }
-		}
-
-		public static LocalNotification GetLocalNotification(int index)
-		{
-			return received[index];
 		}
 
 		public static void ScheduleLocalNotification(LocalNotification notification)
@@ -51,11 +40,6 @@ namespace UnityEngine
 		public static void PresentLocalNotificationNow(LocalNotification notification)
 		{
 			received.Add(notification);
-		}
-
-		public static void CancelLocalNotification(LocalNotification notification)
-		{
-			scheduled.Remove(notification);
 		}
 
 		public static void CancelAllLocalNotifications()

@@ -76,11 +76,6 @@ namespace UnityEngine
 			Destroy(obj, 0f);
 		}
 
-		public static void DestroyObject(Object obj, float t)
-		{
-			Destroy(obj, t);
-		}
-
 		/// <summary>Keeps the object (its root GameObject) when another scene loads.</summary>
 		public static void DontDestroyOnLoad(Object target)
 		{
@@ -98,11 +93,6 @@ namespace UnityEngine
 		public static Object Instantiate(Object original)
 		{
 			return Cloner.Instantiate(original, null, null);
-		}
-
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-		{
-			return Cloner.Instantiate(original, position, rotation);
 		}
 
 		public static T Instantiate<T>(T original) where T : Object

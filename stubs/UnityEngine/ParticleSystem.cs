@@ -13,20 +13,9 @@ namespace UnityEngine
 
 		public bool loop { get; set; }
 
-		public bool playOnAwake { get; set; } = true;
-
 		public float startDelay { get; set; }
 
 		public float playbackSpeed { get; set; } = 1f;
-
-		public Color startColor { get; set; } = Color.white;
-
-		public bool enableEmission { get; set; } = true;
-
-		public int particleCount
-		{
-			get { return 0; }
-		}
 
 		/// <summary>Seconds since Play (paused: frozen).</summary>
 		public float time
@@ -57,16 +46,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isPaused
-		{
-			get { return playing && paused; }
-		}
-
-		public bool isStopped
-		{
-			get { return !isPlaying && !isPaused; }
-		}
-
 		public void Play()
 		{
 			Play(true);
@@ -87,49 +66,6 @@ namespace UnityEngine
 					p.startClock = Time.time;
 				}
 			}
-		}
-
-		public void Stop()
-		{
-			Stop(true);
-		}
-
-		public void Stop(bool withChildren)
-		{
-			foreach (ParticleSystem p in Systems(withChildren))
-			{
-				p.playing = false;
-				p.paused = false;
-			}
-		}
-
-		public void Pause()
-		{
-			Pause(true);
-		}
-
-		public void Pause(bool withChildren)
-		{
-			foreach (ParticleSystem p in Systems(withChildren))
-			{
-				if (p.playing && !p.paused)
-				{
-					p.pausedTime = p.time;
-					p.paused = true;
-				}
-			}
-		}
-
-		public void Clear()
-		{
-		}
-
-		public void Clear(bool withChildren)
-		{
-		}
-
-		public void Emit(int count)
-		{
 		}
 
 		ParticleSystem[] Systems(bool withChildren)

@@ -45,8 +45,6 @@ namespace UnityEngine
 		public static void Reset()
 		{
 			PlayerLoop.Reset();
-			Application.openedURLs.Clear();
-			Application.screenshots.Clear();
 			Application.quitRequested = false;
 			quitDone = false;
 		}
@@ -88,18 +86,6 @@ namespace UnityEngine
 				Frame();
 			}
 			return true;
-		}
-
-		/// <summary>The URLs given to Application.OpenURL.</summary>
-		public static IList<string> OpenedURLs
-		{
-			get { return Application.openedURLs.AsReadOnly(); }
-		}
-
-		/// <summary>True once Application.Quit was called or `quit` typed.</summary>
-		public static bool QuitRequested
-		{
-			get { return Application.quitRequested; }
 		}
 
 		/// <summary>Sends OnApplicationPause(paused) to every script, as the device does on going to the background and back.</summary>

@@ -1,8 +1,7 @@
-// Part of the engine stand-in: the player loop (objects, life cycle, coroutines, Invoke, Destroy, scenes, clock).
+// Part of the engine stand-in: the player loop (objects, life cycle, coroutines, Destroy, scenes, clock).
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.Reflection;
 
 namespace UnityEngine
@@ -13,12 +12,10 @@ namespace UnityEngine
 
 		static readonly List<GameObject> sceneObjects = new List<GameObject>();
 		static readonly List<Coroutine> coroutines = new List<Coroutine>();
-		static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
 		static readonly List<(Object obj, float time)> pendingDestroys = new List<(Object, float)>();
 		static readonly List<(string scene, bool additive)> pendingLoads = new List<(string, bool)>();
 		static readonly Dictionary<string, SceneRoot[]> scenes = new Dictionary<string, SceneRoot[]>();
 		static readonly List<string> sceneOrder = new List<string>();
-		static readonly Stopwatch realClock = Stopwatch.StartNew();
 		static bool inFrame;
 		static bool loading;
 
@@ -29,22 +26,9 @@ namespace UnityEngine
 		public static string loadedLevelName = "";
 		public static int loadedLevel = -1;
 
-		class InvokeEntry
-		{
-			public MonoBehaviour owner;
-			public string method;
-			public float next;
-			public float rate;
-		}
-
 		static PlayerLoop()
 		{
 			NativeResolver.Install();
-		}
-
-		public static float RealTime
-		{
-			get { return (float)realClock.Elapsed.TotalSeconds; }
 		}
 
 		// ---- objects ----
@@ -52,11 +36,6 @@ namespace UnityEngine
 		public static void Register(GameObject go)
 		{
 			sceneObjects.Add(go);
-		}
-
-		public static void Unregister(GameObject go)
-		{
-			sceneObjects.Remove(go);
 		}
 
 		public static List<GameObject> SceneObjects()
@@ -371,7 +350,7 @@ namespace UnityEngine
 
 		// ---- the frame ----
 
-		/// <summary>One frame: Start, Update, coroutines, Invoke, LateUpdate, end of frame, Destroy, scene loads.</summary>
+		/// <summary>One frame: Start, Update, coroutines, LateUpdate, end of frame, Destroy, scene loads.</summary>
 		public static void Frame()
 		{
 			if (inFrame)
@@ -389,7 +368,6 @@ namespace UnityEngine
 				StartPass();
 				UpdatePass("Update");
 				StepCoroutines(false);
-				RunInvokes();
 				UpdatePass("LateUpdate");
 				StepCoroutines(true);
 				ProcessDestroys();
@@ -570,51 +548,6 @@ namespace UnityEngine
 			}
 		}
 
-		// ---- Invoke ----
-
-		public static void AddInvoke(MonoBehaviour owner, string method, float delay, float rate)
-		{
-			invokes.Add(new InvokeEntry { owner = owner, method = method, next = time + delay, rate = rate });
-		}
-
-		public static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			invokes.RemoveAll(e => ReferenceEquals(e.owner, owner) && (method is null || e.method == method));
-		}
-
-		public static bool IsInvoking(MonoBehaviour owner, string method)
-		{
-			return invokes.Exists(e => ReferenceEquals(e.owner, owner) && (method is null || e.method == method));
-		}
-
-		static void RunInvokes()
-		{
-			foreach (InvokeEntry e in invokes.ToArray())
-			{
-				if (e.owner.destroyed)
-				{
-					invokes.Remove(e);
-					continue;
-				}
-				if (time < e.next || !e.owner.owner.activeInHierarchy || !invokes.Contains(e))
-				{
-					continue;
-				}
-				if (e.rate < 0f)
-				{
-					invokes.Remove(e);
-				}
-				else
-				{
-					e.next += Math.Max(e.rate, FrameStep);
-				}
-				if (!Messenger.Call(e.owner, e.method, null))
-				{
-					Debug.LogError("Trying to Invoke method: " + e.owner.GetType().Name + "." + e.method + " couldn't be called.");
-				}
-			}
-		}
-
 		// ---- Destroy ----
 
 		public static void ScheduleDestroy(Object obj, float delay)
@@ -702,7 +635,6 @@ namespace UnityEngine
 					CallLife(mb, "OnDestroy");
 				}
 				StopCoroutines(mb, null, null);
-				CancelInvoke(mb, null);
 			}
 			c.destroyed = true;
 		}
@@ -954,7 +886,6 @@ namespace UnityEngine
 			}
 			sceneObjects.Clear();
 			coroutines.Clear();
-			invokes.Clear();
 			pendingDestroys.Clear();
 			Resources.Clear();
 			time = 0f;

@@ -45,11 +45,6 @@ namespace UnityEngine
 			return v is int ? (int)v : defaultValue;
 		}
 
-		public static float GetFloat(string key)
-		{
-			return GetFloat(key, 0f);
-		}
-
 		public static float GetFloat(string key, float defaultValue)
 		{
 			object v = Get(key);

@@ -44,53 +44,6 @@ namespace UnityEngine
 			return new Quaternion(n.x * s, n.y * s, n.z * s, (float)Math.Cos(half));
 		}
 
-		public static Quaternion LookRotation(Vector3 forward)
-		{
-			return LookRotation(forward, Vector3.up);
-		}
-
-		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
-		{
-			Vector3 f = forward.normalized;
-			if (f == Vector3.zero)
-			{
-				return identity;
-			}
-			Vector3 r = Vector3.Cross(upwards, f).normalized;
-			if (r == Vector3.zero)
-			{
-				r = Vector3.Cross(Math.Abs(f.y) < 0.9f ? Vector3.up : Vector3.right, f).normalized;
-			}
-			Vector3 u = Vector3.Cross(f, r);
-			// Columns of the rotation matrix are r, u, f.
-			float m00 = r.x, m01 = u.x, m02 = f.x;
-			float m10 = r.y, m11 = u.y, m12 = f.y;
-			float m20 = r.z, m21 = u.z, m22 = f.z;
-			float trace = m00 + m11 + m22;
-			Quaternion q;
-			if (trace > 0f)
-			{
-				float s = (float)Math.Sqrt(trace + 1f) * 2f;
-				q = new Quaternion((m21 - m12) / s, (m02 - m20) / s, (m10 - m01) / s, 0.25f * s);
-			}
-			else if (m00 > m11 && m00 > m22)
-			{
-				float s = (float)Math.Sqrt(1f + m00 - m11 - m22) * 2f;
-				q = new Quaternion(0.25f * s, (m01 + m10) / s, (m02 + m20) / s, (m21 - m12) / s);
-			}
-			else if (m11 > m22)
-			{
-				float s = (float)Math.Sqrt(1f + m11 - m00 - m22) * 2f;
-				q = new Quaternion((m01 + m10) / s, 0.25f * s, (m12 + m21) / s, (m02 - m20) / s);
-			}
-			else
-			{
-				float s = (float)Math.Sqrt(1f + m22 - m00 - m11) * 2f;
-				q = new Quaternion((m02 + m20) / s, (m12 + m21) / s, 0.25f * s, (m10 - m01) / s);
-			}
-			return Normalize(q);
-		}
-
 		public static Quaternion Inverse(Quaternion rotation)
 		{
 			float n = Dot(rotation, rotation);
@@ -114,37 +67,6 @@ namespace UnityEngine
 		public static float Dot(Quaternion a, Quaternion b)
 		{
 			return a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w;
-		}
-
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float d = Math.Min(Math.Abs(Dot(a, b)), 1f);
-			return d > 0.999999f ? 0f : (float)(Math.Acos(d) * 2.0 * 180.0 / Math.PI);
-		}
-
-		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			float cos = Dot(a, b);
-			if (cos < 0f)
-			{
-				b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-				cos = -cos;
-			}
-			float ka, kb;
-			if (cos > 0.9995f)
-			{
-				ka = 1f - t;
-				kb = t;
-			}
-			else
-			{
-				double theta = Math.Acos(cos);
-				double sin = Math.Sin(theta);
-				ka = (float)(Math.Sin((1f - t) * theta) / sin);
-				kb = (float)(Math.Sin(t * theta) / sin);
-			}
-			return Normalize(new Quaternion(a.x * ka + b.x * kb, a.y * ka + b.y * kb, a.z * ka + b.z * kb, a.w * ka + b.w * kb));
 		}
 
 		/// <summary>The Euler angles in degrees (0..360), in Unity's Z-X-Y order.</summary>
@@ -210,10 +132,6 @@ namespace UnityEngine
 				(xy + wz) * point.x + (1f - (xx + zz)) * point.y + (yz - wx) * point.z,
 				(xz - wy) * point.x + (yz + wx) * point.y + (1f - (xx + yy)) * point.z);
 		}
-
-		/// <summary>Equal when the rotations are (nearly) the same, as in Unity.</summary>
-		public static bool operator ==(Quaternion lhs, Quaternion rhs) { return Dot(lhs, rhs) > 0.999999f; }
-		public static bool operator !=(Quaternion lhs, Quaternion rhs) { return !(lhs == rhs); }
 
 		public bool Equals(Quaternion other) { return x.Equals(other.x) && y.Equals(other.y) && z.Equals(other.z) && w.Equals(other.w); }
 		public override bool Equals(object other) { return other is Quaternion && Equals((Quaternion)other); }

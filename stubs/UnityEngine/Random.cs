@@ -59,15 +59,5 @@ namespace UnityEngine
 				return (int)(min + (long)(generator.NextDouble() * ((long)max - min)));
 			}
 		}
-
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				float angle = value * Mathf.PI * 2f;
-				float r = Mathf.Sqrt(value);
-				return new Vector2(Mathf.Cos(angle) * r, Mathf.Sin(angle) * r);
-			}
-		}
 	}
 }

@@ -14,11 +14,5 @@ namespace UnityEngine
 		{
 			m_Type0 = requiredComponent;
 		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2)
-		{
-			m_Type0 = requiredComponent;
-			m_Type1 = requiredComponent2;
-		}
 	}
 }

@@ -14,11 +14,6 @@ namespace UnityEngine
 			return Load(path, typeof(GameObject));
 		}
 
-		public static T Load<T>(string path) where T : Object
-		{
-			return Load(path, typeof(T)) as T;
-		}
-
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			if (path is null)

@@ -30,13 +30,6 @@ namespace UnityEngine
 			return this;
 		}
 
-		/// <summary>The object starts inactive.</summary>
-		public SceneRoot Inactive()
-		{
-			active = false;
-			return this;
-		}
-
 		/// <summary>A field of its scripts refers to the scene object at that path (or that object's component of the field's type).</summary>
 		public SceneRoot Link(string field, string path)
 		{

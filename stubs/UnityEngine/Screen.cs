@@ -1,7 +1,7 @@
-// Stand-in for UnityEngine.Screen (the display: an iPhone 5's 640x1136 unless set).
+// Stand-in for UnityEngine.Screen (the display: an iPhone 5's 640x1136).
 namespace UnityEngine
 {
-	/// <summary>The display size; SetResolution changes it.</summary>
+	/// <summary>The display size.</summary>
 	public static class Screen
 	{
 		static int screenWidth = 640;
@@ -15,20 +15,6 @@ namespace UnityEngine
 		public static int height
 		{
 			get { return screenHeight; }
-		}
-
-		public static float dpi
-		{
-			get { return 326f; }
-		}
-
-		public static bool fullScreen { get; set; } = true;
-
-		public static void SetResolution(int width, int height, bool fullscreen)
-		{
-			screenWidth = width;
-			screenHeight = height;
-			fullScreen = fullscreen;
 		}
 	}
 }

@@ -13,17 +13,6 @@ namespace UnityEngine
 			get { return PlayerLoop.deltaTime; }
 		}
 
-		public static float realtimeSinceStartup
-		{
-			get { return PlayerLoop.RealTime; }
-		}
-
-		public static float timeScale
-		{
-			get { return PlayerLoop.timeScale; }
-			set { PlayerLoop.timeScale = value; }
-		}
-
 		public static int frameCount
 		{
 			get { return PlayerLoop.frameCount; }

@@ -18,11 +18,6 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 
-		public void SetParent(Transform newParent)
-		{
-			SetParent(newParent, true);
-		}
-
 		/// <summary>Moves this under another parent (null: a root); worldPositionStays keeps the world values.</summary>
 		public void SetParent(Transform newParent, bool worldPositionStays)
 		{

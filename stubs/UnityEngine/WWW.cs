@@ -21,24 +21,6 @@ namespace UnityEngine
 		volatile bool done;
 		byte[] result = new byte[0];
 		string failure;
-		Dictionary<string, string> headersReceived = new Dictionary<string, string>();
-		long received;
-		long expected = -1;
-
-		/// <summary>GET the url.</summary>
-		public WWW(string url) : this(url, null, (IEnumerable<KeyValuePair<string, string>>)null)
-		{
-		}
-
-		/// <summary>POST the form to the url.</summary>
-		public WWW(string url, WWWForm form) : this(url, form.data, Pairs(form.headers))
-		{
-		}
-
-		/// <summary>POST the bytes to the url (GET when there are none).</summary>
-		public WWW(string url, byte[] postData) : this(url, postData, (IEnumerable<KeyValuePair<string, string>>)null)
-		{
-		}
 
 		public WWW(string url, byte[] postData, Hashtable headers) : this(url, postData, Pairs(headers))
 		{
@@ -50,7 +32,6 @@ namespace UnityEngine
 
 		WWW(string url, byte[] postData, IEnumerable<KeyValuePair<string, string>> headers)
 		{
-			this.url = url;
 			List<KeyValuePair<string, string>> h = headers != null ? new List<KeyValuePair<string, string>>(headers) : new List<KeyValuePair<string, string>>();
 			Interlocked.Increment(ref pending);
 			Task.Run(() => Run(url, postData, h));
@@ -58,8 +39,6 @@ namespace UnityEngine
 
 		/// <summary>How many downloads are under way (the player lets real time pass while any is).</summary>
 		internal static int pending;
-
-		public string url { get; }
 
 		/// <summary>True once the answer (or the failure) is in.</summary>
 		public bool isDone
@@ -79,52 +58,6 @@ namespace UnityEngine
 			get { lock (sync) { return done ? result : new byte[0]; } }
 		}
 
-		/// <summary>The body read as UTF-8.</summary>
-		public string text
-		{
-			get
-			{
-				byte[] b = bytes;
-				int skip = b.Length >= 3 && b[0] == 0xEF && b[1] == 0xBB && b[2] == 0xBF ? 3 : 0;
-				return Encoding.UTF8.GetString(b, skip, b.Length - skip);
-			}
-		}
-
-		public int bytesDownloaded
-		{
-			get { return (int)Interlocked.Read(ref received); }
-		}
-
-		public int size
-		{
-			get { return done ? bytes.Length : 0; }
-		}
-
-		/// <summary>The download progress, 0..1 (1 when done).</summary>
-		public float progress
-		{
-			get
-			{
-				if (done)
-				{
-					return 1f;
-				}
-				long total = Interlocked.Read(ref expected);
-				return total > 0 ? Math.Min(0.99f, (float)Interlocked.Read(ref received) / total) : 0f;
-			}
-		}
-
-		public float uploadProgress
-		{
-			get { return done || Interlocked.Read(ref expected) >= 0 ? 1f : 0f; }
-		}
-
-		/// <summary>The answer's headers, names upper-cased as in Unity, with the status line as "STATUS".</summary>
-		public Dictionary<string, string> responseHeaders
-		{
-			get { lock (sync) { return new Dictionary<string, string>(headersReceived); } }
-		}
-
 		/// <summary>Cancels the transfer if it still runs.</summary>
 		public void Dispose()
 		{
@@ -141,7 +74,7 @@ namespace UnityEngine
 				Uri uri = new Uri(address);
 				if (uri.IsFile)
 				{
-					Finish(File.ReadAllBytes(uri.LocalPath), null, new Dictionary<string, string>());
+					Finish(File.ReadAllBytes(uri.LocalPath), null);
 					return;
 				}
 				HttpRequestMessage request = new HttpRequestMessage(postData != null ? HttpMethod.Post : HttpMethod.Get, uri);
@@ -165,17 +98,6 @@ namespace UnityEngine
 				}
 				using (HttpResponseMessage response = await client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, cancel.Token).ConfigureAwait(false))
 				{
-					Dictionary<string, string> got = new Dictionary<string, string>();
-					got["STATUS"] = "HTTP/" + response.Version + " " + (int)response.StatusCode + " " + response.ReasonPhrase;
-					foreach (KeyValuePair<string, IEnumerable<string>> h in response.Headers)
-					{
-						got[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					}
-					foreach (KeyValuePair<string, IEnumerable<string>> h in response.Content.Headers)
-					{
-						got[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					}
-					Interlocked.Exchange(ref expected, response.Content.Headers.ContentLength ?? 0);
 					MemoryStream body = new MemoryStream();
 					using (Stream s = await response.Content.ReadAsStreamAsync(cancel.Token).ConfigureAwait(false))
 					{
@@ -184,16 +106,15 @@ namespace UnityEngine
 						while ((n = await s.ReadAsync(buffer, 0, buffer.Length, cancel.Token).ConfigureAwait(false)) > 0)
 						{
 							body.Write(buffer, 0, n);
-							Interlocked.Add(ref received, n);
 						}
 					}
 					string err = response.IsSuccessStatusCode ? null : (int)response.StatusCode + " " + response.ReasonPhrase;
-					Finish(body.ToArray(), err, got);
+					Finish(body.ToArray(), err);
 				}
 			}
 			catch (OperationCanceledException)
 			{
-				Finish(new byte[0], "Aborted", new Dictionary<string, string>());
+				Finish(new byte[0], "Aborted");
 			}
 			catch (Exception e)
 			{
@@ -202,17 +123,16 @@ namespace UnityEngine
 				{
 					inner = inner.InnerException;
 				}
-				Finish(new byte[0], inner.Message, new Dictionary<string, string>());
+				Finish(new byte[0], inner.Message);
 			}
 		}
 
-		void Finish(byte[] body, string err, Dictionary<string, string> got)
+		void Finish(byte[] body, string err)
 		{
 			lock (sync)
 			{
 				result = body;
 				failure = err;
-				headersReceived = got;
 			}
 			if (!done)
 			{
