@@ -50,21 +50,4 @@ public class SpringPanel : MonoBehaviour
 			onFinished();
 		}
 	}
-
-	/// <summary>Springs the object to that local position, with that strength.</summary>
-	public static SpringPanel Begin(GameObject go, Vector3 pos, float strength)
-	{
-		SpringPanel sp = go.GetComponent<SpringPanel>();
-		if (sp == null)
-		{
-			sp = go.AddComponent<SpringPanel>();
-		}
-		sp.target = pos;
-		sp.strength = strength;
-		sp.onFinished = null;
-		sp.mThreshold = 0f;
-		sp.mMoving = true;
-		sp.enabled = true;
-		return sp;
-	}
 }

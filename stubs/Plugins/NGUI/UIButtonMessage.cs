@@ -6,25 +6,14 @@ public class UIButtonMessage : MonoBehaviour
 	public enum Trigger
 	{
 		OnClick,
-		OnMouseOver,
-		OnMouseOut,
 		OnPress,
 		OnRelease,
-		OnDoubleClick,
 	}
 
 	public GameObject target;
 	public string functionName;
 	public Trigger trigger = Trigger.OnClick;
 	public bool includeChildren = false;
-
-	void OnHover(bool isOver)
-	{
-		if (enabled && ((isOver && trigger == Trigger.OnMouseOver) || (!isOver && trigger == Trigger.OnMouseOut)))
-		{
-			Send();
-		}
-	}
 
 	void OnPress(bool isPressed)
 	{
@@ -37,14 +26,6 @@ public class UIButtonMessage : MonoBehaviour
 	void OnClick()
 	{
 		if (enabled && trigger == Trigger.OnClick)
-		{
-			Send();
-		}
-	}
-
-	void OnDoubleClick()
-	{
-		if (enabled && trigger == Trigger.OnDoubleClick)
 		{
 			Send();
 		}

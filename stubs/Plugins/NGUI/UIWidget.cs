@@ -19,18 +19,11 @@ public abstract class UIWidget : MonoBehaviour
 	Color mColor = Color.white;
 	Pivot mPivot = Pivot.Center;
 	int mDepth;
-	UIPanel mPanel;
 
 	public Color color
 	{
 		get { return mColor; }
 		set { mColor = value; }
-	}
-
-	public float alpha
-	{
-		get { return mColor.a; }
-		set { mColor.a = value; }
 	}
 
 	public Pivot pivot
@@ -45,23 +38,9 @@ public abstract class UIWidget : MonoBehaviour
 		set { mDepth = value; }
 	}
 
-	/// <summary>The panel this widget belongs to (found by CheckParent).</summary>
-	public UIPanel panel
-	{
-		get
-		{
-			if (mPanel == null)
-			{
-				CheckParent();
-			}
-			return mPanel;
-		}
-	}
-
-	/// <summary>Finds the panel in the parents that holds this widget.</summary>
+	/// <summary>No panel is looked for: nothing reads it.</summary>
 	public void CheckParent()
 	{
-		mPanel = NGUITools.FindInParents<UIPanel>(gameObject);
 	}
 
 	/// <summary>Rounds position and scale to whole pixels, as NGUI 2.x does for a widget.</summary>
