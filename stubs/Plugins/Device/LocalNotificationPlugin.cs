@@ -1,11 +1,7 @@
-// Stand-in for the native local-notification plug-in: the application icon's badge.
+// Stand-in for the native local-notification plug-in: there is no icon badge to clear.
 public static class LocalNotificationPlugin
 {
-	/// <summary>The number on the application icon, as the delivered notifications left it.</summary>
-	public static int BadgeNumber;
-
 	public static void ClearBadge()
 	{
-		BadgeNumber = 0;
 	}
 }

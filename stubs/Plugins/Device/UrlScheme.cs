@@ -6,16 +6,6 @@ public static class UrlScheme
 {
 	static readonly Dictionary<string, string> openedUrls = new Dictionary<string, string>();
 
-	/// <summary>The device opens the app with this URL (scheme://host?key=value&amp;...), as another app or a web page would.</summary>
-	public static void Open(string url)
-	{
-		int colon = url.IndexOf(':');
-		if (colon > 0)
-		{
-			openedUrls[url.Substring(0, colon).ToLowerInvariant()] = url;
-		}
-	}
-
 	/// <summary>The value of the query parameter in the URL the scheme was opened with; null when there is none.</summary>
 	public static string GetParam(string scheme, string key)
 	{

@@ -19,11 +19,6 @@ public static class StoreKitManager
 		productListReceivedEvent?.Invoke(products);
 	}
 
-	internal static void OnProductListRequestFailed(string error)
-	{
-		productListRequestFailedEvent?.Invoke(error);
-	}
-
 	internal static void OnPurchaseAwaitingConfirmation(StoreKitTransaction transaction)
 	{
 		productPurchaseAwaitingConfirmationEvent?.Invoke(transaction);
@@ -37,10 +32,5 @@ public static class StoreKitManager
 	internal static void OnPurchaseFailed(string error)
 	{
 		purchaseFailedEvent?.Invoke(error);
-	}
-
-	internal static void OnPurchaseCancelled(string error)
-	{
-		purchaseCancelledEvent?.Invoke(error);
 	}
 }

@@ -13,9 +13,6 @@ public static class TapjoyPlugin
 	public static event Action connectCallSucceeded;
 	public static event Action connectCallFailed;
 
-	/// <summary>The user id the game last gave.</summary>
-	public static string UserID { get; private set; }
-
 	public static void RequestTapjoyConnect(string appID, string secretKey)
 	{
 		RequestTapjoyConnect(appID, secretKey, null);
@@ -33,7 +30,6 @@ public static class TapjoyPlugin
 
 	public static void SetUserID(string userID)
 	{
-		UserID = userID;
 	}
 
 	/// <summary>Not connected: there are no offers to show.</summary>

@@ -5,6 +5,5 @@ public class SysFont
 	{
 		Left = 0,
 		Center = 1,
-		Right = 2,
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnitySysFont's UISysFontInput: a text field whose value its UISysFontLabel shows; typing arrives as NGUI's OnInput.
+// Stand-in for UnitySysFont's UISysFontInput: a text field whose value its UISysFontLabel shows.
 using UnityEngine;
 
 public class UISysFontInput : MonoBehaviour
@@ -22,31 +22,6 @@ public class UISysFontInput : MonoBehaviour
 	void Awake()
 	{
 		UpdateLabel();
-	}
-
-	/// <summary>Typed characters (as NGUI's UICamera sends them): appended; '\b' deletes the last one.</summary>
-	void OnInput(string input)
-	{
-		if (!enabled || input == null)
-		{
-			return;
-		}
-		string typed = value;
-		foreach (char c in input)
-		{
-			if (c == '\b')
-			{
-				if (typed.Length > 0)
-				{
-					typed = typed.Substring(0, typed.Length - 1);
-				}
-			}
-			else if (c >= ' ')
-			{
-				typed += c;
-			}
-		}
-		text = typed;
 	}
 
 	void UpdateLabel()

@@ -11,12 +11,6 @@ public class UISysFontLocalize : MonoBehaviour
 		Localize();
 	}
 
-	/// <summary>Sent by Localization when the language changes.</summary>
-	void OnLocalize(Localization localization)
-	{
-		Localize();
-	}
-
 	void Localize()
 	{
 		UISysFontLabel label = GetComponent<UISysFontLabel>();
