@@ -32,13 +32,6 @@ namespace UnityEngine
 			return this;
 		}
 
-		/// <summary>The object starts inactive.</summary>
-		public SceneRoot Inactive()
-		{
-			active = false;
-			return this;
-		}
-
 		/// <summary>The object is a prefab: once the scene's references are set, it leaves the scene for the assets, with its children.</summary>
 		public SceneRoot Asset()
 		{
