@@ -181,7 +181,7 @@ namespace Talrora.Tests
 				Assert.Contains("\"時間が30秒増えます。\"", Player.Screen());
 				Assert.True(Player.Tap("marketPrefab(Clone)/grid/cardPrefab(Clone)"));
 				Player.Frame();
-				Assert.Contains("\"" + Localization.instance.Get("CONNECTION_ERROR_00B") + "\"", Player.Screen());
+				Assert.Contains("\"コインが足りません。\"", Player.Screen());
 				Assert.True(Player.Tap("Popup_Ok(Clone)/ButtonMessage"));
 				Assert.True(Player.Send("marketPrefab(Clone)", "OnClickBack"));
 				Assert.True(Player.Send("pausePrefab(Clone)", "OnClickGiveUp"));
@@ -217,7 +217,7 @@ namespace Talrora.Tests
 				Player.Frame();
 				Assert.True(Player.Send("continuePrefab(Clone)", "OnClickContinue"));
 				Player.Frame();
-				Assert.Contains("\"" + Localization.instance.Get("CONNECTION_ERROR_00C") + "\"", Player.Screen());
+				Assert.Contains("\"チケットが足りません。\"", Player.Screen());
 				Assert.True(Player.Tap("Popup_Ok(Clone)/ButtonMessage"));
 				Assert.True(Player.Send("continuePrefab(Clone)", "OnClickEnd"));
 				game.RunUntil(() => GameObject.Find("gameOverPrefab(Clone)") != null, 5f, "the game-over dialog");

@@ -326,14 +326,14 @@ namespace Talrora.Tests
 				game.RunUntil(() => UICamera.allowInput, 10f, "the nickname form");
 
 				Assert.True(Player.Send(form.gameObject.name, "OnClickOK"));
-				Assert.Equal(Localization.instance.Get("NICKNAME_002"), DialogText(game));
+				Assert.Equal("名前を入力してください。", DialogText(game));
 				Assert.True(Player.Tap("Popup_Ok(Clone)/ButtonMessage"));
 
 				form.inputName.text = "admin";
 				Assert.True(Player.Send(form.gameObject.name, "OnClickOK"));
 				Player.Frame();
 				Assert.True(Player.Tap("Popup_YesNo(Clone)/YesButtonMessage"));
-				Assert.Equal(Localization.instance.Get("NICKNAME_003"), DialogText(game));
+				Assert.Equal("その名前は使えません。", DialogText(game));
 				Assert.True(Player.Tap("Popup_Ok(Clone)/ButtonMessage"));
 				Assert.Equal(0, game.Server.Read(newPlayer, p => p.is_create_player));
 

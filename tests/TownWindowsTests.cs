@@ -215,7 +215,7 @@ namespace Talrora.Tests
 				game.EnterTown("uuid-hana");
 				SubWindowGrowFlower window = Open<SubWindowGrowFlower>(Growing, "SubWindowGrowFlowerPrefab");
 				MapObject flower = Map.GetMapObjectFromID(Growing).Single();
-				Assert.Equal(Localization.instance.Get("ITEM_NAME_00200003"), window.labelTitle.Text);
+				Assert.Equal("バラ", window.labelTitle.Text);
 				Assert.Equal("400", window.labelCoin.Text);
 				Assert.Equal("60", window.labelExp.Text);
 				Assert.Equal("3", window.labelTicket.Text);

@@ -43,11 +43,6 @@ namespace Talrora.Tests
 			return go == null ? null : go.GetComponent<UISysFontLabel>().Text;
 		}
 
-		static string Text(string key, params object[] args)
-		{
-			return string.Format(Localization.instance.Get(key), args);
-		}
-
 		static int Now()
 		{
 			return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds();
@@ -62,8 +57,8 @@ namespace Talrora.Tests
 				Assert.Equal("WorldSelect_Icon_World01", GameObject.Find(Worlds + "0/itemPrefab(Clone)/spriteBase").GetComponent<UISprite>().spriteName);
 				Assert.Equal("3000", Label(1, "labelNum"));
 				Assert.Equal("10M", Label(1, "labelRequiredTime"));
-				Assert.Equal(Text("MARKET_006", 6), Label(2, "labelLevel"));
-				Assert.Equal(Text("MARKET_006", 9), Label(3, "labelLevel"));
+				Assert.Equal("Lv.6で解放", Label(2, "labelLevel"));
+				Assert.Equal("Lv.9で解放", Label(3, "labelLevel"));
 
 				Press(1);
 				Assert.Contains("\"花の丘への町の拡張を始めますか？\"", Player.Screen());
@@ -81,7 +76,7 @@ namespace Talrora.Tests
 			using (TestGame game = new TestGame())
 			{
 				OpenWorldSelect(game, p => p.town_level = 6);
-				foreach (var refusal in new (int world, string text)[] { (1, "コインが足りません。"), (2, "チケットが足りません。"), (3, Localization.instance.Get("WORLD_SELECT_003")) })
+				foreach (var refusal in new (int world, string text)[] { (1, "コインが足りません。"), (2, "チケットが足りません。"), (3, "この場所はまだ解放されていません。") })
 				{
 					Press(refusal.world);
 					Assert.Contains(refusal.text, Player.Screen());
@@ -120,7 +115,7 @@ namespace Talrora.Tests
 				Assert.Null(Label(1, "labelRequiredTime"));
 
 				Press(2);
-				Assert.Contains(Localization.instance.Get("WORLD_SELECT_002"), Player.Screen());
+				Assert.Contains("他の場所を拡張中です。\n完了までお待ちください。", Player.Screen());
 				Assert.Equal((short)1, game.Server.Read(Hana, p => p.now_sizeup_pos));
 			}
 		}
