@@ -3,6 +3,8 @@ using System.Linq;
 using System.Text;
 using Ionic.Zlib;
 using Talrora;
+using Talrora.Net;
+using Talrora.Net.Cache;
 using UnityEngine;
 using Xunit;
 
@@ -274,7 +276,8 @@ namespace Talrora.Tests
 		}
 
 		/// <summary>J27: with no new-present flag the box opens empty without a request; the history tab lists this device's
-		/// log, which keeps only presents from players; back shows the cockpit again.</summary>
+		/// log, which keeps only presents from players; the list (the server's answer, which the check refuses, put in the cache as
+		/// GameDataSetup does) titles the team's present; back shows the cockpit again.</summary>
 		[Fact]
 		public void J27_ThePresentBoxAndItsHistoryTab()
 		{
@@ -282,7 +285,8 @@ namespace Talrora.Tests
 			{
 				game.EnterTown("uuid-hana");
 				PresentGet.AddPresentLog(new Talrora.Net.present_info { type = 1, target_player_id = 1002, target_name = "Ren", get_money = 100, get_time = 1700000000 });
-				PresentGet.AddPresentLog(new Talrora.Net.present_info { type = 4, get_ticket = 2, get_time = 1700000000 });
+				PresentGet.AddPresentLog(new Talrora.Net.present_info { comment_id = 4, get_ticket = 2, get_time = 1700000000 });
+				GameDataSetup.Answer(game, TalroraNetCommand.REQ_GET_PRESENT_LIST.ToRequest(), TalroraNetCache.SharedInstance.ResultBase.NewSessionID);
 				int calls = game.Server.Calls.Length;
 				Assert.True(Player.Send("Menus", "OnClickPresent"));
 				Player.Frame();
@@ -297,6 +301,9 @@ namespace Talrora.Tests
 				Assert.Single(SaveDataManager.SaveData.presentLog.GetList());
 				Assert.NotNull(GameObject.Find("Item0"));
 				Assert.Null(GameObject.Find("Item1"));
+				PresentGet.InitList();
+				Assert.True(Player.Send("Menus/PresentGetPrefab(Clone)", "OnClickChangeType"));
+				Assert.Contains("日前 Talrora運営チームより\"]", Player.Screen());
 
 				Assert.True(Player.Send("Menus/PresentGetPrefab(Clone)", "OnClickBack"));
 				Player.Frame();

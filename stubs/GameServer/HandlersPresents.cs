@@ -6,7 +6,8 @@ using Talrora.Net;
 
 namespace GameServer
 {
-	/// <summary>present_info.type of the presents the stand-in gives.</summary>
+	/// <summary>present_info.comment_id of the presents the stand-in gives: a friend's has none and is a PV_PRESENT; the others are
+	/// no player's, of type 0, which the client titles PRESENTTITLE_ + this id in 3 hex digits.</summary>
 	public static class PresentKind
 	{
 		public const int Friend = 0;
@@ -19,12 +20,12 @@ namespace GameServer
 	/// <summary>Puts presents into a player's box.</summary>
 	public static class Gifts
 	{
-		public static Present Give(PlayerState to, PlayerState from, int type, long money = 0, long tickets = 0, long ticketPieces = 0, long exp = 0, uint item = 0, int itemCount = 0)
+		public static Present Give(PlayerState to, PlayerState from, int kind, long money = 0, long tickets = 0, long ticketPieces = 0, long exp = 0, uint item = 0, int itemCount = 0)
 		{
 			var present = new Present
 			{
 				item_index = to.next_present_index++,
-				type = type,
+				type = kind == PresentKind.Friend ? (int)PresentType.PV_PRESENT : 0,
 				target_player_id = from?.player_id ?? 0,
 				target_name = from?.player_name ?? "",
 				get_money = (int)money,
@@ -33,6 +34,7 @@ namespace GameServer
 				get_exp = (int)exp,
 				get_item_template_id = item,
 				get_item_count = item != 0 ? Math.Max(1, itemCount) : 0,
+				comment_id = kind,
 				get_time = Call.Now,
 			};
 			to.presents.Add(present);
