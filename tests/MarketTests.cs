@@ -184,6 +184,7 @@ namespace Talrora.Tests
 				Assert.Equal(new[] { 0x100001, 0x100002, 0x100004 }, Market.itemObject.Select(o => o.GetComponent<MarketItem>().itemID));
 				Assert.Equal(new[] { "100", "300", "10" }, Market.itemObject.Select(o => o.transform.Find("Root/money").GetComponent<UISysFontLabel>().Text));
 				Assert.Contains("Label_itemname [UISysFontLabel.Text=\"花壇\"]", Player.Screen());
+				Assert.Contains("LabelInfo [UISysFontLabel.Text=\"町をいろどる小さな花壇。\"]", Player.Screen());
 
 				TapItem(Market.GetItemObjectFromID(0x100002));
 				Assert.NotNull(GameObject.Find("Menus/putPrefab(Clone)"));
