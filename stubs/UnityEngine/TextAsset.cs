@@ -12,10 +12,6 @@ namespace UnityEngine
 		{
 		}
 
-		public TextAsset(string text) : this(Encoding.UTF8.GetBytes(text ?? ""))
-		{
-		}
-
 		public TextAsset(byte[] bytes)
 		{
 			content = bytes ?? new byte[0];
