@@ -30,9 +30,15 @@ namespace Game
 			Scene("Scene_LoadingGameData", typeof(Loading_GameData));
 			Scene("Scene_ReLogin", typeof(ReLogin));
 			Scene("Scene_News", typeof(Scene_News));
-			Player.RegisterScene("Scene_Quest", new SceneRoot("Scene_Quest", typeof(Quest)), new SceneRoot("Listitem", typeof(UIPanel)),
+			// The quest list: its items' prefabs and the reward window (its close button, the reward's icon and texts) that their reward icon opens.
+			Player.RegisterScene("Scene_Quest",
+				new SceneRoot("Scene_Quest", typeof(Quest)).QuestItemPrefab("questListItemProPrefab").QuestItemPrefab("questListItemNormalPrefab"),
+				new SceneRoot("Listitem", typeof(UIPanel)),
 				new SceneRoot("Quest_All_Tab", typeof(UIImageButton)), new SceneRoot("Quest_Normal_Tab", typeof(UIImageButton)),
-				new SceneRoot("Quest_Event_Tab", typeof(UIImageButton)), new SceneRoot("Quest_Pro_Tab", typeof(UIImageButton)));
+				new SceneRoot("Quest_Event_Tab", typeof(UIImageButton)), new SceneRoot("Quest_Pro_Tab", typeof(UIImageButton)),
+				new SceneRoot("Quest_Exp").Asset(), Button("Quest_Exp/close_Button", "Quest_Exp", "OnClickExpClose"),
+				new SceneRoot("Quest_Exp/item_Thumbnail", typeof(UISprite)),
+				new SceneRoot("Quest_Exp/quest_Label_Buttom", typeof(UISysFontLabel)), new SceneRoot("Quest_Exp/quest_Labels", typeof(UISysFontLabel)));
 			// The story scene: its chapters (quest/*.txt), the message window's prefab (its balloon and typed label) and the door that Exit opens.
 			Player.RegisterScene("Scene_MainQuest",
 				new SceneRoot("Scene_MainQuest", typeof(MainQuest)).Set("questText", ShippedTexts("quest")).LinkArray("messagePrefab", "messagePrefab"),
@@ -46,6 +52,11 @@ namespace Game
 			GameMain();
 			// The OK dialogs' prefabs hold no kitty animation (that closes a seed or harvest pop-up by itself): they wait for their button.
 			Player.RegisterEmptyField(typeof(PopUpWindowOk), "Kitty_Anime");
+			// A quest item finds the reward window's parts as the window opens (QuestListItem.OnClickExp): its prefab holds none.
+			foreach (string field in new string[] { "questButtomLabel", "quest_Labels", "expIconSprite" })
+			{
+				Player.RegisterEmptyField(typeof(QuestListItem), field);
+			}
 			Player.RegisterPlaceholderChild("LP00", PlaceEntrance);
 			Player.RegisterScene("Scene_Match3_Title", new SceneRoot("Scene_Match3_Title", typeof(Match3_Title), typeof(Loading_Minigame)), new SceneRoot("LoadingChara", typeof(LoadingChara)));
 			Match3Main();
@@ -89,6 +100,13 @@ namespace Game
 			point.localPosition = new Vector3(-front.x, front.y, 0f);
 		}
 
+		/// <summary>A quest list item's prefab, whose reward icon (expGo) opens the reward window Quest_Exp.</summary>
+		private static SceneRoot QuestItemPrefab(this SceneRoot root, string field)
+		{
+			return root.Prefab(field, typeof(QuestListItem)).Link(field + ".questExpPrefab", "Quest_Exp")
+				.PrefabPart(field, new SceneRoot("expGo", typeof(UIButtonMessage)).Set("functionName", "OnClickExp"));
+		}
+
 		/// <summary>The options: each checkbox tells Option of its state by its handler (OnActivateSound...), which shows it in the label;
 		/// its back and re-download buttons.</summary>
 		private static void Options()
@@ -107,11 +125,15 @@ namespace Game
 		}
 
 		/// <summary>The friend screens: the list (with its search, history and town-card prefabs, its history button; the history closes
-		/// on a tap), the invitation, the friend's town loader, and the friend's town (its map on layer 9, the game camera and the touch
-		/// that waters planters).</summary>
+		/// on a tap; the cards' scroll view starts before the list adds its cards, its arrows beside it), the invitation, the friend's
+		/// town loader, and the friend's town (its map on layer 9, the game camera, the touch that waters planters, the friend button).</summary>
 		private static void Friends()
 		{
-			Player.RegisterScene("Scene_FriendList", new SceneRoot("Scene_FriendList", typeof(FriendList))
+			Player.RegisterScene("Scene_FriendList",
+				new SceneRoot("ScrollView", typeof(ScrollViewController))
+					.Link("arrowLeft", "ArrowLeft").Link("arrowRight", "ArrowRight").Link("arrowUp", "ArrowUp").Link("arrowDown", "ArrowDown"),
+				new SceneRoot("ArrowLeft"), new SceneRoot("ArrowRight"), new SceneRoot("ArrowUp"), new SceneRoot("ArrowDown"),
+				new SceneRoot("Scene_FriendList", typeof(FriendList)).Link("scrollViewController", "ScrollView")
 				.Prefab("listItemPrefab", typeof(FriendListTown)).Prefab("friendSearchPrefab", typeof(FriendSearchInviteCode))
 				.FriendHistoryPrefab(),
 				Button("Scene_FriendList/ButtonHistory", "Scene_FriendList", "OnClickFriendHistory"));
@@ -119,7 +141,9 @@ namespace Game
 				.Prefab("prefabFriendList_Invitation", typeof(FriendInvitation)).Prefab("prefabFriendList_Invitation2", typeof(FriendInvitation)));
 			Scene("Scene_LoadingFriendGameData", typeof(Loading_FriendGameData));
 			Player.RegisterScene("Scene_FriendTown",
-				new SceneRoot("Scene_FriendTown", typeof(FriendTown), typeof(GameMainManager)).Prefab("friendPresentPrefab", typeof(FriendSendPresent)),
+				new SceneRoot("Scene_FriendTown", typeof(FriendTown), typeof(GameMainManager)).Prefab("friendPresentPrefab", typeof(FriendSendPresent))
+					.Link("buttonFriendRequest", "Scene_FriendTown/ButtonFriendRequest"),
+				Button("Scene_FriendTown/ButtonFriendRequest", "Scene_FriendTown", "OnClickFriendRequest"),
 				new SceneRoot("Scene_FriendTown/Map", typeof(Map)).Layer(9),
 				new SceneRoot("Camera (Game)", typeof(Camera), typeof(UICamera), typeof(CameraController)).Layer(9)
 					.Set("orthographic", true).Set("cullingMask", 1 << 9).Set("distance", 568f).Set("nearDistance", 284f).Set("farDistance", 852f),
@@ -153,8 +177,8 @@ namespace Game
 			Player.RegisterScene("Scene_MarketTicket", roots.ToArray());
 		}
 
-		/// <summary>The town: the map (layer 9) under the scene's root, the main menu with its windows' prefabs, the cockpit and HUD,
-		/// the balloons, the touch on the world and the game camera.</summary>
+		/// <summary>The town: the map (layer 9) under the scene's root, the main menu with its windows' prefabs, the cockpit (its hide
+		/// animation, the put-in tab that brings it back) and HUD, the balloons, the touch on the world and the game camera.</summary>
 		private static void GameMain()
 		{
 			Player.RegisterScene("Scene_GameMain",
@@ -166,7 +190,8 @@ namespace Game
 				new SceneRoot("TouchWorld", typeof(TouchWorld), typeof(BoxCollider)).Layer(9),
 				new SceneRoot("BallonManager", typeof(BallonManager)),
 				new SceneRoot("CharaManager", typeof(CharaManager)),
-				new SceneRoot("Cockpit", typeof(Cockpit))
+				new SceneRoot("Cockpit", typeof(Cockpit), typeof(Animation)).Prefab("cockpitPutInPrefab", typeof(UIButtonMessage))
+					.Set("cockpitPutInPrefab.functionName", "OnClickAppear")
 					.Link("harvestButton01", "Cockpit/button_Seed").Link("harvestButton02", "Cockpit/button_Seed2")
 					.Link("ticketHarvestButton", "Cockpit/button_TicketHarvest").Link("simlpeWorldSelect", "Cockpit/SimpleWorldSelect"),
 				new SceneRoot("Cockpit/SimpleWorldSelect", typeof(SimpleWorldSelect)).LinkArray("items",

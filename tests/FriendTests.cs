@@ -57,7 +57,7 @@ namespace Talrora.Tests
 
 		static FriendListTown Card(string name)
 		{
-			return GameObject.Find("Scene_FriendList").GetComponentsInChildren<FriendListTown>().Single(c => c.labelTownName.Text == name);
+			return GameObject.Find("ScrollView").GetComponentsInChildren<FriendListTown>().Single(c => c.labelTownName.Text == name);
 		}
 
 		static FriendTown Town()
@@ -207,17 +207,18 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J36_TheLoaderAsksForTheTappedFriendsTown()
+		public void J34_J36_ATapOnAFriendsCardLoadsThatFriendsTown()
 		{
 			using (TestGame game = new TestGame())
 			{
 				game.EnterWithGameData("uuid-hana", "Scene_FriendList");
-				Player.Frame();
-				FriendList list = GameObject.Find("Scene_FriendList").GetComponent<FriendList>();
-				list.OnClickFriendTown(new FriendList.FrindListScrollView.Item { playerId = Ren });
+				game.RunUntil(() => UICamera.allowInput, 10f, "the list's fade-in");
+				// the second card (Ren's is the first): the one the player picks by its name on screen
+				Card("Mio").gameObject.name = "MioCard";
+				Assert.True(Player.Tap("MioCard"));
 				game.WaitScene("Scene_LoadingFriendGameData");
 				game.WaitScene("Scene_Title");
-				Assert.Contains(game.Server.Calls, c => c.StartsWith("get_friend_player_info ") && c.Contains("target_player_id=1002"));
+				Assert.Contains(game.Server.Calls, c => c.StartsWith("get_friend_player_info ") && c.Contains("target_player_id=1003"));
 			}
 		}
 
@@ -307,12 +308,25 @@ namespace Talrora.Tests
 			{
 				EnterFriendTown(game, uuid, friend);
 				Assert.Equal(button, Town().buttonFriendRequest.functionName);
-				Assert.True(Player.Send("Scene_FriendTown", button));
+				Assert.True(Player.Tap("ButtonFriendRequest"));
 				Player.Frame();
 				Assert.True(Player.Tap("Popup_YesNo(Clone)/YesButtonMessage"));
 				game.WaitScene("Scene_Title");
 				Assert.Equal(1, CallCount(game, api));
 				Assert.Equal(status, Link(game, Hana, friend));
+			}
+		}
+
+		[Fact]
+		public void J34_TheTownsFriendButtonTellsAPlayerWhoseRequestIsPendingThatSheAlreadyAsked()
+		{
+			using (TestGame game = new TestGame())
+			{
+				EnterFriendTown(game, "uuid-mio", Hana);
+				Assert.True(Player.Tap("ButtonFriendRequest"));
+				Player.Frame();
+				Assert.Contains("Hanaさんにはすでにフレンド申請しています。", Player.Screen());
+				Assert.Equal(1, Link(game, Mio, Hana));
 			}
 		}
 

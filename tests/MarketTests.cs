@@ -120,6 +120,7 @@ namespace Talrora.Tests
 				Assert.Contains("itemPrefab(06)", screen);
 				Assert.DoesNotContain("itemPrefab(07)", screen);
 				Assert.Contains("spriteThumbnail [UISprite.spriteName=\"00100008_th\"]", screen);
+				Assert.Contains("期間：2026/01/01～2030/12/31", screen);
 				Assert.True(Player.Tap("ButtonTicket"));
 				Player.Frame();
 				Assert.True(Player.Tap("YesButtonMessage"));

@@ -62,6 +62,24 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
+		public void J29_TheRewardIconOfAnUnfinishedQuestShowsItsRewardAndHintAndItsCloseButtonRemovesTheWindow()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.EnterWithGameData("uuid-hana", "Scene_Quest");
+				game.RunUntil(() => GameObject.Find("QuestListITem1") != null && UICamera.allowInput, 10f, "the quest list");
+				Assert.True(Player.Tap("QuestListITem1/expGo"));
+				Player.Frame();
+				string screen = Player.Screen();
+				Assert.Contains("Quest_Exp(Clone)\n        close_Button\n        item_Thumbnail [UISprite.spriteName=\"Quest_Icon004\"]\n"
+					+ "        quest_Label_Buttom [UISysFontLabel.Text=\"ミッションをクリアしよう！\"]\n        quest_Labels [UISysFontLabel.Text=\"報酬：チケット1枚\"]", screen);
+				Assert.True(Player.Tap("Quest_Exp(Clone)/close_Button"));
+				Player.Frame();
+				Assert.Null(GameObject.Find("Quest_Exp(Clone)"));
+			}
+		}
+
+		[Fact]
 		public void QuestProgressFollowsItsClearTypeOnlyWhileUnderWayAndStaysWithin0To100()
 		{
 			using (TestGame game = new TestGame())

@@ -59,6 +59,21 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
+		public void J13_HidingTheCockpitShowsThePutInTabWhoseTapBringsItBack()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.EnterTown("uuid-hana");
+				Assert.True(Player.Send("Cockpit", "OnClickHide"));
+				game.RunUntil(() => GameObject.Find("Cockpit/Cockpit_PutIn") != null, 5f, "the put-in tab");
+				Assert.True(Cockpit().bHide);
+				Assert.True(Player.Tap("Cockpit_PutIn"));
+				game.RunUntil(() => GameObject.Find("Cockpit_PutIn") == null, 5f, "the put-in tab's end");
+				Assert.False(Cockpit().bHide);
+			}
+		}
+
+		[Fact]
 		public void J15_TappingTheShopsBalloonCollectsItsProceedsOnTheHudAndTheServerPaysThem()
 		{
 			using (TestGame game = new TestGame())
@@ -256,10 +271,15 @@ namespace Talrora.Tests
 		{
 			using (TestGame game = new TestGame())
 			{
+				game.Server.Read(Hana, p => p.Count(p.back_objects, 0x100003, true).count = 1);
 				game.EnterTown("uuid-hana");
 				StorageBoxNormalTab();
 				StorageBoxItem[] items = GameObject.Find("storageBoxPrefab(Clone)").GetComponentsInChildren<StorageBoxItem>();
-				Assert.Equal(new[] { "2" }, items.Select(i => i.labelTitle.Text).ToArray());
+				Assert.Equal(new[] { "2", "1" }, items.Select(i => i.labelTitle.Text).ToArray());
+				Assert.Equal(new[] { false, true }, items.Select(i => i.goIconSpecial.activeSelf).ToArray());
+				Assert.True(Player.Send("storageBoxPrefab(Clone)", "OnSelectTabSpecial"));
+				Player.Frame();
+				Assert.True(GameObject.Find("storageBoxPrefab(Clone)").GetComponentsInChildren<StorageBoxItem>().Single().goIconSpecial.activeSelf);
 				Assert.True(Player.Send("storageBoxPrefab(Clone)", "OnSelectTabShop"));
 				Player.Frame();
 				Assert.Empty(GameObject.Find("storageBoxPrefab(Clone)").GetComponentsInChildren<StorageBoxItem>());

@@ -746,27 +746,9 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Sets the references the scene file held: fields linked to scene objects (found by find), prefab fields to prefabs holding their scripts and parts.</summary>
+		/// <summary>Sets the references the scene file held: prefab fields to prefabs holding their scripts (so a link may reach a prefab's field), fields linked to scene objects (found by find), prefabs' parts.</summary>
 		static void SceneLinks(SceneRoot root, GameObject go, Func<string, GameObject> find)
 		{
-			foreach (KeyValuePair<string, string> link in root.links)
-			{
-				Component owner;
-				FieldInfo f = SceneField(go, link.Key, out owner);
-				GameObject target = find(link.Value);
-				if (f is null || target is null)
-				{
-					Debug.LogError("Scene " + loadedLevelName + ": can't link " + root.name + "." + link.Key + " to " + link.Value);
-					continue;
-				}
-				GameObject old = f.GetValue(owner) is Component oc ? oc.owner : f.GetValue(owner) as GameObject;
-				object value = f.FieldType == typeof(GameObject) ? target : target.GetComponent(f.FieldType);
-				f.SetValue(owner, value);
-				if (old is not null && old.placeholder && old.transform.parentTransform == go.transform)
-				{
-					DestroyNow(old);
-				}
-			}
 			foreach (KeyValuePair<string, Type[]> prefab in root.prefabs)
 			{
 				Component owner;
@@ -786,6 +768,24 @@ namespace UnityEngine
 				foreach (Type t in prefab.Value)
 				{
 					CreateComponent(asset, t, true);
+				}
+			}
+			foreach (KeyValuePair<string, string> link in root.links)
+			{
+				Component owner;
+				FieldInfo f = SceneField(go, link.Key, out owner);
+				GameObject target = find(link.Value);
+				if (f is null || target is null)
+				{
+					Debug.LogError("Scene " + loadedLevelName + ": can't link " + root.name + "." + link.Key + " to " + link.Value);
+					continue;
+				}
+				GameObject old = f.GetValue(owner) is Component oc ? oc.owner : f.GetValue(owner) as GameObject;
+				object value = f.FieldType == typeof(GameObject) ? target : target.GetComponent(f.FieldType);
+				f.SetValue(owner, value);
+				if (old is not null && old.placeholder && old.transform.parentTransform == owner.owner.transform)
+				{
+					DestroyNow(old);
 				}
 			}
 			foreach (KeyValuePair<string, string[]> link in root.arrayLinks)
