@@ -88,7 +88,7 @@ namespace Talrora.Net
 		{
 			try
 			{
-				this.ResetLocal(version);
+				this.ResetLocal(-1);
 				using (ZipArchive zip = new ZipArchive(new MemoryStream(data), ZipArchiveMode.Read))
 				{
 					foreach (ZipArchiveEntry entry in zip.Entries)
@@ -100,6 +100,7 @@ namespace Talrora.Net
 						}
 					}
 				}
+				File.WriteAllText(Path.Combine(this.LocalDirectory, VERSION_FILE), version.ToString());
 				return true;
 			}
 			catch (Exception e)
