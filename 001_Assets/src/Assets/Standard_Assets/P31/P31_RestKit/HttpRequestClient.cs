@@ -81,6 +81,10 @@ public class HttpRequestClient
 			yield return null;
 		} while (nRequestWork != 2 && nRequestWork != 3);
 
+		if (nRequestWork == 3) {
+			bError = true;
+		}
+
 		HttpRequestClient_getResultData(ref ptrRes, ref resSize, request);
 		if (0 < resSize) {
 			responseData = new byte[resSize];
