@@ -79,5 +79,11 @@ namespace UnityEngine
 			startOffset = 0f;
 			startClock = Time.time;
 		}
+
+		public void Stop()
+		{
+			playing = false;
+			paused = false;
+		}
 	}
 }

@@ -98,5 +98,9 @@ public class SoundObject : MonoBehaviour
 	public void Stop()
 	{
 		IsStop = true;
+		if (AudioSource != null)
+		{
+			AudioSource.Stop();
+		}
 	}
 }
