@@ -46,6 +46,7 @@ public class PopUpWindowOk : MonoBehaviour
         if(Kitty_Anime!= null && !Kitty_Anime.animation.isPlaying)
         {
             StartCoroutine(PopStop());
+            UICamera.allowInput = bSaveAllowInput;
             Object.DestroyObject(gameObject);
         }
     }
