@@ -1,3 +1,5 @@
+extern alias GameServerStub;
+
 using System.Collections;
 using Talrora;
 using Talrora.Net;
@@ -141,6 +143,21 @@ namespace Talrora.Tests
 				Assert.Equal(1040u, game.Server.Read(1001, p => p.experience));
 				Assert.Equal(6, GameDataManager.TownInfo.level);
 				game.WaitScene("Scene_Title");
+			}
+		}
+
+		[Fact]
+		public void AnAreaUpQuestShowsOneLeftUntilItsAreaIsOpened()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.Server.Read(1001, p => { p.quests.Add(new GameServerStub::GameServer.QuestState { quest_id = 5, status = 1 }); return 0; });
+				game.EnterWithGameData("uuid-hana", "Scene_Quest");
+				game.RunUntil(() => GameObject.Find("QuestListITem3") != null, 10f, "the quest list");
+				Assert.Equal(5u, Item(3).QuestInfo.quest_id);
+				Assert.Equal("あと1", Item(3).labelExpRate.Text);
+				GameDataManager.TownInfo.sizeup_flag = 1;
+				Assert.Equal((100, 0), (Item(3).QuestInfo.GetProgress(), Item(3).QuestInfo.Left()));
 			}
 		}
 

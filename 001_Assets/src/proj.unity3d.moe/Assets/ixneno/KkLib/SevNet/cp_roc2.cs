@@ -355,7 +355,7 @@ namespace Talrora.Net
 			case ServerDefine.UNLOCK_TYPE_PRETTY_2:
 				// 11:マップのエリアUP
 				if( GameDataManager.TownInfo != null ) {
-					ret = ((GameDataManager.TownInfo.sizeup_flag & TemplateData.value_0 ) != 0)? 1: 0;
+					ret = ((GameDataManager.TownInfo.sizeup_flag & (1 << (TemplateData.value_0-1))) != 0)? 0: 1;
 				}
 				break;
 				
