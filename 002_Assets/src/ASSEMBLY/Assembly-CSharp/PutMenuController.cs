@@ -541,7 +541,10 @@ public class PutMenuController : MonoBehaviour
 				SoundPlayer.PlaySE(SoundPlayer.SE.SE_NEW_OBJECT);
 				GameDataManager.AddMoney(-coinPrice);
 				GameDataManager.AddTicket(-payPrice);
-				Map.sharedInstance.GetCoinXP(this.itemModel.transform.localPosition, -coinPrice, 0);
+				if (this.itemModel != null)
+				{
+					Map.sharedInstance.GetCoinXP(this.itemModel.transform.localPosition, -coinPrice, 0);
+				}
 				item.startTime = (uint)MCSystem.GetUnixTimeServerTime();
 				item.endTime = item.startTime + this.itemInfo.BuildTime;
 				item.state = 1;
@@ -552,7 +555,10 @@ public class PutMenuController : MonoBehaviour
 				GameDataManager.AddMoney(-coinPrice);
 				GameDataManager.AddTicket(-payPrice);
 				GameDataManager.AddTownExp((uint)buildXP);
-				Map.sharedInstance.GetCoinXP(this.itemModel.transform.localPosition, -coinPrice, buildXP);
+				if (this.itemModel != null)
+				{
+					Map.sharedInstance.GetCoinXP(this.itemModel.transform.localPosition, -coinPrice, buildXP);
+				}
 				if (this.itemInfo.Type == MapObjectInfo.Type.Planter)
 				{
 					item.state = 5;
