@@ -342,7 +342,7 @@ public class Airship : MonoBehaviour
         bool bWait = true;
         TalroraApp.SharedInstance.CharaAssetManager.Load(path + Talrora.ClientDefine.AssetBundleExtension, (bundle, IsError) =>
         {
-            if (IsError || bundle == null) { return; }
+            if (IsError || bundle == null) { OnSkip(); return; }
             var go = Instantiate(bundle) as GameObject;
             go.transform.parent = transform;
             go.transform.localPosition = Vector3.zero;
