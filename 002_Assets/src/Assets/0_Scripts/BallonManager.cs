@@ -67,6 +67,7 @@ public class BallonManager : MonoBehaviour {
 			bLoadAtlas = true;
 			TalroraApp.SharedInstance.MapAssetManager.Load("Thm_Gardening_Atlas" + Talrora.ClientDefine.AssetBundleExtension, (bundle, IsError) => {
 				if (IsError || bundle == null) {
+					bLoadAtlas = false;
 					return;
 				}
 				if (instance == null) {
@@ -78,6 +79,9 @@ public class BallonManager : MonoBehaviour {
 		}
 
 		while (thmAtlas == null) {
+			if (!bLoadAtlas) {
+				yield break;
+			}
 			yield return null;
 		}
 
