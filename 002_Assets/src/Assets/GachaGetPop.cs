@@ -77,7 +77,7 @@ public class GachaGetPop : MonoBehaviour
 		
 		for (int i = 0; i < this.spriteRare.Length; i++)
 		{
-			this.spriteRare[i].spriteName = this.templateData.rarity > i ? "Rare_Icon0"+(i+1).ToString() : "Rare_Blank";
+			this.spriteRare[i].spriteName = this.templateData != null && this.templateData.rarity > i ? "Rare_Icon0"+(i+1).ToString() : "Rare_Blank";
 		}
 		
 		StartCoroutine(WaitAnimation());
@@ -123,6 +123,10 @@ public class GachaGetPop : MonoBehaviour
 	private void SetExp()
 	{
 		MapObjectInfo.Item item = MapObjectInfo.GetItemFromID(this.gachaInfo.get_item);
+		if (item == null)
+		{
+			return;
+		}
 		
 		labelXp.Text = "+" + (item.BuildXP * this.gachaInfo.get_item_count).ToString();
 	}
