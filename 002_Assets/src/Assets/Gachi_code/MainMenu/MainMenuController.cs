@@ -1013,6 +1013,10 @@ public class MainMenuController : MonoBehaviour
 	}
 	void OnClickBannerLoginBonus()
 	{
+		if( marketGo == null )
+		{
+			GoMarket( );
+		}
 		marketGo.SendMessage( "OnClickLoginStamp" );
 	}
 	void OnClickBannerMarketTicket()
