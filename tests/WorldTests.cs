@@ -133,6 +133,20 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
+		public void AWorldWhoseSizeUpEndsGetsItsCockpitButtonBack()
+		{
+			using (TestGame game = new TestGame())
+			{
+				OpenWorldSelect(game, p => { p.town_level = 6; p.sizeup_flag = 1; p.now_sizeup_pos = 2; p.sizeup_start_time = Now() - 700; p.sizeup_end_time = Now() - 100; });
+				game.RunUntil(() => GameDataManager.TownInfo.sizeup_flag == 3u, 10f, "the size-up's end");
+				Assert.True(Player.Send("worldSelectPrefab(Clone)", "OnClickBack"));
+				// the cockpit, kept disabled since the town loaded, shows again
+				((Cockpit)UnityEngine.Object.FindObjectOfType(typeof(Cockpit))).enabled = true;
+				Assert.Equal("Cockpit_WorldIcon02", GameObject.Find("SimpleWorldSelect/World02/icon")?.GetComponent<UISprite>().spriteName);
+			}
+		}
+
+		[Fact]
 		public void ChoosingAReleasedWorldWritesLastWorldAndFliesTheAirshipOnToTheGameDataLoading()
 		{
 			using (TestGame game = new TestGame())

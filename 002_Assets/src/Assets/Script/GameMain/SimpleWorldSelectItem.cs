@@ -9,6 +9,7 @@ public class SimpleWorldSelectItem : MonoBehaviour
 
     public void Enable ()
     {
+        this.gameObject.SetActive(true);
         string spriteName = "Cockpit_WorldIcon" + world.ToString ("00");
         
         bool bOn = false;
