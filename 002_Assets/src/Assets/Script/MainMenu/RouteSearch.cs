@@ -108,12 +108,15 @@ public static class RouteSearch
 	public static IEnumerator Exec(Context context)
 	{
 		// キューにオーダーを入れます。
-		if(!contextQueue.Contains(context))
+		lock (contextQueue)
 		{
-			contextQueue.Add(context);
+			if(!contextQueue.Contains(context))
+			{
+				contextQueue.Add(context);
+			}
 		}
 		// キューからオーダーがなくなるまで待ちます。
-		while(contextQueue.Contains(context))
+		while(IsQueued(context))
 		{
 			yield return null;
 		}
@@ -128,14 +131,28 @@ public static class RouteSearch
 		Init();
 	}
 
+	private static bool IsQueued(Context c)
+	{
+		lock (contextQueue)
+		{
+			return contextQueue.Contains(c);
+		}
+	}
+
 	public static void RemoveQueue(Context c)
 	{
-		contextQueue.Remove(c);
+		lock (contextQueue)
+		{
+			contextQueue.Remove(c);
+		}
 	}
 
 	public static void ClearQueue()
 	{
-		contextQueue.Clear();
+		lock (contextQueue)
+		{
+			contextQueue.Clear();
+		}
 	}
 
 	public static bool IsCurrentSearching(Context c)
@@ -157,7 +174,15 @@ public static class RouteSearch
 			else
 			{
 				// キューからオーダーを取り出します。読み取りのみ。
-				var order = RouteSearch.contextQueue[0];
+				Context order;
+				lock (RouteSearch.contextQueue)
+				{
+					if (RouteSearch.contextQueue.Count <= 0)
+					{
+						continue;
+					}
+					order = RouteSearch.contextQueue[0];
+				}
 
 				// オーダーに適合するインデックスを作ります。
 				RouteSearch.currentContext = order;
@@ -174,7 +199,10 @@ public static class RouteSearch
 				RouteSearch.currentContext = null;
 				
 				// キューからオーダーを取り出します。削除のみ。
-				contextQueue.Remove(order);
+				lock (contextQueue)
+				{
+					contextQueue.Remove(order);
+				}
 			}
 		}
 	}
