@@ -312,6 +312,8 @@ public class Scene_News : MonoBehaviour
 									bBackBlocked=false;
 								});
 							} else {
+								webViewObject.SetVisibility(true);
+								webViewObject.SetVisibilityButton(false);
 								bBackBlocked=false;
 							}
 						},1000);
@@ -333,6 +335,8 @@ public class Scene_News : MonoBehaviour
 									bBackBlocked=false;
 								});
 							} else {
+								webViewObject.SetVisibility(true);
+								webViewObject.SetVisibilityButton(false);
 								bBackBlocked=false;
 							}
 						},1000);
