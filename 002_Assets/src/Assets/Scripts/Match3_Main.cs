@@ -448,7 +448,7 @@ public class Match3_Main : MonoBehaviour
 			var dlg = go.GetComponent<Match3_Main_Dialog>();
 			if(dlg != null)
 			{
-				dlg.Init("MATCH3_052");
+				dlg.Init(Localization.instance.Get("MATCH3_052"));
 				dlg.IsDontDestroy = true;
 
 				while (dlg.IsFinished == false)
