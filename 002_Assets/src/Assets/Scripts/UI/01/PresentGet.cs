@@ -355,6 +355,7 @@ public class PresentGet : MonoBehaviour
 		var req = TalroraNetCommand.REQ_REVIEW_IOS.ToRequest() as ReqReviewIos;
 		req.Connect(( IsError, res ) => {
 			if(IsError){
+				UICamera.allowInput = true;
 				return;
 			}
 			Application.OpenURL(Localization.instance.Get("IOS_REVIEW_URL"));
