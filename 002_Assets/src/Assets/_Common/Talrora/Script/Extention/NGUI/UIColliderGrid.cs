@@ -115,7 +115,7 @@ public class UIColliderGrid : UIGrid
 				{
 					x += xSize;
 
-					if(++col > this.maxPerLine && this.maxPerLine > 0)
+					if(++col >= this.maxPerLine && this.maxPerLine > 0)
 					{
 						col = 0;
 						x = ((panel != null) && (panel.clipping == UIDrawCall.Clipping.SoftClip)) ? panel.clipSoftness.x : 0;
@@ -127,7 +127,7 @@ public class UIColliderGrid : UIGrid
 				{
 					y -= ySize;
 				
-					if(++col > this.maxPerLine && this.maxPerLine > 0)
+					if(++col >= this.maxPerLine && this.maxPerLine > 0)
 					{
 						col = 0;
 						y = ((panel != null) && (panel.clipping == UIDrawCall.Clipping.SoftClip)) ? -panel.clipSoftness.y : 0;
