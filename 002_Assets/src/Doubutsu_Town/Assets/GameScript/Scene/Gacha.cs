@@ -832,6 +832,9 @@ public class Gacha : MonoBehaviour
 
     private bool isRareAnimation(uint gacha_id, short get_index) {
 		var info = ((Talrora.Net.TemplateDataManager)TalroraApp.SharedInstance.ItemTemplateManager).Get<Talrora.Net.tm_gacha_item_list>().Get(gacha_id, get_index);
+		if(info == null ) {
+			return false;
+		}
         return (info.rarity >= 5);
     }
 	
