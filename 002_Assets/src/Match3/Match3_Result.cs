@@ -277,6 +277,15 @@ public class Match3_Result : MonoBehaviour
 
         if (Match3.GameData.MinigameEnd != null)
         {
+            if (minigameInfo == null)
+            {
+                // ランク未到達時はミニゲーム情報をここで取得
+                Talrora.Net.tm_minigame_info tmInfo = TalroraApp.SharedInstance.ItemTemplateManager.Get<Talrora.Net.tm_minigame_info>();
+                if (tmInfo != null)
+                {
+                    minigameInfo = tmInfo.Get(Match3.GameData.MinigameId);
+                }
+            }
             if (Match3.GameData.MinigameEnd.rest_count == minigameInfo.good_play_count)
             {
                 labelNotice.Text = Localization.instance.Get("MATCH3_062");
