@@ -179,7 +179,7 @@ public class Match3_Main_DropController : MonoBehaviour
         // すべてのドロップが落下終了するまで待つ
         foreach (var drop in drops)
         {
-            while (drop.State == Match3_Drop.DropState.Fall)
+            while (drop != null && drop.State == Match3_Drop.DropState.Fall)
             {
                 yield return null;
             }
