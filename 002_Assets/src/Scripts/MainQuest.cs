@@ -337,7 +337,7 @@ public class MainQuest : MonoBehaviour
         bool bWaiting               = true;
 
         TalroraApp.SharedInstance.CharaAssetManager.Load(cmd1 + ClientDefine.AssetBundleExtension,(UnityEngine.Object bundle,bool IsError) => {
-            if( IsError || bundle == null )return;
+            if( IsError || bundle == null ){ bWaiting = false; return; }
 
             GameObject charaObj     = (GameObject)GameObject.Instantiate( bundle );
             charaObj.transform.parent = transform;
