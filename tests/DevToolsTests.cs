@@ -7,7 +7,7 @@ using Xunit;
 namespace Talrora.Tests
 {
 	/// <summary>
-	/// Issue 12's J47: the developer tools (no scene names them: the test puts them on an object, as a developer would in the editor).
+	/// The developer tools (no scene names them: the test puts them on an object, as a developer would in the editor).
 	/// </summary>
 	public class DevToolsTests
 	{

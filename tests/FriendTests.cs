@@ -11,7 +11,7 @@ using Xunit;
 namespace Talrora.Tests
 {
 	/// <summary>
-	/// Issue 10 (J34-J36, J42, J46): friends, behind the end-of-service checks, with the seed's Hana (1001), her friend Ren (1002),
+	/// Friends, behind the end-of-service checks, with the seed's Hana (1001), her friend Ren (1002),
 	/// Mio (1003, has asked to be Hana's friend) and Sora (1004, nobody's friend). Every answer outside Scene_Loading is refused
 	/// by ReqApiBase.DidLoad's check: a request is asserted where it lands (the server's state or access log) and the client is
 	/// seen taking the closed-service path to the title.
@@ -71,7 +71,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J34_TheListShowsFriendsAndRequestsAndRefusingARequestReachesTheServer()
+		public void TheListShowsFriendsAndRequestsAndRefusingARequestReachesTheServer()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -93,7 +93,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J34_TheHistoryListsTheFriendsActionsNewestFirstAndClosesOnATap()
+		public void TheHistoryListsTheFriendsActionsNewestFirstAndClosesOnATap()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -120,7 +120,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J34_ASentRequestIsCancelledAtTheServerAndWithoutTheInviteFlagThereIsNoSearch()
+		public void ASentRequestIsCancelledAtTheServerAndWithoutTheInviteFlagThereIsNoSearch()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -139,7 +139,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J34_SearchByCodeSendsTheCodeAndAnEmptyCodeIsRefusedBeforeAnyRequest()
+		public void SearchByCodeSendsTheCodeAndAnEmptyCodeIsRefusedBeforeAnyRequest()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -164,7 +164,7 @@ namespace Talrora.Tests
 		[Theory]
 		[InlineData("OnClickRandom", "get_random_player_id ", "count=1")]
 		[InlineData("OnClickInvitation", "get_invite_info ", "player_id=1001")]
-		public void J34_J35_ARandomTownAndTheInviteInfoAreAskedOfTheServer(string button, string call, string parameter)
+		public void ARandomTownAndTheInviteInfoAreAskedOfTheServer(string button, string call, string parameter)
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -176,7 +176,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J35_TheInvitationShowsTheCachedInviteCodeAndTheSnsAndMailRoutesStayOff()
+		public void TheInvitationShowsTheCachedInviteCodeAndTheSnsAndMailRoutesStayOff()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -207,7 +207,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J34_J36_ATapOnAFriendsCardLoadsThatFriendsTown()
+		public void ATapOnAFriendsCardLoadsThatFriendsTown()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -223,7 +223,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J36_AFriendsTownShowsTheirObjectsAndWateringAGrowingPlanterSendsTheTapBonus()
+		public void AFriendsTownShowsTheirObjectsAndWateringAGrowingPlanterSendsTheTapBonus()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -250,7 +250,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J36_OnceTappedTodayNoWateringCanShowsAndTooFewTicketsRefuseATicketPresentBeforeAnyRequest()
+		public void OnceTappedTodayNoWateringCanShowsAndTooFewTicketsRefuseATicketPresentBeforeAnyRequest()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -275,7 +275,7 @@ namespace Talrora.Tests
 		[Theory]
 		[InlineData("100", "buy_friend_present", 1400u, 4u, 100, 0)]
 		[InlineData("3", "payment_friend_present", 1500u, 1u, 0, 1)]
-		public void J36_APresentForCoinsOrTicketsIsPaidAndReachesTheFriendsPresentBox(string price, string api, uint money, uint tickets, long sentMoney, long sentTickets)
+		public void APresentForCoinsOrTicketsIsPaidAndReachesTheFriendsPresentBox(string price, string api, uint money, uint tickets, long sentMoney, long sentTickets)
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -302,7 +302,7 @@ namespace Talrora.Tests
 		[InlineData("uuid-hana", Sora, "OnClickFriendRequest", "friend_application", 1)]
 		[InlineData("uuid-hana", Mio, "OnClickFriendOk", "friend_ok", 3)]
 		[InlineData("uuid-hana", Ren, "OnClickFriendKill", "friend_kill", 0)]
-		public void J34_TheTownsFriendButtonAppliesAcceptsOrRemovesAtTheServer(string uuid, uint friend, string button, string api, byte status)
+		public void TheTownsFriendButtonAppliesAcceptsOrRemovesAtTheServer(string uuid, uint friend, string button, string api, byte status)
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -318,7 +318,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J34_TheTownsFriendButtonTellsAPlayerWhoseRequestIsPendingThatSheAlreadyAsked()
+		public void TheTownsFriendButtonTellsAPlayerWhoseRequestIsPendingThatSheAlreadyAsked()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -331,7 +331,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J34_AFullListRefusesAFriendRequestBeforeAnyRequest()
+		public void AFullListRefusesAFriendRequestBeforeAnyRequest()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -355,7 +355,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J46_GameCenterFriendSyncStopsAtTheSignInAndAsksTheServerNothing()
+		public void GameCenterFriendSyncStopsAtTheSignInAndAsksTheServerNothing()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -377,7 +377,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J42_WhileTheServiceIsClosedAPauseSchedulesNothingAndBehindTheCheckTheTimersAreScheduled()
+		public void WhileTheServiceIsClosedAPauseSchedulesNothingAndBehindTheCheckTheTimersAreScheduled()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -404,7 +404,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J42_TheGameDataLoaderSendsTheEmptyPushToken()
+		public void TheGameDataLoaderSendsTheEmptyPushToken()
 		{
 			using (TestGame game = new TestGame())
 			{

@@ -11,11 +11,11 @@ using Xunit;
 namespace Talrora.Tests
 {
 	/// <summary>
-	/// Issue 8: the market's ticket purchase, the free-ticket offer page, the news page, and the rules the market's screens rest on.
+	/// The market's ticket purchase, the free-ticket offer page, the news page, and the rules the market's screens rest on.
 	/// </summary>
 	public class MarketTests
 	{
-		/// <summary>J26: Scene_RewardAds opens the offer page for the player in the web view, and its contact page on the button.</summary>
+		/// <summary>Scene_RewardAds opens the offer page for the player in the web view, and its contact page on the button.</summary>
 		[Fact]
 		public void RewardAdsOpensTheOfferPageAndItsContactPage()
 		{
@@ -30,7 +30,7 @@ namespace Talrora.Tests
 			}
 		}
 
-		/// <summary>J12: Scene_News shows the news portal for this version, keyed by the compressed "uuid-gid-version".</summary>
+		/// <summary>Scene_News shows the news portal for this version, keyed by the compressed "uuid-gid-version".</summary>
 		[Fact]
 		public void NewsShowsThePortalPageKeyedByTheCompressedDeviceIds()
 		{
@@ -53,7 +53,7 @@ namespace Talrora.Tests
 			}
 		}
 
-		/// <summary>J25, the store's half: the App Store answers unpaid, so the listener clears the receipt ids the purchase
+		/// <summary>The store's half of the ticket purchase: the App Store answers unpaid, so the listener clears the receipt ids the purchase
 		/// started (a second start of the same product keeps the first id) and shows the failure.</summary>
 		[Fact]
 		public void AnUnpaidPurchaseClearsTheStartedReceiptIdsAndShowsTheFailure()
@@ -77,7 +77,7 @@ namespace Talrora.Tests
 			}
 		}
 
-		/// <summary>J25, the store's half: a paid ticket whose receipt id was not cached starts one at the server for the item
+		/// <summary>The store's half of the ticket purchase: a paid ticket whose receipt id was not cached starts one at the server for the item
 		/// that the seed's product id ends in (hex); the answer meets the end-of-service check.</summary>
 		[Fact]
 		public void APaidTicketWithNoCachedReceiptStartsOneForTheItemItsProductIdNames()
@@ -91,7 +91,7 @@ namespace Talrora.Tests
 			}
 		}
 
-		/// <summary>J33: Scene_Levelup lists what the town's level unlocks (tm_unlock_trigger_info), named from the language text.</summary>
+		/// <summary>Scene_Levelup lists what the town's level unlocks (tm_unlock_trigger_info), named from the language text.</summary>
 		[Fact]
 		public void LevelupListsTheLevelsUnlocks()
 		{
@@ -107,7 +107,7 @@ namespace Talrora.Tests
 			}
 		}
 
-		/// <summary>J28: Scene_LoginStamp shows the card from the login-bonus master data; a ticket stamps the day on the server
+		/// <summary>Scene_LoginStamp shows the card from the login-bonus master data; a ticket stamps the day on the server
 		/// (REQ_PAYMENT_LOGIN_BONUS), whose answer the end-of-service check refuses: back to the title.</summary>
 		[Fact]
 		public void LoginStampShowsTheCardAndATicketStampsTheDayOnTheServer()
@@ -129,11 +129,11 @@ namespace Talrora.Tests
 			}
 		}
 
-		/// <summary>J28: entering the town on a new day (Ren's last stamp was yesterday) stamps the day at the server
+		/// <summary>Entering the town on a new day (Ren's last stamp was yesterday) stamps the day at the server
 		/// (REQ_CHECK_LOGIN_BONUS, the last of the login's requests) and opens the card on today's stamp and its reward;
 		/// entering again the same day opens no card.</summary>
 		[Fact]
-		public void J28_ANewDaysLoginOpensTheCardOnTodaysStampAndTheSameDayNone()
+		public void ANewDaysLoginOpensTheCardOnTodaysStampAndTheSameDayNone()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -163,10 +163,10 @@ namespace Talrora.Tests
 		const uint Hana = 1001;
 		const uint Ren = 1002;
 
-		/// <summary>J24: the market (main menu) lists each tab from tm_npc_shop_list in view order with prices, ticket prices
+		/// <summary>The market (main menu) lists each tab from tm_npc_shop_list in view order with prices, ticket prices
 		/// and level locks; a locked item does nothing; an affordable one hands over to the put menu, nothing sent yet.</summary>
 		[Fact]
-		public void J24_TheMarketListsEachTabWithPricesAndLocksAndBuyingHandsOverToThePutMenu()
+		public void TheMarketListsEachTabWithPricesAndLocksAndBuyingHandsOverToThePutMenu()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -194,10 +194,10 @@ namespace Talrora.Tests
 			}
 		}
 
-		/// <summary>J24: too few coins offers the coin tab, too few tickets for an exchange offers the ticket tab (declined
+		/// <summary>Too few coins offers the coin tab, too few tickets for an exchange offers the ticket tab (declined
 		/// here): refused on the client, nothing reaches the server.</summary>
 		[Fact]
-		public void J24_TooFewCoinsOrTicketsIsRefusedBeforeAnyRequest()
+		public void TooFewCoinsOrTicketsIsRefusedBeforeAnyRequest()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -221,10 +221,10 @@ namespace Talrora.Tests
 			}
 		}
 
-		/// <summary>J24: the coin exchange takes the tickets and gives the coins on the HUD and at the server (REQ_PAYMENT_CHANGE),
+		/// <summary>The coin exchange takes the tickets and gives the coins on the HUD and at the server (REQ_PAYMENT_CHANGE),
 		/// whose answer the end-of-service check refuses: back to the title.</summary>
 		[Fact]
-		public void J24_TheCoinExchangeReachesTheServerAndItsAnswerIsRefused()
+		public void TheCoinExchangeReachesTheServerAndItsAnswerIsRefused()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -243,10 +243,10 @@ namespace Talrora.Tests
 			}
 		}
 
-		/// <summary>J25: the ticket tab pushes Scene_MarketTicket, whose product list request (REQ_GET_APPLE_SHOP_LIST) reaches
+		/// <summary>The ticket tab pushes Scene_MarketTicket, whose product list request (REQ_GET_APPLE_SHOP_LIST) reaches
 		/// the server and is refused: back to the title, no product listed, no purchase started, no ticket added.</summary>
 		[Fact]
-		public void J25_TheTicketTabsProductListReachesTheServerAndIsRefused()
+		public void TheTicketTabsProductListReachesTheServerAndIsRefused()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -263,10 +263,10 @@ namespace Talrora.Tests
 			}
 		}
 
-		/// <summary>J26: the banner's free-ticket link counts the reward check at the server (REQ_ADD_REWARD_CHECK_COUNT); the
+		/// <summary>The banner's free-ticket link counts the reward check at the server (REQ_ADD_REWARD_CHECK_COUNT); the
 		/// refused answer sends the client to the title instead of the offer page.</summary>
 		[Fact]
-		public void J26_TheRewardCheckReachesTheServer()
+		public void TheRewardCheckReachesTheServer()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -277,11 +277,11 @@ namespace Talrora.Tests
 			}
 		}
 
-		/// <summary>J27: with no new-present flag the box opens empty without a request; the history tab lists this device's
+		/// <summary>With no new-present flag the box opens empty without a request; the history tab lists this device's
 		/// log, which keeps only presents from players; the list (the server's answer, which the check refuses, put in the cache as
 		/// GameDataSetup does) titles the team's present; back shows the cockpit again.</summary>
 		[Fact]
-		public void J27_ThePresentBoxAndItsHistoryTab()
+		public void ThePresentBoxAndItsHistoryTab()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -314,10 +314,10 @@ namespace Talrora.Tests
 			}
 		}
 
-		/// <summary>J27: with the new-present flag the box asks for the list (REQ_GET_PRESENT_LIST), whose answer the check
+		/// <summary>With the new-present flag the box asks for the list (REQ_GET_PRESENT_LIST), whose answer the check
 		/// refuses: back to the title, the presents untouched at the server (receiving one needs that answer).</summary>
 		[Fact]
-		public void J27_ThePresentListRequestReachesTheServerAndIsRefused()
+		public void ThePresentListRequestReachesTheServerAndIsRefused()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -330,10 +330,10 @@ namespace Talrora.Tests
 			}
 		}
 
-		/// <summary>J12: the main menu's news opens Scene_News; not shared today, the SNS icons stay lit and the share text
+		/// <summary>The main menu's news opens Scene_News; not shared today, the SNS icons stay lit and the share text
 		/// request (REQ_GET_TWEET_TIME_TEXT) reaches the server, refused: back to the title.</summary>
 		[Fact]
-		public void J12_TheNewsAsksForTheShareTextWhenNotSharedToday()
+		public void TheNewsAsksForTheShareTextWhenNotSharedToday()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -347,9 +347,9 @@ namespace Talrora.Tests
 			}
 		}
 
-		/// <summary>J12: all three shares done today: the icons are greyed and no share text is asked for.</summary>
+		/// <summary>All three shares done today: the icons are greyed and no share text is asked for.</summary>
 		[Fact]
-		public void J12_SharedTodayGreysTheIconsAndSendsNothing()
+		public void SharedTodayGreysTheIconsAndSendsNothing()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -369,10 +369,10 @@ namespace Talrora.Tests
 			}
 		}
 
-		/// <summary>J14: the banner page is shown over the cockpit; its links reach the main menu: the present box, the market
+		/// <summary>The banner page is shown over the cockpit; its links reach the main menu: the present box, the market
 		/// on the tab of a banner's item, and the login stamp card through the market.</summary>
 		[Fact]
-		public void J14_TheBannerShowsItsPageAndItsLinksReachTheMainMenu()
+		public void TheBannerShowsItsPageAndItsLinksReachTheMainMenu()
 		{
 			using (TestGame game = new TestGame())
 			{

@@ -9,7 +9,7 @@ using Xunit;
 namespace Talrora.Tests
 {
 	/// <summary>
-	/// Issue 11: the match-3 minigame (J39-J41) and the drop controller's board rules.
+	/// The match-3 minigame and the drop controller's board rules.
 	/// </summary>
 	public class Match3Tests
 	{
@@ -140,7 +140,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J39_PlayARound()
+		public void PlayARound()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -229,7 +229,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J41_TheMinigameBuildingOpensTheTitleWhoseItemListMeetsTheEndOfServiceCheck()
+		public void TheMinigameBuildingOpensTheTitleWhoseItemListMeetsTheEndOfServiceCheck()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -249,7 +249,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J40_TheResultShowsScoreAndRankAndSendsTheUsedItemAndTheEndWhichTheServerKeeps()
+		public void TheResultShowsScoreAndRankAndSendsTheUsedItemAndTheEndWhichTheServerKeeps()
 		{
 			using (TestGame game = new TestGame())
 			{

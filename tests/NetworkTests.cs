@@ -16,8 +16,8 @@ using Xunit;
 namespace Talrora.Tests
 {
 	/// <summary>
-	/// Issue 4's jobs: requests through TalroraRequestManager and MCNetManager to the server's stand-in (J44), server time
-	/// and the offline request queue (J11), the local save data (J43).
+	/// Requests through TalroraRequestManager and MCNetManager to the server's stand-in, server time
+	/// and the offline request queue, the local save data.
 	/// Requests are sent from Scene_Loading held before its Start, as Loading sends its own: answered in any later scene,
 	/// ReqApiBase.DidLoad's end-of-service check turns them into errors (see EndedServiceTurnsAnswersIntoErrors).
 	/// </summary>
@@ -90,7 +90,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J44_AListAChangeAndARefusalComeBackParsedAndCached()
+		public void AListAChangeAndARefusalComeBackParsedAndCached()
 		{
 			using (TestGame game = Online())
 			{
@@ -189,7 +189,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J11_ServerTimeAndAQueueSavedWhileTheServerIsDownIsSentLater()
+		public void ServerTimeAndAQueueSavedWhileTheServerIsDownIsSentLater()
 		{
 			using (TestGame game = Online())
 			{
@@ -270,7 +270,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J43_SaveDataAndItsListsComeBackForTheirPlayerOnly()
+		public void SaveDataAndItsListsComeBackForTheirPlayerOnly()
 		{
 			using (TestGame game = new TestGame())
 			{

@@ -4,7 +4,7 @@ using Xunit;
 namespace Talrora.Tests
 {
 	/// <summary>
-	/// Issue 3's J45: the pop-up dialogs from PopUpWindowFactory, read on the player's screen and tapped.
+	/// The pop-up dialogs from PopUpWindowFactory, read on the player's screen and tapped.
 	/// </summary>
 	public class PopUpTests
 	{

@@ -9,7 +9,7 @@ using Xunit;
 namespace Talrora.Tests
 {
 	/// <summary>
-	/// Issue 9 (J29-J32): quests and their progress, the main-quest story scene, the tutorial, the gacha.
+	/// Quests and their progress, the main-quest story scene, the tutorial, the gacha.
 	/// </summary>
 	public class QuestTests
 	{
@@ -42,7 +42,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J30_TheTownOpensItsMainQuestChapterWhoseLinesShowTapByTapAndAtItsEndGoesOnToTheQuestList()
+		public void TheTownOpensItsMainQuestChapterWhoseLinesShowTapByTapAndAtItsEndGoesOnToTheQuestList()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -64,7 +64,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J29_TheRewardIconOfAnUnfinishedQuestShowsItsRewardAndHintAndItsCloseButtonRemovesTheWindow()
+		public void TheRewardIconOfAnUnfinishedQuestShowsItsRewardAndHintAndItsCloseButtonRemovesTheWindow()
 		{
 			using (TestGame game = new TestGame())
 			{

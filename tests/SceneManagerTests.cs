@@ -5,7 +5,7 @@ using Xunit;
 namespace Talrora.Tests
 {
 	/// <summary>
-	/// Issue 2's job: Talrora.SceneManager's scene stack on the engine stand-in.
+	/// Talrora.SceneManager's scene stack on the engine stand-in.
 	/// </summary>
 	public class SceneManagerTests
 	{

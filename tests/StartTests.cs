@@ -12,7 +12,7 @@ using Xunit;
 namespace Talrora.Tests
 {
 	/// <summary>
-	/// Issue 5's start path (J1-J10, J45): boot, loading, title, options, registration, game data, re-login.
+	/// The start path: boot, loading, title, options, registration, game data, re-login.
 	/// </summary>
 	public class StartTests
 	{

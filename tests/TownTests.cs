@@ -6,7 +6,7 @@ using Xunit;
 namespace Talrora.Tests
 {
 	/// <summary>
-	/// Issue 6's town (J13, J15, J16, J23): Scene_GameMain entered behind the end-of-service checks with Hana (1001) of the
+	/// The town: Scene_GameMain entered behind the end-of-service checks with Hana (1001) of the
 	/// server's seed. Every answer outside Scene_Loading is refused by ReqApiBase.DidLoad's check, so a job's request is
 	/// asserted where it lands (the server's state) and the client is seen taking the closed-service path to the title.
 	/// </summary>
@@ -35,7 +35,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J13_TheTownShowsItsObjectsAndHudTheMenuOpensWindowsAndTheCockpitsAnswerIsRefused()
+		public void TheTownShowsItsObjectsAndHudTheMenuOpensWindowsAndTheCockpitsAnswerIsRefused()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -59,7 +59,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J13_HidingTheCockpitShowsThePutInTabWhoseTapBringsItBack()
+		public void HidingTheCockpitShowsThePutInTabWhoseTapBringsItBack()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -74,7 +74,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J15_TappingTheShopsBalloonCollectsItsProceedsOnTheHudAndTheServerPaysThem()
+		public void TappingTheShopsBalloonCollectsItsProceedsOnTheHudAndTheServerPaysThem()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -90,7 +90,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J15_HarvestingABloomedFlowerEmptiesThePlanterOnBothSides()
+		public void HarvestingABloomedFlowerEmptiesThePlanterOnBothSides()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -114,7 +114,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J15_AWitheredFlowerIsDumpedByATapAndThePlanterEmptiesOnBothSides()
+		public void AWitheredFlowerIsDumpedByATapAndThePlanterEmptiesOnBothSides()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -131,7 +131,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J15_ABuildingWhoseTimeIsUpFinishesByItselfIntoAShopAndTheServerGivesItsExp()
+		public void ABuildingWhoseTimeIsUpFinishesByItselfIntoAShopAndTheServerGivesItsExp()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -146,7 +146,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J16_BuyingPutsTheObjectOnAFreeCellForItsCoins()
+		public void BuyingPutsTheObjectOnAFreeCellForItsCoins()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -168,7 +168,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J16_AnOccupiedCellAndTooFewCoinsAreRefusedBeforeAnyRequest()
+		public void AnOccupiedCellAndTooFewCoinsAreRefusedBeforeAnyRequest()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -210,7 +210,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J16_MovingAndTurningAPlacedObjectSendsItsNewCellAndWay()
+		public void MovingAndTurningAPlacedObjectSendsItsNewCellAndWay()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -230,7 +230,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J16_TakingAnObjectOutOfStoragePlacesItAndTheServerCountsOneLess()
+		public void TakingAnObjectOutOfStoragePlacesItAndTheServerCountsOneLess()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -250,7 +250,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J16_SellingAPlacedObjectAfterTheRemoveWindowsYesTakesItOffBothSides()
+		public void SellingAPlacedObjectAfterTheRemoveWindowsYesTakesItOffBothSides()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -267,7 +267,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J23_TheStorageBoxListsStoredObjectsByTabOpensMultiSelectAndAStoredObjectReachesIt()
+		public void TheStorageBoxListsStoredObjectsByTabOpensMultiSelectAndAStoredObjectReachesIt()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -303,7 +303,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J23_TheMultiSelectBoxStoresEachObjectTappedOnTheMap()
+		public void TheMultiSelectBoxStoresEachObjectTappedOnTheMap()
 		{
 			using (TestGame game = new TestGame())
 			{

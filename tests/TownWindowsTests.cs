@@ -10,7 +10,7 @@ using Xunit;
 namespace Talrora.Tests
 {
 	/// <summary>
-	/// Issue 7's town windows and characters (J17-J22): Scene_GameMain entered behind the end-of-service checks with a player of
+	/// The town's windows and characters: Scene_GameMain entered behind the end-of-service checks with a player of
 	/// the server's seed. A job's request is asserted where it lands (the server's state, also read back by entering again); the
 	/// client then takes the closed-service path to the title, as ReqApiBase.DidLoad's check refuses every answer outside Scene_Loading.
 	/// </summary>
@@ -80,7 +80,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J17_ABuildingShowsItsTimerARushWithTicketsReachesTheServerAndTooFewTicketsAreRefused()
+		public void ABuildingShowsItsTimerARushWithTicketsReachesTheServerAndTooFewTicketsAreRefused()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -112,7 +112,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J18_AShopsSaleTimerCollectWithTicketsAndRankUpWithCoinsAndWithTickets()
+		public void AShopsSaleTimerCollectWithTicketsAndRankUpWithCoinsAndWithTickets()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -172,7 +172,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J19_SowASeedWithCoinsWithoutTheMagicCanAndWithTicketsWithIt()
+		public void SowASeedWithCoinsWithoutTheMagicCanAndWithTicketsWithIt()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -208,7 +208,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J20_AGrowingFlowersProgressARushWithTicketsAndHarvestAll()
+		public void AGrowingFlowersProgressARushWithTicketsAndHarvestAll()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -248,7 +248,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J21_TheHouseRoofChangesToAnOwnedOneAndIsBoughtWithTickets()
+		public void TheHouseRoofChangesToAnOwnedOneAndIsBoughtWithTickets()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -343,7 +343,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J22_TheKittyComesOutOfTheHouseAndATapOnItsBalloonGivesTheBonusAndItsWords()
+		public void TheKittyComesOutOfTheHouseAndATapOnItsBalloonGivesTheBonusAndItsWords()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -364,7 +364,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J22_TheKittyWalksOutOfTheHouseAlongRouteSearchsPathAroundObjectsToWaterTheGrowingFlower()
+		public void TheKittyWalksOutOfTheHouseAlongRouteSearchsPathAroundObjectsToWaterTheGrowingFlower()
 		{
 			using (TestGame game = new TestGame())
 			{

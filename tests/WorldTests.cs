@@ -10,7 +10,7 @@ using PlayerState = GameServerStub::GameServer.PlayerState;
 namespace Talrora.Tests
 {
 	/// <summary>
-	/// Issue 12 (J37 world select, size-up and airship; J38 photo mode): Scene_GameMain entered behind the end-of-service
+	/// The world select, size-up and airship, and photo mode: Scene_GameMain entered behind the end-of-service
 	/// checks with Hana (1001; her state set for the case at the server's stand-in before she enters). Every answer outside
 	/// Scene_Loading is refused by ReqApiBase.DidLoad's check: a request is asserted at the server, the client goes to the title.
 	/// </summary>
@@ -49,7 +49,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J37_TheWorldSelectListsTheMasterDataWorldsAndACoinSizeUpReachesTheServer()
+		public void TheWorldSelectListsTheMasterDataWorldsAndACoinSizeUpReachesTheServer()
 		{
 			using (TestGame game = new TestGame())
 			{
@@ -183,7 +183,7 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
-		public void J38_PhotoModeTakesThePictureThePostIsRefusedWithoutASignInAndBackAndCloseReturnToTheTown()
+		public void PhotoModeTakesThePictureThePostIsRefusedWithoutASignInAndBackAndCloseReturnToTheTown()
 		{
 			using (TestGame game = new TestGame())
 			{
