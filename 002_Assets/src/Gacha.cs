@@ -823,7 +823,7 @@ public class Gacha : MonoBehaviour
 	// 最高レアリティかどうかを判定する
 	private bool isRare(uint gacha_id, short get_index )
 	{
-		var info = ((Talrora.Net.TemplateDataManager)TalroraApp.SharedInstance.ItemTemplateManager).Get<Talrora.Net.tm_gacha_item_list>().Get(gacha_id, get_index);
+		var info = TalroraApp.SharedInstance.ItemTemplateManager.Get<Talrora.Net.tm_gacha_item_list>().Get(gacha_id, get_index);
 		if(info == null ) {
 			return false;
 		}
@@ -831,7 +831,7 @@ public class Gacha : MonoBehaviour
     }
 
     private bool isRareAnimation(uint gacha_id, short get_index) {
-		var info = ((Talrora.Net.TemplateDataManager)TalroraApp.SharedInstance.ItemTemplateManager).Get<Talrora.Net.tm_gacha_item_list>().Get(gacha_id, get_index);
+		var info = TalroraApp.SharedInstance.ItemTemplateManager.Get<Talrora.Net.tm_gacha_item_list>().Get(gacha_id, get_index);
 		if(info == null ) {
 			return false;
 		}

@@ -162,7 +162,7 @@ public class MapObject : MonoBehaviour
             if(TutorialCompletion.PlayFlag()) {
             }
             else {
-                var MinigameInfo = ((TemplateDataManager)TalroraApp.SharedInstance.ItemTemplateManager).Get<tm_minigame_info>();
+                var MinigameInfo = TalroraApp.SharedInstance.ItemTemplateManager.Get<tm_minigame_info>();
                 if(MinigameInfo != null) {
                     if(MinigameInfo.Get((uint)id) != null) {
                         minigame_info MinigameData = GameDataManager.GetMinigameInfo((uint)id);
@@ -472,7 +472,7 @@ public class MapObject : MonoBehaviour
 
             TutorialCompletion.actionFlag |= (int)TutorialCompletion.ActionID.Harvest;
 
-			tm_seed_info table = ((TemplateDataManager)TalroraApp.SharedInstance.ItemTemplateManager).Get<tm_seed_info>();
+			tm_seed_info table = TalroraApp.SharedInstance.ItemTemplateManager.Get<tm_seed_info>();
 			tm_seed_info_list itemInfo = table.GetFromID(putData.flowerId);
 
             int money = itemInfo.get_money;
@@ -565,7 +565,7 @@ public class MapObject : MonoBehaviour
                 return;
             }
 
-            var MinigameInfo = ((TemplateDataManager)TalroraApp.SharedInstance.ItemTemplateManager).Get<tm_minigame_info>();
+            var MinigameInfo = TalroraApp.SharedInstance.ItemTemplateManager.Get<tm_minigame_info>();
             if(MinigameInfo != null) {
                 if(MinigameInfo.Get((uint)id) != null) {
                     if(id == 0x160000) {
@@ -811,7 +811,7 @@ public class MapObject : MonoBehaviour
 			return false;
 		}
 
-		tm_seed_info table = ((TemplateDataManager)TalroraApp.SharedInstance.ItemTemplateManager).Get<tm_seed_info>();
+		tm_seed_info table = TalroraApp.SharedInstance.ItemTemplateManager.Get<tm_seed_info>();
 		if(table == null) {
 			return false;
 		}
@@ -849,7 +849,7 @@ public class MapObject : MonoBehaviour
             return 0;
         }
 
-		tm_seed_info table = ((TemplateDataManager)TalroraApp.SharedInstance.ItemTemplateManager).Get<tm_seed_info>();
+		tm_seed_info table = TalroraApp.SharedInstance.ItemTemplateManager.Get<tm_seed_info>();
 		if(table == null) {
 			return 0;
 		}

@@ -15,7 +15,7 @@ public class Match3_Main_GameClearDialog : Match3_Main_Dialog
 	
 	private void Start()
 	{
-		List<tm_character_list_list> listCharas = ((TemplateDataManager)TalroraApp.SharedInstance.ItemTemplateManager).Get<tm_character_list>().GetItems(CharacterKind.KITTY);
+		List<tm_character_list_list> listCharas = TalroraApp.SharedInstance.ItemTemplateManager.Get<tm_character_list>().GetItems(CharacterKind.KITTY);
 		if (listCharas.Count > 0) {
 			this.anmKitty = this.goAnchorKitty.AddComponent<CharaAnimeManager>();
 			this.anmKitty.Init(listCharas[0].Id, 0, delegate() {

@@ -16,7 +16,7 @@ public class Match3_Main_Kitty : MonoBehaviour
 	
 	private void Start()
 	{
-		List<tm_character_list_list> listCharas = ((TemplateDataManager)TalroraApp.SharedInstance.ItemTemplateManager).Get<tm_character_list>().GetItems(CharacterKind.KITTY);
+		List<tm_character_list_list> listCharas = TalroraApp.SharedInstance.ItemTemplateManager.Get<tm_character_list>().GetItems(CharacterKind.KITTY);
 		if (listCharas.Count > 0) {
 			this.anchorBottomLeft = this.transform.InverseTransformPoint(new Vector3(-MCCameraResizer2D.ScreenSize.x * 0.5f, -MCCameraResizer2D.ScreenSize.y * 0.5f, 0f));
 			

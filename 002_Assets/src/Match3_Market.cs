@@ -31,7 +31,7 @@ public class Match3_Market : MonoBehaviour
 	
 	private void Start()
 	{
-		tm_minigame_shop_list templates = ((TemplateDataManager)TalroraApp.SharedInstance.ItemTemplateManager).Get<tm_minigame_shop_list>();
+		tm_minigame_shop_list templates = TalroraApp.SharedInstance.ItemTemplateManager.Get<tm_minigame_shop_list>();
 		if (templates == null) {
 			return ;
 		}

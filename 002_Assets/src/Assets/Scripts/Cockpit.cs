@@ -43,7 +43,7 @@ public class Cockpit : MonoBehaviour
 	{
 		bHide = false;
 		bDestroy = false;
-		gachaList = ((TemplateDataManager)TalroraApp.SharedInstance.ItemTemplateManager).Get<tm_gacha_list>();
+		gachaList = TalroraApp.SharedInstance.ItemTemplateManager.Get<tm_gacha_list>();
 	}
 	
 	void Start()

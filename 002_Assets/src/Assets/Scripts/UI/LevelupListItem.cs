@@ -66,12 +66,12 @@ public class LevelupListItem : UnityEngine.MonoBehaviour {
 				}
 				case ServerDefine.RDECO_CHANGE_CLASS_CODE:
 				{
-					var template = ((TemplateDataManager)TalroraApp.SharedInstance.ItemTemplateManager).Get<tm_decoration_info> ();
+					var template = TalroraApp.SharedInstance.ItemTemplateManager.Get<tm_decoration_info> ();
 					if (template == null) { return; }
 					var decoInfo = template.GetFromId (item.itemID);
 					if (decoInfo == null) { return; }
 
-					var characterTemplate = ((TemplateDataManager)TalroraApp.SharedInstance.ItemTemplateManager).Get<tm_character_list> ();
+					var characterTemplate = TalroraApp.SharedInstance.ItemTemplateManager.Get<tm_character_list> ();
 					if (characterTemplate == null) { return; }
 					var characterList = characterTemplate.GetFromID ((uint)decoInfo.character_id);
 					if (characterList == null) { return; }

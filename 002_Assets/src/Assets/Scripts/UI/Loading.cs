@@ -238,7 +238,7 @@ public class Loading : MonoBehaviour
         //最後にバージョン情報書き換え
         vm.SaveRemoteVersion();
 
-        ((Talrora.Net.TemplateDataManager)TalroraApp.SharedInstance.ItemTemplateManager).LoadAll();
+        TalroraApp.SharedInstance.ItemTemplateManager.LoadAll();
     }
 
     void DisplayNewAppDialog (string store)

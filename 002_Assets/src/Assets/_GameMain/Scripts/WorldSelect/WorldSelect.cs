@@ -69,7 +69,7 @@ public class WorldSelect : MonoBehaviour
         }
         this.animation.Play();
         yield return null;
-        tm_town_sizeup_info list = ((TemplateDataManager)TalroraApp.SharedInstance.ItemTemplateManager).Get<tm_town_sizeup_info>();
+        tm_town_sizeup_info list = TalroraApp.SharedInstance.ItemTemplateManager.Get<tm_town_sizeup_info>();
 
         this.AddListItem( null );
 
