@@ -62,7 +62,7 @@ public class Airship : MonoBehaviour
         charaObject   = new GameObject[CharaObjectMAX];
         cameraGame    = GameObject.Find("Camera (Game)");
         airshipObject = transform.Find("Balloon").gameObject;
-        GameObjectUtil.SetLayerRecursively(airshipObject.transform, 9);
+        GameObjectUtil.SetLayerRecursively(airshipObject.transform, TalroraDirector.LayerSetting.Game);
         //--------------------------------
         //コルーチン開始
         //--------------------------------
@@ -153,7 +153,7 @@ public class Airship : MonoBehaviour
         ble.transform.parent = root.transform;
         ble.transform.localPosition = Vector3.zero;
         ble.transform.localScale = Vector3.one;
-        GameObjectUtil.SetLayerRecursively(ble.transform, 9);
+        GameObjectUtil.SetLayerRecursively(ble.transform, TalroraDirector.LayerSetting.Game);
     }
     //--------------------------------
     //フェードアウトする
@@ -195,7 +195,7 @@ public class Airship : MonoBehaviour
             go.transform.localPosition = Vector3.zero;
             go.transform.localScale = Vector3.one;
             go.transform.localRotation = Quaternion.Euler(0.0f, 0.0f, 0.0f);
-            GameObjectUtil.SetLayerRecursively(go.transform, 9);
+            GameObjectUtil.SetLayerRecursively(go.transform, TalroraDirector.LayerSetting.Game);
             //--------------------------------
             //バックグラウンド破棄しておく
             //--------------------------------
@@ -365,7 +365,7 @@ public class Airship : MonoBehaviour
         //--------------------------------
         //レイヤーを設定する
         //--------------------------------
-        GameObjectUtil.SetLayerRecursively(charaObject[index].transform, 9);
+        GameObjectUtil.SetLayerRecursively(charaObject[index].transform, TalroraDirector.LayerSetting.Game);
     }
 
     /// <summary>

@@ -37,7 +37,7 @@ public class BallonManager : MonoBehaviour {
 	public static GameObject CreateBallon(Transform parent, Vector3 localPosition) {
 		return new GameObject() {
 			name = "balloon",
-			layer = 9,
+			layer = TalroraDirector.LayerSetting.Game,
 			transform = {
 				parent = parent,
 				localPosition = localPosition,

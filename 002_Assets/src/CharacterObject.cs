@@ -155,7 +155,7 @@ public class CharacterObject : MonoBehaviour
     protected virtual void Start()
     {
         gameObject.transform.localPosition = new Vector3( Pos.x, Pos.y, Map.GetZ( Pos.y ) );
-        charaAnim.Init( Item.Id, 9, () =>
+        charaAnim.Init( Item.Id, TalroraDirector.LayerSetting.Game, () =>
         {
             if( IsDestroy )
                 return;
@@ -168,7 +168,7 @@ public class CharacterObject : MonoBehaviour
                 BalloonCreate();
 
             //レイヤー
-            GameObjectUtil.SetLayerRecursively( this.gameObject.transform, 9 );
+            GameObjectUtil.SetLayerRecursively( this.gameObject.transform, TalroraDirector.LayerSetting.Game );
         } );
 
         transform.localScale = Vector3.one;

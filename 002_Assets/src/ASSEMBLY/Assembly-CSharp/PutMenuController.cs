@@ -144,7 +144,7 @@ public class PutMenuController : MonoBehaviour
 		for (int i = 0; i < this.gridModel.Length; i++)
 		{
 			this.gridModel[i] = (UnityEngine.Object.Instantiate(this.gridPrefab) as GameObject);
-			GameObjectUtil.SetLayerRecursively(this.gridModel[i].transform, 9);
+			GameObjectUtil.SetLayerRecursively(this.gridModel[i].transform, TalroraDirector.LayerSetting.Game);
 			this.gridModel[i].transform.parent = Map.GetRoot().transform;
 		}
 		int buttonFlags = 9;
@@ -252,7 +252,7 @@ public class PutMenuController : MonoBehaviour
 			this.itemModel = (UnityEngine.Object.Instantiate(bundle) as GameObject);
 			this.itemModel.transform.parent = Map.GetRoot().transform;
 			this.itemModel.transform.localScale = Vector3.zero;
-			GameObjectUtil.SetLayerRecursively(this.itemModel.transform, 9);
+			GameObjectUtil.SetLayerRecursively(this.itemModel.transform, TalroraDirector.LayerSetting.Game);
 			MapObject.SetActiveName(this.itemModel, MapObject.GetObjectPath(this.itemInfo, PutMenuController.bRotateFlag));
 			if (PutMenuController.itemList != null && this.itemInfo.Type == MapObjectInfo.Type.Roof)
 			{
@@ -283,13 +283,13 @@ public class PutMenuController : MonoBehaviour
 			roof.transform.parent = this.itemModel.transform.GetChild(0).Find("Roof");
 			roof.transform.localPosition = new Vector3(0f, 0f, -5f);
 			roof.transform.localScale = Vector3.one;
-			GameObjectUtil.SetLayerRecursively(roof.transform, 9);
+			GameObjectUtil.SetLayerRecursively(roof.transform, TalroraDirector.LayerSetting.Game);
 			roof.transform.GetChild(1).localScale = Vector3.zero;
 			roof = (UnityEngine.Object.Instantiate(bundle) as GameObject);
 			roof.transform.parent = this.itemModel.transform.GetChild(1).Find("Roof");
 			roof.transform.localPosition = new Vector3(0f, 0f, 5f);
 			roof.transform.localScale = Vector3.one;
-			GameObjectUtil.SetLayerRecursively(roof.transform, 9);
+			GameObjectUtil.SetLayerRecursively(roof.transform, TalroraDirector.LayerSetting.Game);
 			roof.transform.GetChild(0).localScale = Vector3.zero;
 			MapObject.SetActiveName(this.itemModel, MapObject.GetObjectPath(this.itemInfo, PutMenuController.bRotateFlag));
 		});

@@ -52,7 +52,7 @@ public class Effect : MonoBehaviour {
 		go.transform.parent = Map.sharedInstance.transform;
 		go.transform.localPosition = new Vector3 ( pos.x, pos.y, 10 );
 		go.transform.localRotation = Quaternion.Euler ( 0.0f, 180.0f, 0.0f );
-		GameObjectUtil.SetLayerRecursively(go.transform, 9);
+		GameObjectUtil.SetLayerRecursively(go.transform, TalroraDirector.LayerSetting.Game);
 		Animation anm = go.transform.Find ( "store_open" ).GetComponent< Animation >();
 		while ( anm.isPlaying ) {
 			yield return null;

@@ -96,7 +96,7 @@ public class FlowerObject : MonoBehaviour {
             flowerModel.transform.parent = this.gameObject.transform;
             flowerModel.transform.localPosition = Vector3.zero;
             flowerModel.transform.localScale = Vector3.one;
-            GameObjectUtil.SetLayerRecursively( flowerModel.transform, 9 );
+            GameObjectUtil.SetLayerRecursively( flowerModel.transform, TalroraDirector.LayerSetting.Game );
         });
     }
 	
@@ -104,7 +104,7 @@ public class FlowerObject : MonoBehaviour {
         GameObject obj = new GameObject();
 		obj.transform.parent = parent;
 		obj.transform.localPosition = new Vector3( 0, 0, 1 );	// 少し浮かす
-		obj.layer = 9;
+		obj.layer = TalroraDirector.LayerSetting.Game;
 		obj.name = "FlowerObject";
 		
 		FlowerObject flowerObj = obj.AddComponent( "FlowerObject" ) as FlowerObject; 

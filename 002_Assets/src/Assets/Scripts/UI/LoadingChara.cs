@@ -67,7 +67,7 @@ public class LoadingChara : MonoBehaviour
                     click_delegate = prefab.AddComponent<CharaClickDelegate>();
                 }
                 click_delegate.OnClickDelegate = OnClick;
-                anime.InitData(prefab, 9);
+                anime.InitData(prefab, TalroraDirector.LayerSetting.Game);
                 anime.SetVisible(true);
                 StartCoroutine(Loop());
             });

@@ -243,7 +243,7 @@ public class TutorialCompletion : MonoBehaviour {
 			arrowObject = GameObject.Instantiate (arrowPrefab) as GameObject;
 			arrowObject.transform.parent = objs[i].gameObject.transform;
 			arrowObject.transform.localPosition = lpos;
-			GameObjectUtil.SetLayerRecursively (arrowObject.transform, 9);
+			GameObjectUtil.SetLayerRecursively (arrowObject.transform, TalroraDirector.LayerSetting.Game);
 			arrowObjectList.Add(arrowObject);
 		}
 		yield break;
