@@ -280,11 +280,7 @@ public class Match3_Result : MonoBehaviour
             if (minigameInfo == null)
             {
                 // ランク未到達時はミニゲーム情報をここで取得
-                Talrora.Net.tm_minigame_info tmInfo = TalroraApp.SharedInstance.ItemTemplateManager.Get<Talrora.Net.tm_minigame_info>();
-                if (tmInfo != null)
-                {
-                    minigameInfo = tmInfo.Get(Match3.GameData.MinigameId);
-                }
+                minigameInfo = Match3.GameData.GetMinigameInfo();
             }
             if (Match3.GameData.MinigameEnd.rest_count == minigameInfo.good_play_count)
             {
