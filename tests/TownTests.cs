@@ -59,6 +59,22 @@ namespace Talrora.Tests
 		}
 
 		[Fact]
+		public void AnObjectDisabledDuringItsModelLoadsExtraFrameLeavesLaterModelLoadsFree()
+		{
+			using (TestGame game = new TestGame())
+			{
+				game.EnterTown("uuid-hana");
+				MapObject.loadingCount = 16;
+				MapObject gone = Map.CreateObject(new MapObjectPutList.Item { templateId = 0x100002, world = Map.world, gridX = 20, gridY = 20 });
+				Player.Frame();
+				gone.gameObject.SetActive(false);
+				Player.Frame();
+				MapObject next = Map.CreateObject(new MapObjectPutList.Item { templateId = 0x100002, world = Map.world, gridX = 22, gridY = 20 });
+				game.RunUntil(() => next.modelGo != null, 10f, "the next object's model");
+			}
+		}
+
+		[Fact]
 		public void HidingTheCockpitShowsThePutInTabWhoseTapBringsItBack()
 		{
 			using (TestGame game = new TestGame())

@@ -212,13 +212,14 @@ public class MapObject : MonoBehaviour
             yield break;
         }
 
+        loadingCount++;
+        if(loadingCount > 16) 
+            yield return null;
+
         while(loadingFlag) 
             yield return null;
 
         loadingFlag = true;
-        loadingCount++;
-        if(loadingCount > 16) 
-            yield return null;
 
         lastModelPath = path;
 
