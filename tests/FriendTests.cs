@@ -299,6 +299,29 @@ namespace Talrora.Tests
 		}
 
 		[Theory]
+		[InlineData("100", "buy_friend_present")]
+		[InlineData("3", "payment_friend_present")]
+		public void APresentTheServerRefusesTakesNoCoinsOrTicketsFromTheClient(string price, string api)
+		{
+			using (TestGame game = new TestGame())
+			{
+				EnterFriendTown(game, "uuid-hana", Ren);
+				uint money = GameDataManager.PlayerInfo.money, tickets = GameDataManager.PlayerInfo.total_ticket;
+				game.Server.Read(Hana, p => p.money = 0);
+				game.Server.Read(Hana, p => p.ticket = 0);
+				Assert.True(Player.Send("Scene_FriendTown", "OnClickPresent"));
+				Player.Frame();
+				GameObject.Find("Scene_FriendTown").GetComponentsInChildren<FriendSendPresentItem>().Single(i => i.label.Text == price).gameObject.SendMessage("OnClickItem");
+				Player.Frame();
+				Assert.True(Player.Tap("Popup_YesNo(Clone)/YesButtonMessage"));
+				game.WaitScene("Scene_Title");
+				Assert.Equal(1, CallCount(game, api));
+				Assert.Equal(money, GameDataManager.PlayerInfo.money);
+				Assert.Equal(tickets, GameDataManager.PlayerInfo.total_ticket);
+			}
+		}
+
+		[Theory]
 		[InlineData("uuid-hana", Sora, "OnClickFriendRequest", "friend_application", 1)]
 		[InlineData("uuid-hana", Mio, "OnClickFriendOk", "friend_ok", 3)]
 		[InlineData("uuid-hana", Ren, "OnClickFriendKill", "friend_kill", 0)]

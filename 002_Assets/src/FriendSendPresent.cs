@@ -102,13 +102,13 @@ public class FriendSendPresent : MonoBehaviour
 				{
 					Talrora.PopUpWindowFactory.CreateOk(string.Format(Localization.instance.Get("FRIENDTOWN_010"), friendPlayerInfo.player_name));
 					friendPlayerInfo.is_send_present = 1;
+					GameDataManager.AddTicket(-(int) item.payment);
 				}
 
 				FriendTown.UpdatePresentButton();
 				OnClickBack();
 				UICamera.allowInput = true;
 			});
-			GameDataManager.AddTicket(-(int) item.payment);
 		}
 		else
 		{
@@ -121,13 +121,13 @@ public class FriendSendPresent : MonoBehaviour
 				{
 					Talrora.PopUpWindowFactory.CreateOk(string.Format(Localization.instance.Get("FRIENDTOWN_010"), friendPlayerInfo.player_name));
 					friendPlayerInfo.is_send_present = 1;
+					GameDataManager.AddMoney(-(int) item.price);
 				}
 
 				FriendTown.UpdatePresentButton();
 				OnClickBack();
 				UICamera.allowInput = true;
 			});
-			GameDataManager.AddMoney(-(int) item.price);
 		}
 	}
 }
