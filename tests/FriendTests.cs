@@ -55,6 +55,17 @@ namespace Talrora.Tests
 			return game.Server.Calls.Count(c => c.StartsWith(api + " "));
 		}
 
+		/// <summary>Opens the town's present list, picks the present of that price and says yes to sending it.</summary>
+		static void SendPresent(string price)
+		{
+			Assert.True(Player.Send("Scene_FriendTown", "OnClickPresent"));
+			Player.Frame();
+			FriendSendPresentItem item = GameObject.Find("Scene_FriendTown").GetComponentsInChildren<FriendSendPresentItem>().Single(i => i.label.Text == price);
+			item.gameObject.SendMessage("OnClickItem");
+			Player.Frame();
+			Assert.True(Player.Tap("Popup_YesNo(Clone)/YesButtonMessage"));
+		}
+
 		static FriendListTown Card(string name)
 		{
 			return GameObject.Find("ScrollView").GetComponentsInChildren<FriendListTown>().Single(c => c.labelTownName.Text == name);
@@ -281,12 +292,7 @@ namespace Talrora.Tests
 			{
 				EnterFriendTown(game, "uuid-hana", Ren);
 				int presents = game.Server.Read(Ren, p => p.presents.Count);
-				Assert.True(Player.Send("Scene_FriendTown", "OnClickPresent"));
-				Player.Frame();
-				FriendSendPresentItem item = GameObject.Find("Scene_FriendTown").GetComponentsInChildren<FriendSendPresentItem>().Single(i => i.label.Text == price);
-				item.gameObject.SendMessage("OnClickItem");
-				Player.Frame();
-				Assert.True(Player.Tap("Popup_YesNo(Clone)/YesButtonMessage"));
+				SendPresent(price);
 				game.WaitScene("Scene_Title");
 				Assert.Equal(1, CallCount(game, api));
 				Assert.Equal(money, game.Server.Read(Hana, p => p.money));
@@ -309,11 +315,7 @@ namespace Talrora.Tests
 				uint money = GameDataManager.PlayerInfo.money, tickets = GameDataManager.PlayerInfo.total_ticket;
 				game.Server.Read(Hana, p => p.money = 0);
 				game.Server.Read(Hana, p => p.ticket = 0);
-				Assert.True(Player.Send("Scene_FriendTown", "OnClickPresent"));
-				Player.Frame();
-				GameObject.Find("Scene_FriendTown").GetComponentsInChildren<FriendSendPresentItem>().Single(i => i.label.Text == price).gameObject.SendMessage("OnClickItem");
-				Player.Frame();
-				Assert.True(Player.Tap("Popup_YesNo(Clone)/YesButtonMessage"));
+				SendPresent(price);
 				game.WaitScene("Scene_Title");
 				Assert.Equal(1, CallCount(game, api));
 				Assert.Equal(money, GameDataManager.PlayerInfo.money);
